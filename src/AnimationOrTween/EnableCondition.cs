@@ -1,0 +1,12 @@
+namespace AnimationOrTween
+{
+	public	enum EnableCondition
+	{
+		/// <summary>
+		/// DoNothing is zero, so an unset condition field reads as DoNothing.
+		/// </summary>
+		DoNothing,
+		EnableThenPlay,
+		IgnoreDisabledState,
+	}
+}
