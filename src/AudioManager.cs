@@ -1044,7 +1044,7 @@ public void PlayLogo() {
 
 		// Types with no match fall through as NONE, which is not in the dictionary and is only
 		// logged.
-		if (type == MonsterAudioType.None) {return;}
+		if (type == MonsterAudioType.NONE) {return;}
 		
 		if (type == MonsterAudioType.Chicka_Small) {
 			effect = GamingSoundEffect.ChickaDeathSmall;

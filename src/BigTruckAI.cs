@@ -70,11 +70,11 @@ public class BigTruckAI : BossAI {
 
         StartCoroutine(GameCamera.SetZOffset(cameraOffset, 1000, true));
         
-        // Clears any leave timer from an earlier activation. Only a CaptureTruck leaves on a
+        // Clears any leave timer from an earlier activation. Only a BossEvent leaves on a
         // timer; other types stay until destroyed.
         StopCoroutine("LeaveCoroutine");
 
-        if (bossData.bossType == BossData.bossEnum.CaptureTruck) {
+        if (bossData.bossType == BossType.BossEvent) {
             StartCoroutine("LeaveCoroutine");
 		}
 

@@ -389,12 +389,12 @@ public class BillingManager : MonoBehaviour
 		if (ServerSettings.SERVER_MODE)
 		{
 			UILoadingDialogue.Show("BillingManager:OnBuyReviveSuccess");			
-			yield return StartCoroutine(ServerManager.instance.PostUsage(3, ShopItemType.Gem, 20));
+			yield return StartCoroutine(ServerManager.instance.PostUsage(3, ShopItemType.Gem, 20, 0, string.Empty));
 			UILoadingDialogue.Hide();
 		}
 		else
 		{
-			StartCoroutine(ServerManager.instance.PostUsage(3, ShopItemType.Gem, 20));
+			StartCoroutine(ServerManager.instance.PostUsage(3, ShopItemType.Gem, 20, 0, string.Empty));
 		}
 	}
 	

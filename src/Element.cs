@@ -9,5 +9,6 @@ public enum Element{
 	Water,
 	Wood,
 	Dark,
-	Tech
+	Tech,
+	NoElement
 }

@@ -30,7 +30,7 @@ public class FxAnimation
 	/// </summary>
 	public static GameObject PutDust(Vector3 pos,string animGOName="JumpSmoke",Vector3 scale=default(Vector3))
 	{
-		return ObjectsGenerator.GenerateObject(pos,"fx",animGOName,scale: scale, layerName : "Objects");
+		return ObjectsGenerator.GenerateObject(pos,"fx",animGOName,scale: scale, poolname : "Objects");
 	}
 
 	public static GameObject PutSkillCriticalAnimation(Vector3 pos,Vector3 scale)
@@ -56,7 +56,7 @@ public class FxAnimation
 
 	public static GameObject PutCriticalAnimation(Vector3 pos,Vector3 scale,string animGOName)
 	{
-		return ObjectsGenerator.GenerateObject(pos,"fx",animGOName,scale: scale, layerName : "Objects");
+		return ObjectsGenerator.GenerateObject(pos,"fx",animGOName,scale: scale, poolname : "Objects");
 	}
 	
 	
@@ -81,14 +81,14 @@ public class FxAnimation
 
 	public static GameObject PutComboAnimation(Vector3 pos,Vector3 scale,string animGOName)
 	{
-		return ObjectsGenerator.GenerateObject(pos,"fx",animGOName,scale: scale, layerName : "Objects");
+		return ObjectsGenerator.GenerateObject(pos,"fx",animGOName,scale: scale, poolname : "Objects");
 	}
 	
 	public static void DoLoots(int num,Vector3 position)
 	{
 		for(int i=0;i<=num;i++)
 		{
-			ObjectsGenerator.GenerateLoot(position,doForceLoot : true);
+			ObjectsGenerator.GenerateLoot(position,isAddForce : true);
 		}
 	}
 
@@ -116,7 +116,7 @@ public class FxAnimation
 	{
 		AudioManager.instance.PlayGamingSoundEffect(AudioManager.GamingSoundEffect.GroundExplosion);
 
-		return ObjectsGenerator.GenerateObject(pos,"fx",animGOName,scale: scale, layerName : "Objects");
+		return ObjectsGenerator.GenerateObject(pos,"fx",animGOName,scale: scale, poolname : "Objects");
 	}
 	
 	public static GameObject PutExplosion(Vector3 pos, Vector3 scale)
@@ -128,14 +128,14 @@ public class FxAnimation
 	{
 		AudioManager.instance.PlayGamingSoundEffect(AudioManager.GamingSoundEffect.GroundExplosion);
 		
-		return ObjectsGenerator.GenerateObject(pos,"fx",animGOName,scale: scale, layerName : "Objects");
+		return ObjectsGenerator.GenerateObject(pos,"fx",animGOName,scale: scale, poolname : "Objects");
 	}
 	
 	public static void CreateAttackThisArrow(Transform tf,Vector3 offset)
 	{
 		// The arrow spawns at tf.localPosition, and SimpleFollow then keeps it attached to the
 		// target plus the offset.
-		GameObject arrowGO = ObjectsGenerator.GenerateObject(tf.localPosition,"fx","AttackArrow", layerName : "Objects");
+		GameObject arrowGO = ObjectsGenerator.GenerateObject(tf.localPosition,"fx","AttackArrow", poolname : "Objects");
 
 		// A pooled arrow may already carry SimpleFollow, so the existing one is reused instead of
 		// adding a second.
@@ -174,7 +174,7 @@ public class FxAnimation
 			break;
 		}
 		
-		GameObject go = ObjectsGenerator.GenerateObject(pos,"fx",goName,scale: scale, layerName : "Text");
+		GameObject go = ObjectsGenerator.GenerateObject(pos,"fx",goName,scale: scale);
 		// The position is set again after spawning so the text lands exactly at pos.
 		go.transform.position = pos;
 		
@@ -195,18 +195,18 @@ public class FxAnimation
 		// default, gets the circle.
 		if(lootName != "Coin")
 		{
-			go = ObjectsGenerator.GenerateObject(pos, "fx", "SparkCircle", scale: scale, layerName : "Objects");
+			go = ObjectsGenerator.GenerateObject(pos, "fx", "SparkCircle", scale: scale, poolname : "Objects");
 		}
 		else
 		{
-			go = ObjectsGenerator.GenerateObject(pos, "fx", "SparkStar", scale: scale, layerName : "Objects");
+			go = ObjectsGenerator.GenerateObject(pos, "fx", "SparkStar", scale: scale, poolname : "Objects");
 		}
 		return go;
 	}
 	
 	public static GameObject PutPointingHand(Vector3 pos, string msg = "", Vector3 scale= default(Vector3))
 	{
-		GameObject go = ObjectsGenerator.GenerateObject(pos, "fx", "PointingHand", scale: scale, layerName : "Objects");
+		GameObject go = ObjectsGenerator.GenerateObject(pos, "fx", "PointingHand", scale: scale, poolname : "Objects");
 		// The prefab must have a child named "Text" that carries a tk2dTextMesh.
 		go.transform.Find("Text").GetComponent<tk2dTextMesh>().text = msg;
 		return go;
@@ -214,7 +214,7 @@ public class FxAnimation
 	
 	public static GameObject PutSignPicture(Vector3 pos, Vector3 scale = default(Vector3))
 	{
-		GameObject sign = ObjectsGenerator.GenerateObject(pos, "fx", "Sign", scale: scale, layerName : "Objects");
+		GameObject sign = ObjectsGenerator.GenerateObject(pos, "fx", "Sign", scale: scale, poolname : "Objects");
 		return sign;
 	}
 	

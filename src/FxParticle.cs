@@ -22,7 +22,7 @@ public class FxParticle : MonoBehaviour
 	public void PlayParticlePos(Vector3 pos,GameObject particlesPrefab)
 	{
 		
-		particleGO = ObjectsGenerator.GenerateObject(pos,particlesPrefab.transform, layerName : "Objects");
+		particleGO = ObjectsGenerator.GenerateObject(pos,particlesPrefab.transform, poolname : "Objects");
 	}
 	
 	public void StopParticle()

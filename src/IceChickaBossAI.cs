@@ -60,7 +60,7 @@ public class IceChickaBossAI : BossAI
     }
 
     public int attackIndex = 0;
-    public VehicleState currentState = VehicleState.NONE;
+    public VehicleState currentState = VehicleState.None;
     public ChargeState chickaState = ChargeState.None;
 
     //Public Properties
@@ -101,7 +101,7 @@ public class IceChickaBossAI : BossAI
         LandsGenerator.hasGap = false;
         // Pulls the camera to cameraOffset while the boss is on screen.
         StartCoroutine(GameCamera.SetZOffset(cameraOffset, 1000f, true));
-        if (bossData.bossType == BossAI.BossType.AdventureBoss)
+        if (bossData.bossType == BossType.BossEvent)
         {
             StartCoroutine("LeaveCoroutine");
         }

@@ -31,7 +31,7 @@ public class IceShieldSnowBall : MonoBehaviour {
 	public void Projectile()
 	{	
 		GameObject g = ObjectsGenerator.GenerateObject(transform.position+spawnOffset, snowballTrans,
-			scale: bulletScale, layerName : "Objects");
+			scale: bulletScale, poolname : "Objects");
 		// A pooled snowball may come back kinematic or still moving, so its physics state is reset
 		// before any force is applied.
 		g.rigidbody.isKinematic = false;

@@ -11,7 +11,7 @@ public class KillTarget_Daily : DailyMissionHandler
 		// on the streak mode.
 		inARow = dailyMissionProgressing.missionObject == "Enemies in a row";
 		
-		myKeyword = inARow ? MissionExcuteKeyword.KillTargetInARow : MissionExcuteKeyword.KillTarget;
+		myKeyword = inARow ? MissionExcuteKeyword.KillTargetInRow : MissionExcuteKeyword.KillTarget;
 	}
 	
 	public override string GetDescriptionOrCompletedBrief(string numStr) {

@@ -40,7 +40,7 @@ public class KingChickaTruckAI : BossAI
     }
 
     public int attackIndex = 0;
-    public VehicleState currentState = VehicleState.NONE;
+    public VehicleState currentState = VehicleState.None;
 
     //Public Properties
     public float minXDistanceToPlayer = 150f;
@@ -83,7 +83,7 @@ public class KingChickaTruckAI : BossAI
         StartCoroutine(GameCamera.SetZOffset(cameraOffset, 1000f, true));
         // Prevents a second LeaveCoroutine when the pooled object is enabled again.
         StopCoroutine("LeaveCoroutine");
-        if (bossData.bossType == BossAI.BossType.AdventureBoss)
+        if (bossData.bossType == BossType.BossEvent)
         {
             StartCoroutine("LeaveCoroutine");
         }

@@ -22,7 +22,8 @@ public enum MissionExcuteKeyword
 	RunDistance,
     NoHurtRundistance,
     DieDistance,
-    VisitedLocation
+    VisitedLocation,
+    None
 }
 
 public	enum MissionResetKeyword

@@ -20,7 +20,7 @@ public abstract class MissionHandler : MonoBehaviour
 	public bool debugMode = false;
 
 	protected bool showProgress = true;
-	protected MissionResetKeyword myResetKeyword = MissionResetKeyword.None;
+	protected MissionResetKeyword myResetKeyword = MissionResetKeyword.NONE;
 	private string _hint = string.Empty;
 	
 	#region implement in editor
@@ -158,7 +158,7 @@ public abstract class MissionHandler : MonoBehaviour
 	/// </summary>
 	public virtual void ResetMissionPrograss(MissionResetKeyword resetKey)
 	{
-		if (myResetKeyword == MissionResetKeyword.None || resetKey != myResetKeyword)
+		if (myResetKeyword == MissionResetKeyword.NONE || resetKey != myResetKeyword)
 			return;
 	}
 

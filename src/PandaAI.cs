@@ -59,7 +59,7 @@ public class PandaAI : BossAI
 		StartCoroutine(GameCamera.SetZOffset(cameraOffset, 1000f));
 		// The timer is stopped before restarting so that re-enabling never runs two leave timers.
 		StopCoroutine("LeaveCoroutine");
-		if (bossData.bossType == BossType.Timed_boss){
+		if (bossData.bossType == BossType.BossEvent){
 			StartCoroutine("LeaveCoroutine");
 		}
 	}

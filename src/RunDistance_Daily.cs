@@ -68,7 +68,7 @@ public class RunDistance_Daily : DailyMissionHandler {
 		
 		// Only the reset key this mission chose restarts it. Plain run missions keep Null and
 		// never reset here.
-		if ((myResetKeyword == MissionResetKeyword.Null) || (resetKey != myResetKeyword))
+		if ((myResetKeyword == MissionResetKeyword.NONE) || (resetKey != myResetKeyword))
 			return;
 		
 		ResetCompletedCount();

@@ -403,7 +403,7 @@ public class ScoreSystem : MonoBehaviour
 					return;//return because no memory & no mission counter need.
 			}		
 			
-			if (collectedItem.collideType != CollideType.None && amount != 0)
+			if (collectedItem.collideType != CollideType.Undefine && amount != 0)
 			{
 				MedalManager.CheckCollectionRank(collectedItem.collideType, amount);		
 			}

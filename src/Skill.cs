@@ -940,7 +940,7 @@ public abstract class Skill : MonoBehaviour {
 	
 	protected virtual void Reset()
 	{
-		if(shotAudio !=  AudioManager.GamingSoundEffect.Fx_Null)
+		if(shotAudio !=  AudioManager.GamingSoundEffect.NONE)
 		{
 			AudioManager.instance.StopGamingSoundEffect(shotAudio);
 		}

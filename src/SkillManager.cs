@@ -10,6 +10,9 @@ public class SkillManager : MonoBehaviour {
 
 	public const int NUM_SKILLS 	= 4;
 
+	// A character's own skills; Character.SetCharacterSkill reads the CSV's skill id as one above these.
+	public enum CharacterSkillType { MoreJump, IronBrown, GlidingMachine, AnglePotion, ThunderBootsFall, CometRun, SodaFountain, RainbowLandGlade, UndergroundStrength, GeyserJump, GentleGlide }
+
 	static public List<CardGameItem> skillCards = new List<CardGameItem>();
 	static public bool selfStart = false;
 	static public string[] skillStrs = new string[0];

@@ -45,7 +45,7 @@ public class Tank : Skill
         MainCharacter.bc.canJump = true;
         MainCharacter.bc.jumpButtonClicked = true;
         // Invulnerability still lets the character die by falling.
-        MainCharacter.bc.SetInvulerable(skillDuration, exceptFallingDown: true);
+        MainCharacter.bc.SetInvulerable(skillDuration);
         MainCharacter.bc.ToggleInvisible(true, skillDuration);
         
         tankGO.SetActive(true);

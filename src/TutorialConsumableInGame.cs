@@ -19,7 +19,7 @@ public class TutorialConsumableInGame : MonoBehaviour
             if (UIGamePlay.consumableItemRowsInGame != null && UIGamePlay.consumableItemRowsInGame[1].item != null)
             {
                 ConsumableUse cu = UIGamePlay.consumableItemRowsInGame[1].GetComponent<ConsumableUse>();
-                return cu != null && cu.item.type == Consumable.Type.Recover && cu.canUseItem;
+                return cu != null && cu.item.type == ConsumableItem.Type.HP && cu.canUseItem;
             }
             return false;
         }

@@ -361,7 +361,7 @@ public class TutorialInstance : MonoBehaviour
 
         // Starts at once only when there is neither a trigger collider nor a trigger event.
         // Otherwise OnTriggerEnter or Update starts the page.
-        if (this.collider == null && currentInstance.triggerEvent == TutorialTriggerEvent.None)
+        if (this.collider == null && currentInstance.triggerEvent == TutorialTriggerEvent.NONE)
             StartTutorial();
         if (giveMoneyThisPage)
         {
@@ -374,12 +374,12 @@ public class TutorialInstance : MonoBehaviour
     {
         // Runs every frame while the end event matches. DestoryThisPage also checks the same match
         // before doing anything.
-        if (endTriggerEvent != TutorialEndTriggerEvent.None && endTriggerEvent == currentEndTrigger)
+        if (endTriggerEvent != TutorialEndTriggerEvent.NONE && endTriggerEvent == currentEndTrigger)
         {
             EndTutorial();
         }
         // isRunning keeps the page from restarting every frame once the trigger event has matched.
-        if ((triggerEvent != TutorialTriggerEvent.None) && currentInstance.triggerEvent == currentTrigger && isRunning == false)
+        if ((triggerEvent != TutorialTriggerEvent.NONE) && currentInstance.triggerEvent == currentTrigger && isRunning == false)
             StartTutorial();
     }
 
@@ -632,7 +632,7 @@ public class TutorialInstance : MonoBehaviour
         CoinsGemsManager.GainCoins(giveMoneyAmount);
         GameAnalytics.BonusCoinTutorial(giveMoneyAmount);
         ChangeCameraDepth(UIRewardAnimation.instance.transform.Find("RewardAnim"));
-        UIRewardAnimation.Play(ShopItemType.Coin, giveMoneyAmount, -1, string.Empty, BonusClassify.Tutorial, delay: 3);
+        UIRewardAnimation.Play(ShopItemType.Coin, giveMoneyAmount, -1, string.Empty, BonusClassify.Tutorial, waitForSeconds: 3);
         // Zeroing the amount makes a later EndTutorial skip the coin path.
         giveMoneyAmount = 0;
     }
@@ -640,8 +640,8 @@ public class TutorialInstance : MonoBehaviour
     public void DestoryThisPage(bool isForceDestory = false)
     {
         // Without force, the page stays open until the expected end event has been reached.
-        // TutorialEndTriggerEvent.None places no such wait.
-        if (!isForceDestory && endTriggerEvent != TutorialEndTriggerEvent.None && endTriggerEvent != currentEndTrigger)
+        // TutorialEndTriggerEvent.NONE places no such wait.
+        if (!isForceDestory && endTriggerEvent != TutorialEndTriggerEvent.NONE && endTriggerEvent != currentEndTrigger)
         {
             return;
         }

@@ -229,7 +229,7 @@ public class UICardDetailSlot : UICardSlot {
 		if (ServerSettings.SERVER_MODE) {
 			yield return StartCoroutine(ServerManager.instance.PostCardUpgrade(
 				cardFromStr,
-				(useGems ? ShopItemType.Gems : ShopItemType.Coins),
+				(useGems ? ShopItemType.Gem : ShopItemType.Coin),
 				deckIndex,
 				(value) => { result = value; }));
 			
@@ -247,7 +247,7 @@ public class UICardDetailSlot : UICardSlot {
 			result = UICardSlot.detailItem.LevelUp(useGems);		
 			StartCoroutine(ServerManager.instance.PostCardUpgrade(
 				cardFromStr, result[1],
-				(useGems ? ShopItemType.Gems : ShopItemType.Coins),
+				(useGems ? ShopItemType.Gem : ShopItemType.Coin),
 				deckIndex));
 		}
 		
@@ -334,14 +334,14 @@ public class UICardDetailSlot : UICardSlot {
 	}
 
 	public void ShowCoinsShop() {
-		UIShop.ShowCoinsShop(UICardDetail.Show);	
+		UIShop.ShowCoinsShop(() => UICardDetail.Show());	
 		// Passing false keeps detailItem, so the shop can reopen the same card through
 		// UICardDetail.Show.
 		Hide(false);
 	}
 
 	public void ShowGemsShop() {
-		UIShop.ShowGemsShop(UICardDetail.Show);
+		UIShop.ShowGemsShop(() => UICardDetail.Show());
 		Hide(false);
 	}
 

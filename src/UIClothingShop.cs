@@ -186,7 +186,7 @@ public class UIClothingShop : UIClothing {
         
 
         // Must run before ResetBuyTotal, which empties the cart this count comes from.
-        MedalManager.CheckRank(MedalID.ClothPurchase_Total, cartClothingItems.Count, update: true, add: true);
+        MedalManager.CheckRank(MedalID.ClothPurchase_Total, cartClothingItems.Count, save: true, rankUp: true);
         
         ClothingChanger.SaveWearedClothings();
         ResetBuyTotal();

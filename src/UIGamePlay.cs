@@ -423,7 +423,7 @@ public class UIGamePlay : MonoBehaviour {
 		// Only the first HP item row found is handled; the break stops after it whether or not its
 		// animation changed.
 		foreach (UIConsumableItemRowInGame r in consumableItemRowsInGame) {
-			if (r.item != null && r.item.type == ItemManager.ItemType.HP) {
+			if (r.item != null && r.item.type == ConsumableItem.Type.HP) {
 				Animation anim = r.GetComponent<Animation>();
 				if (isPlay && !anim.IsPlaying("CardUrgent")) {
 					// The urgent animation starts only when at least one HP item is left.

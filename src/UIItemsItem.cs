@@ -69,7 +69,7 @@ public class UIItemsItem : MonoBehaviour {
 		// Coins are credited only after the server transaction coroutine has finished.
 		yield return StartCoroutine(ServerManager.instance.PostShopTransaction(
 							ShopItemType.Clothing, 1, ci.id, 
-							ShopItemType.Coin, coinsGain));
+							ShopItemType.Coin, coinsGain, -1));
 		CoinsGemsManager.GainCoins(coinsGain);
 		
 		UIClothingItems.instance.ProcessSell(ci);
@@ -105,7 +105,7 @@ public class UIItemsItem : MonoBehaviour {
 		if (!string.IsNullOrEmpty(productName)) {
 			yield return StartCoroutine(ServerManager.instance.PostShopTransaction(
 								ShopItemType.Ticket, 1, LandsGenerator.GetWorldID(productName), 
-								ShopItemType.Coin, coinsGain));
+								ShopItemType.Coin, coinsGain, -1));
 			
 			CoinsGemsManager.GainCoins(coinsGain);
 			TicketDatabase.UseTicket(productName);
