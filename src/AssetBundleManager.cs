@@ -52,7 +52,7 @@ public class AssetBundleManager : MonoBehaviour
 			Debug.Log("AssetBundleManager:Start()");
 		}
 		// Make sure that it is over internet at this point.
-		yield return StartCoroutine(NetworkManager.instance.EnsureInternet());
+		yield return StartCoroutine(NetworkManager.instance.EnsureInternet(false));
 		
 		List<ServerBundle> serverBundles = new List<ServerBundle>();
 		bool isBundlesUpdated = false;

@@ -15,6 +15,7 @@ public static class Program
     {
         // ==== GAME SERVER: the game-server stand-in (stubs/GameServer) is started here, before any scene  ====
         // ==== loads; it sets GAME_SERVER (a URL on this machine) unless it is set already.                 ====
+        GameServerStandIn.UseSetting();
 
         Scenes.Register();
         Engine.LoadScene("Loading");
@@ -31,7 +32,8 @@ public static class Program
         return 0;
     }
 
-    static bool Run(string line)
+    /// <summary>Runs one typed command (tests drive the game with the same commands); false for quit.</summary>
+    public static bool Run(string line)
     {
         var words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
         switch (words[0])

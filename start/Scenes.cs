@@ -2,59 +2,312 @@
 // scene with the components that the game's code finds there; the engine stand-in treats them as scene
 // placeholders (see README: missing serialized references and children are filled in as the game asks).
 using System;
+using System.Collections.Generic;
+using PathologicalGames;
 using UnityEngine;
 
 public static class Scenes
 {
     public static void Register()
     {
-        Engine.RegisterScene("Loading", Loading);
-        Engine.RegisterScene("Intro", Intro);
-        Engine.RegisterScene("game", Game);
-        Engine.RegisterScene("PandaScenes", PandaScenes);
+        Register("Loading", Loading);
+        Register("Intro", Intro);
+        Register("game", Game);
+        Register("PandaScenes", PandaScenes);
     }
 
-    // The start-up scene: the logo and the loading bar (LoadMenu).
+    // The root objects made by the builder that runs (a scene loaded on top of another makes its own).
+    static Dictionary<string, GameObject> roots;
+
+    static void Register(string name, Action builder)
+    {
+        Engine.RegisterScene(name, () => { roots = new Dictionary<string, GameObject>(); builder(); roots = null; });
+    }
+
+    // The start-up scene: the studio logo, then the loading bar (LoadMenu), and the systems it waits for:
+    // localisation (LanguageChanger), the content bundles (AssetBundleManager, which asks the server
+    // through NetworkManager) and the sound system (InitFmodHack).
     static void Loading()
     {
         Camera("Main Camera");
-        var root = new GameObject("UIRoot");
-        Add(root, "LoadMenu");
+        var menu = Add<LoadMenu>("UIRoot");
+        menu.producterLogoGO = Path("UIRoot/Camera/ProducterLogo");
+        menu.loadingPanelGO = Path("UIRoot/Camera/LoadingPanel");
+        menu.progresLabel = Add<UILabel>("UIRoot/Camera/LoadingPanel/ProgressLabel");
+        menu.progressBarSprite = Add<UISprite>("UIRoot/Camera/LoadingPanel/ProgressBar");
+        Add<LanguageChanger>("ManagerScripts");
+        Add<NetworkManager>("ManagerScripts");
+        Add<AssetBundleManager>("ManagerScripts");
+        Add<InitFmodHack>("ManagerScripts");
     }
 
+    // The first launch's story and colour pick (IntroController on "IntroCutscene"); it loads "game" on top.
     static void Intro()
     {
-        Camera("Main Camera");
-        new GameObject("UIRoot");
+        var intro = Add<IntroController>("IntroCutscene");
+        Camera("IntroCutscene/Main Camera");
+        intro.animator = intro.gameObject.AddComponent<Animator>();
+        intro.animator.Play("Page1");       // the controller's first state: the story's first page
+        intro.subtitleLabel = Add<UILabel>("IntroCutscene/UI Root/Camera/Panel/Label");   // the story's subtitles
+        intro.audioListener = intro.gameObject.AddComponent<AudioListener>();
+        // The skip button (shown from the start; the intro hides and shows it).
+        var skip = Path("IntroCutscene/SkipButton");
+        intro.skipIntroButtonGO = skip;
+        Button(skip, intro, "OnSkipIntroClick");
+        // The colour pick: a button a colour (ColorButtonClicked, named after the colour), each with its
+        // highlight "Selected"; the panel's title and description; the confirm button.
+        foreach (var color in new[] { "RED", "GREEN", "YELLOW", "BLUE", "BLACK" })
+        {
+            var b = Path("IntroCutscene/ColourPick/Colours/" + color);
+            b.AddComponent<ColorButtonClicked>();
+            b.AddComponent<BoxCollider>();
+            Path("IntroCutscene/ColourPick/Colours/" + color + "/Selected").SetActive(false);
+        }
+        Path("IntroCutscene/ColourPick/Colours/Title");
+        Path("IntroCutscene/ColourPick/ColourPanelTitle");
+        Path("IntroCutscene/ColourPick/ColorDescription");
+        intro.colorIconWeakGO = Path("IntroCutscene/ColourPick/Weak");
+        intro.colorIconStrongGO = Path("IntroCutscene/ColourPick/Strong");
+        var confirm = Path("IntroCutscene/ColourPick/ConfirmSprite");
+        confirm.AddComponent<BoxCollider>();
+        Button(confirm, intro, "ColorConfirmed");
     }
 
+    // The game: the managers and databases ("ManagerScripts"), the run (the hero, the generators, the
+    // pools) and the UI: a root for each screen with its own camera (UIGamePlay, UIMenu, UIShop, ...),
+    // the menu's screens under UIMenu's centre anchor. Objects wake in the order they are made here.
     static void Game()
     {
-        Camera("Main Camera");
-        new GameObject("UIRoot");
-        new GameObject("ManagerScripts");
-        new GameObject("Lands");
-        new GameObject("MonstersPool");
-        new GameObject("SharkHolder");
+        var camera = Camera("Main Camera").AddComponent<GameCamera>();
+        camera.skyTF = Path("Main Camera/Sky").transform;   // the sky the world shows (LandsGenerator)
+
+        var m = "ManagerScripts";
+        Add<GameManager>(m); Add<NetworkManager>(m); Add<ServerManager>(m); Add<StageManager>(m);
+        Add<AudioManager>(m); Add<BillingManager>(m); Add<CoinsGemsManager>(m); Add<StaminaManager>(m);
+        Add<CardDatabase>(m); Add<CharacterDatabase>(m); Add<ClothingDatabase>(m); Add<CardDeck>(m);
+        Add<CardLibrary>(m); Add<CharacterManager>(m); Add<MedalDatabase>(m); Add<MedalManager>(m);
+        Add<QuestDatabase>(m); Add<QuestManager>(m); Add<LotteryDatabase>(m); Add<LoginGiftDatabase>(m);
+        Add<TutorialManager>(m); Add<DailyMissionDatabase>(m); Add<DailyMissionManager>(m);
+        Add<MissionDatabase>(m); Add<MissionManager>(m); Add<StageDatabase>(m); Add<PetDatabase>(m);
+        Engine.LeaveEmpty(Add<PetManager>(m), "broughtPet");    // no pet brought until one is chosen
+        Add<BossDatabase>(m); Add<MonsterDatabase>(m); Add<ConsumableItemDatabase>(m);
+        Add<GiftPackDatabase>(m); Add<GameState>(m); Add<TimeManager>(m); Add<TitleManager>(m);
+        Add<NotificationLocalManager>(m); Add<NotificationRemoteManager>(m); Add<PromotionManager>(m);
+        Add<GameAnalytics>(m); Add<AssetBundleManager>(m); Add<QuickStartManager>(m); Add<LanguageChanger>(m);
+        Add<InitFmodHack>(m); Add<PetController>(m); Add<TicketTrigger>(m);
+
+        // The run: the hero (MainCharacter on "GamePlay", the boy below it), the world's generators (they
+        // run from GameManager.StartGame on, which enables them) and the pools they spawn into (PoolManager
+        // names a pool after its object, less "Pool").
+        var main = Add<MainCharacter>("GamePlay");
+        main.schoolBoyGO = Path("GamePlay/SchoolBoy");
+        Add<CharacterController>("GamePlay/SchoolBoy");
+        Add<BoyController>("GamePlay/SchoolBoy");
+        Add<ScoreSystem>("GamePlay/SchoolBoy");
+        Add<ClothingChanger>("GamePlay/SchoolBoy");
+        Add<BuffManager>("GamePlay/SchoolBoy");
+        Add<SpeechBubble>("GamePlay/SchoolBoy");
+        Add<BoySpeechHolder>("GamePlay/SchoolBoy/BoySpeechHolder");
+        Add<SpellCaster>("GamePlay/SpellCaster");
+        Add<LandsGeneratorStageMode>(m).enabled = false;
+        Add<ObjectsGeneratorStageMode>(m).enabled = false;
+        Add<SpawnPool>("Lands");        // the pool "Lands": the land pieces are its children
+        Path("NextLand");
+        Add<SharkTrap>("SharkHolder/SharkTrap");
+        Add<SpawnPool>("ObjectsPool");
+        Add<SpawnPool>("LootsPool");
+        Add<SpawnPool>("MonstersPool");
+        Add<SpawnPool>("MinibossPool");
+
+        // The in-game UI comes first: other screens read its parts when they wake.
+        var g = "UIGamePlay/Camera/";
+        var gamePlay = Add<UIGamePlay>("UIGamePlay");
+        gamePlay.uiBossHP = Add<UIBossHP>(g + "AnchorTop/BossHP");
+        Add<EventHolder>(g + "EventHolder");
+        Add<UIhp>(g + "AnchorTopLeft/Status/HP_Bar/hpBar");
+        // The skill buttons: a slot each for up to four active and four passive cards of the deck.
+        var skills = Add<SkillManager>(g + "AnchorLeft/SkillManager");
+        skills.activeSkillsHolderGO = Path(g + "AnchorLeft/SkillManager/ActiveSkills/ActiveSkillsHolder");
+        skills.activeSkillGOs = new GameObject[4];
+        skills.passiveSkillGOs = new GameObject[4];
+        for (int i = 0; i < 4; i++)
+        {
+            skills.activeSkillGOs[i] = Path(g + "AnchorLeft/SkillManager/ActiveSkills/ActiveSkillsHolder/ActiveSkill" + i);
+            skills.passiveSkillGOs[i] = Path(g + "AnchorLeft/SkillManager/PassiveSkills/PassiveSkill" + i);
+        }
+        Path(g + "AnchorLeft/SkillManager/manaBar");
+        Path(g + "AnchorLeft/SkillManager/manaText");
+        Add<LogoAnimController>(g + "OffInGame/AnchorCenter/G2SLogoAnim");
+        Add<UIProgress>(g + "AnchorTop/Progress");
+        Add<CardCapsuleManager>(g + "AnchorTopLeft/CardCapsule");
+        Add<CenteredText>(g + "AnchorCenter/CenteredText");
+        Add<DadSpeech>(g + "AnchorBottom/DadSpeech");
+        Add<CowSpeech>(g + "AnchorBottom/CowSpeech");
+        Add<Debugger>(g + "Debugger");
+        Add<UIMissionController>(g + "AnchorCenter/MissionController");
+        Add<UIRevive>(g + "AnchorCenter/Revive");
+        Add<UICurse>("UICurse");
+
+        // The menu: the world map with the front page, the status bar and the menu bar; the other
+        // screens wait out of sight (UIActiveManager turns off what is out of sight) or hide themselves.
+        var c = "UIMenu/Camera/AnchorCenter/";
+        Add<UIMenu>("UIMenu");
+        Add<UIActiveManager>("UIMenu");
+        Add<UIWorldMap>(c + "WorldMap");
+        var worldScroll = Add<UIScrollView>(c + "WorldMap/Planets");     // the map scrolls (centred on a stage)
+        // The world map's planets (UIPlanet), a stage button each for the stages of StageDatabase.csv
+        // ("LvlBtn" + server id); the planets wake before PlanetController, which shows the first
+        // unlocked one.
+        var earth = Planet(c + "WorldMap/Planets/Earth", 1, 4);
+        var park = Planet(c + "WorldMap/Planets/Park", 5, 8);
+        park.gameObject.SetActive(false);   // locked: not on the map
+        var planets = Add<PlanetController>(c + "WorldMap/PlanetController");
+        planets.unlockedPlanets.Add(earth);
+        planets.lockedPlanets.Add(park);
+        var chick = Add<UIChick>(c + "WorldMap/Chick");
+        // The mascot shows the obtained medals in its 32 slots "Medal1".."Medal32", each with its "Rank".
+        chick.bigChickTrans = Path(c + "WorldMap/Chick/BigChick").transform;
+        for (int i = 1; i <= 32; i++) Path(c + "WorldMap/Chick/BigChick/Slots/Medal" + i + "/Rank");
+        Add<UIFrontpage>(c + "FrontpagePanel").worldScrollView = worldScroll;
+        Path(c + "FrontpagePanel/friendScrollView");
+        Add<UIFriendRank>(c + "FrontpagePanel/friendRankPanelGO");
+        Add<UIStatusBar>(c + "StatusBar");
+        Add<UIMenuBar>(c + "MenuBar");
+        Add<UIQuickStartButton>(c + "MenuBar/QuickStartButton");
+        Add<UIPromotion>(c + "PromotionPanel").transform.localPosition = Away;
+        Add<UIMedals>(c + "Medals");
+        Add<UIStats>(c + "Stats");
+        var library = Add<UILibrary>(c + "Library");
+        // A brief page: its grid of slots, maxPerLine to a row and three rows (UILibrary's page size).
+        library.libraryBriefPagePrefab = Prefab("LibraryBriefPage");
+        var pageGrid = Add<UIGrid>(library.libraryBriefPagePrefab, "ItemSlotsGrid");
+        pageGrid.maxPerLine = 4;
+        for (int i = 0; i < pageGrid.maxPerLine * 3; i++) Add<UICardLibrarySlot>(library.libraryBriefPagePrefab, "ItemSlotsGrid/" + i.ToString("D2"));
+        library.librarySlotDetailPrefab = Prefab("LibrarySlotDetail");
+        Add<UICardLibrarySlot>(library.librarySlotDetailPrefab, null);
+        Add<UIDeck>(c + "Library/Deck");
+        Add<UICardSell>(c + "Library/CardSell");
+        Add<UIExtendBag>(c + "Library/ExtendBag");
+        Add<UIWorld>(c + "Library/World");
+        Add<UIPrepareGame>(c + "PrepareGame");
+        Add<UIConsumableItems>(c + "PrepareGame/ConsumableItems");
+        Add<PetDisplayer>(c + "PrepareGame/PetDisplayer");
+        Add<UIFriendItems>(c + "PrepareGame/FriendItems");
+        Add<UIOptions>(c + "Options");
+        Add<UIEnding>(c + "Ending").transform.localPosition = Away;
+        Add<UIStatsShare>(c + "StatsShare");
+        Add<UILottery>(c + "Lottery");
+        Add<UILoginGift>(c + "LoginGift");
+        Add<UIFriendRequests>(c + "FriendRequests");
+        Add<UIGiftPackShop>(c + "GiftPackShop");
+        Add<UIInputBox>(c + "InputBox");
+        Add<UIAds>(c + "Ads");
+        Add<UIRank>(c + "Rank");
+        Add<UIPets>(c + "Pets").transform.localPosition = Away;
+        // No pet slot is selected before the list is made (an empty, hidden placeholder).
+        Path(c + "Pets/selectedPetSlot").SetActive(false);
+
+        // The shop (it hides itself) and its pages.
+        var shop = Add<UIShop>("UIShop");
+        var a = "UIShop/Camera/Anchor/";
+        shop.clothingPanelGO = Path(a + "ClothingPanel");
+        Add<UIClothingShop>(a + "ClothingPanel");
+        shop.characterPanelGO = Path(a + "CharacterPanel");
+        Add<UICharacterShop>(a + "CharacterPanel");
+        shop.redeemShopGO = Path(a + "RedeemShop");
+        Add<UIRedeemShop>(a + "RedeemShop");
+        Add<UIItems>(a + "Items");
+        Add<UIClothingItems>(a + "Items/ClothingItems");
+        Add<UIShopTenCards>("UIShopTenCards");
+        Path("UIShopTenCards/uiScrollView");
+
+        // The pop-ups, each with its camera.
+        Add<UIConfirm>("UIConfirm");
+        Add<UILoadingDialogue>("UILoadingDialogue");
+        // The detail slot wakes before the detail screen, which reads it in its Awake.
+        AddFirst<UICardDetailSlot>("UICardDetail/Camera/Anchor/CardDetailSlot");
+        Add<UICardDetail>("UICardDetail");
+        Add<UIRewardAnimation>("UIRewardAnimation");
+        Add<UIAnimations>("UIAnimations");
+
+        // The tutorials' holder: the mask they darken the screen with and the hint panel they lend out.
+        Add<TutorialHolder>("TutorialHolder");
+        Add<TutorialMask>("TutorialHolder/TutorialMask");
+        Path("TutorialHolder/TutorialMask/ColoredMask");
+        Path("TutorialHolder/TutorialMask/ColliderMask");
+        Add<TutorialPanel>("TutorialHolder/TutorialPanel");
+        Path("TutorialHolder/TutorialPanel/Hand");
+        Path("TutorialHolder/TutorialPanel/Text");
     }
 
+    // Where a screen waits out of sight until it is shown.
+    static readonly Vector3 Away = new Vector3(2000, -1500, 0);
+
+    // The panda boss's battle, loaded on top of a run (SceneLoader moves the root "PandaScenes"): the
+    // boss (PandaAI) with its three damage triggers and its monster spawner.
     static void PandaScenes()
     {
-        new GameObject("PandaScenes");
+        Add<Animator>("PandaScenes/Panda");
+        for (int i = 0; i < 3; i++) Add<EnemyDamage>("PandaScenes/Panda/body/Damage" + i);
+        Add<MonsterSpawner>("PandaScenes/Panda/MonsterSpawner");
+        Add<PandaAI>("PandaScenes/Panda");
+    }
+
+    // ---------------------------------------------------------------- helpers
+    // The object at a path of names from one of this scene's roots, made as needed.
+    static GameObject Path(string path)
+    {
+        int cut = path.IndexOf('/');
+        string root = cut < 0 ? path : path.Substring(0, cut);
+        GameObject go;
+        if (!roots.TryGetValue(root, out go)) roots[root] = go = new GameObject(root);
+        return cut < 0 ? go : go.transform.Find(path.Substring(cut + 1)).gameObject;
+    }
+
+    // The component T on the object at that path (the path is made as needed).
+    static T Add<T>(string path) where T : Component { return Path(path).AddComponent<T>(); }
+
+    // A prefab that the scene's components make copies of: the placeholder asset that the game's own
+    // loader gives for that name (AssetBundleManager.LoadPrefab), never in the scene itself.
+    static GameObject Prefab(string name) { return Resources.Load<GameObject>("Vanilla/prefabs/" + name); }
+
+    // The component T on a prefab's part at that path (the prefab itself for null), once.
+    static T Add<T>(GameObject prefab, string path) where T : Component
+    {
+        var go = path == null ? prefab : prefab.transform.Find(path).gameObject;
+        return go.GetComponent<T>();
+    }
+
+    // A planet of the world map with the stage buttons of its stages (server ids first..last).
+    static UIPlanet Planet(string path, int first, int last)
+    {
+        var planet = Add<UIPlanet>(path);
+        Add<UIStageButtonHolder>(path + "/StageButtons");
+        for (int id = first; id <= last; id++) Add<UIStageButton>(path + "/StageButtons/LvlBtn" + id);
+        return planet;
+    }
+
+    // The same, but the object is made before its parents, so that it wakes before them.
+    static T AddFirst<T>(string path) where T : Component
+    {
+        int cut = path.LastIndexOf('/');
+        var go = new GameObject(path.Substring(cut + 1));
+        var c = go.AddComponent<T>();
+        go.transform.parent = Path(path.Substring(0, cut)).transform;
+        return c;
     }
 
     static GameObject Camera(string name)
     {
-        var go = new GameObject(name);
+        var go = Path(name);
         go.tag = "MainCamera";
         go.AddComponent<Camera>();
         return go;
     }
 
-    // Adds a game component by its class name while that class may still be left out of the build.
-    static Component Add(GameObject go, string className)
+    // A button wired in the scene: a click calls target.method().
+    static void Button(GameObject go, MonoBehaviour target, string method)
     {
-        var t = Type.GetType(className);
-        return t == null ? null : go.AddComponent(t);
+        go.AddComponent<UIButton>().onClick.Add(new EventDelegate(target, method));
     }
 }

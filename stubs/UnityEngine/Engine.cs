@@ -106,6 +106,12 @@ namespace UnityEngine
             return found;
         }
         /// <summary>For scene builders: the object at a path from the root, making each missing one (placeholders).</summary>
+        /// <summary>For scene builders: these serialized fields of the component are empty in the scene, so they stay null.</summary>
+        public static void LeaveEmpty(Component comp, params string[] fields)
+        {
+            (comp._leftEmpty ??= new HashSet<string>()).UnionWith(fields);
+        }
+
         public static GameObject Path(string path)
         {
             var parts = path.Trim('/').Split('/');
@@ -145,6 +151,7 @@ namespace UnityEngine
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly List<string> sceneOrder = new List<string>();
         static readonly List<Component> sceneMade = new List<Component>();
+        static List<Component> loadingMade;  // while a scene loads: its own components (a scene refers only to itself)
         static readonly ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
         static List<GameObject> building;   // objects made while a scene builder runs
         internal static bool makingAsset;
@@ -589,10 +596,11 @@ namespace UnityEngine
             building = built;
             try { builder(); }
             catch (Exception e) { LogException(e); }
-            foreach (var go in built) sceneMade.AddRange(go._comps.Where(c => !(c is Transform)));
+            loadingMade = built.SelectMany(go => go._comps.Where(c => !(c is Transform))).ToList();
+            sceneMade.AddRange(loadingMade);
             // The scene stand-in: serialized fields are filled before any Awake (objects made meanwhile join the scene).
             for (int i = 0; i < built.Count; i++) foreach (var c in built[i]._comps.ToArray()) Fill(c);
-            building = null;
+            building = null; loadingMade = null;
             foreach (var go in built) go._pending = false;
             foreach (var go in built) foreach (var c in go._comps.ToArray()) if (c is MonoBehaviour b) Sync(b);
         }
@@ -615,7 +623,7 @@ namespace UnityEngine
             for (var t = comp.GetType(); t != null && !IsEngineType(t); t = t.BaseType)
                 foreach (var f in t.GetFields(AnyInstance))
                 {
-                    if (!IsSerialized(f)) continue;
+                    if (!IsSerialized(f) || (comp._leftEmpty != null && comp._leftEmpty.Contains(f.Name))) continue;
                     var v = f.GetValue(comp);
                     if (typeof(Object).IsAssignableFrom(f.FieldType))
                     {
@@ -640,7 +648,7 @@ namespace UnityEngine
                 if (child != null) return child.GetComponent(type);
                 for (var t = go._tr; t != null; t = t._parent)
                     foreach (var c in t._go._comps) if (type.IsInstanceOfType(c) && !c._destroyed) return c;
-                var made = sceneMade.FirstOrDefault(c => !c._destroyed && type.IsInstanceOfType(c));
+                var made = (loadingMade ?? sceneMade).FirstOrDefault(c => !c._destroyed && type.IsInstanceOfType(c));
                 if (made != null) return made;
                 if (type.IsAbstract && type != typeof(Collider)) return null;
                 return AddComponent(MakeChild(go, name), type, true);

@@ -193,6 +193,8 @@ namespace UnityEngine
         public GameObject gameObject { get { return _go; } }
         // A placeholder's engine component gets the blank assets the missing scene data would have given it.
         internal virtual void FillBlank() { }
+        // Serialized fields that the missing scene data leaves empty (Engine.LeaveEmpty): the scene stand-in doesn't fill them.
+        [NonSerialized] internal HashSet<string> _leftEmpty;
         public Transform transform { get { return _go._tr; } }
         public string tag { get { return _go.tag; } set { _go.tag = value; } }
         public bool CompareTag(string t) { return _go.tag == t; }

@@ -2,6 +2,7 @@
 // global world, so tests never run in parallel).
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -19,8 +20,35 @@ namespace Game.Tests
             Directory.CreateDirectory(DataDir);
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
             Engine.Echo = false;
+            GameServerStandIn.UseSetting();
             Engine.Reset();
             Scenes.Register();
+        }
+
+        /// <summary>A launch of the app: a fresh world on the saved data, the game's statics cleared by its
+        /// own reset (GameManager.ResetScene, as its restart does), then the scene "Loading".</summary>
+        protected static void Launch()
+        {
+            Engine.Reset();
+            GameManager.ResetScene();
+            Engine.LoadScene("Loading");
+        }
+
+        /// <summary>Runs frames until the condition holds (at most max frames); false if it never did.</summary>
+        protected static bool RunUntil(Func<bool> condition, int max = 2000)
+        {
+            for (int i = 0; i < max && !condition(); i++) Engine.RunFrame();
+            return condition();
+        }
+
+        /// <summary>One typed command of the host (start/Program.cs): frames, click, send, ...</summary>
+        protected static void Command(string line) { Program.Run(line); }
+
+        /// <summary>The logged exceptions, but for the ends of the paths that need the `License` key, which
+        /// is not shipped (see DESIGN.md).</summary>
+        protected static string[] Exceptions()
+        {
+            return Engine.Log.Where(l => l.StartsWith("Exception: ") && !l.Contains("ServerHelper.get_licenseKey")).ToArray();
         }
 
         public virtual void Dispose()

@@ -1,0 +1,56 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The app as a player starts it: the scene "Loading", then the intro on a first launch, the game's
+    // main menu after the colour pick; straight to the game on the next launch.
+    public class LaunchTests : GameTest
+    {
+        // The first launch, up to the main menu: the intro's colour pick (skip the story, pick a colour,
+        // confirm), the phone sequence's end (its animation event loads the game), skip, the logo's end.
+        static void FirstLaunch()
+        {
+            Launch();
+            Assert.True(RunUntil(() => Application.loadedLevelName != "Loading"), "Loading never ended");
+            Assert.Equal("Intro", Application.loadedLevelName);
+            Command("click IntroCutscene/SkipButton");
+            Command("send IntroCutscene/ColourPick/Colours/RED OnMouseDown");
+            Command("click IntroCutscene/ColourPick/ConfirmSprite");
+            Command("send IntroCutscene LoadGameScene");
+            Assert.True(RunUntil(() => UIGamePlay.instance != null && Engine.FindPath("IntroCutscene/SkipButton").activeSelf), "the game scene never came");
+            Command("click IntroCutscene/SkipButton");
+            Assert.True(RunUntil(() => GameState.state == CurrentGameState.Logo && Engine.FindPath("IntroCutscene") == null), "the logo never started");
+            Command("send UIGamePlay/Camera/OffInGame/AnchorCenter/G2SLogoAnim OnLogoFinish");
+            Command("frames 50");
+        }
+
+        [Fact]
+        public void FirstLaunchGoesThroughTheColourPickToTheMainMenuWithTheStarterPack()
+        {
+            FirstLaunch();
+
+            Assert.Equal(CurrentGameState.MainMenu, GameState.state);
+            Assert.Equal("RED", PlayerPrefs.GetString("SelectedColor"));
+            Assert.Equal(200, CoinsGemsManager.GetCoins());
+            Assert.Equal(10, CoinsGemsManager.GetGems());
+            Assert.Equal("200", Engine.FindPath("UIMenu/Camera/AnchorCenter/StatusBar/coinsNumLabel").GetComponent<UILabel>().text);
+            Assert.Empty(Exceptions());
+        }
+
+        [Fact]
+        public void SecondLaunchGoesStraightToTheGame()
+        {
+            FirstLaunch();
+            Engine.Quit();
+
+            Launch();
+            Assert.True(RunUntil(() => Application.loadedLevelName != "Loading"), "Loading never ended");
+            Assert.Equal("game", Application.loadedLevelName);
+            Command("frames 10");
+            Assert.Null(Object.FindObjectOfType<IntroController>());
+            Assert.NotNull(UIMenu.instance);
+            Assert.Empty(Exceptions());
+        }
+    }
+}
