@@ -116,6 +116,7 @@ public class CardDeck : MonoBehaviour {
 		SkillManager.skillCards.Clear();
 		for (int i = 0; i < NUM_SLOTS; i++)
 			SkillManager.skillCards.Add(items[i]);
+		SkillManager.SetFriendSkill();
 	}
 
 	/// <summary>

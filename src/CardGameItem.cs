@@ -248,15 +248,19 @@ public class CardGameItem
 
 	/// <summary>
 	/// Upgrades this card locally and returns { result, new card string } in the form the server
-	/// answers: "1" raised one level (each attribute too), "2" failed and nothing changed. Gems
-	/// always succeed; coins succeed with 100% at level 0, 10% less for each level after.
+	/// answers: "1" raised one level (each attribute too), "2" failed and nothing changed, "3" the
+	/// card broke. Gems always succeed; coins succeed with 100% at level 0, 10% less for each level
+	/// after, and half of those failures break the card.
 	/// </summary>
 	public string[] LevelUp(bool useGems = false)
 	{
 		if (!canLevelUp)
 			return new string[] { "2", serverString };
 
-		bool success = useGems || Random.value < 1f - 0.1f * level;
+		float roll = Random.value;
+		if (!useGems && roll >= 1f - 0.05f * level)
+			return new string[] { "3", string.Empty };
+		bool success = useGems || roll < 1f - 0.1f * level;
 		if (!success)
 			return new string[] { "2", serverString };
 

@@ -192,12 +192,12 @@ public class PetDatabase : MonoBehaviour {
 	public static int totalRareChance = 0;
 	
 	/// <summary>
-	/// Unlike AddOwnedPet, this does not set index. Write saves under the last slot, so the item
-	/// must be appended first.
+	/// Write saves under the last slot, so the item must be appended first.
 	/// </summary>
 	public static void WriteNewPet(PetBaseItem petItem){
 		PetGameItem item =  new PetGameItem(petItem);
 		ownedPets.Add(item);
+		item.index = ownedPets.Count - 1;
 		item.Write();
 
 		if(Application.isPlaying){

@@ -55,11 +55,10 @@ public class PetGameItem {
 	}
 
 	/// <summary>
-	/// Always saves under the last owned slot, which is correct only for the most recently appended
-	/// pet; LevelUp on an older pet overwrites that slot.
+	/// Saves under the pet's own slot (its index in the owned pets).
 	/// </summary>
 	public void Write(){
-		PlayerPrefsX.SetStringArray("OwnedPet" + (PetDatabase.ownedPetCount - 1).ToString(), petPrefsStringArray);
+		PlayerPrefsX.SetStringArray("OwnedPet" + index.ToString(), petPrefsStringArray);
 	}
 	
 	// generate the string array for writing into Player Prefs
@@ -96,6 +95,7 @@ public class PetGameItem {
 		startingPower = CSVHelper.GetInt(cols[4], 0);
 		level = CSVHelper.GetInt(cols[5], 0);
 		exp = CSVHelper.GetInt(cols[6], 0);
+		petUpgradeCosts = PetDatabase.GetPetItem(petID).upgradeCost;
 		petSetBuffs.Clear();
 		petRandomBuffs.Clear();
 		bool randomSetUp = false;
@@ -125,6 +125,7 @@ public class PetGameItem {
 		petColor = baseItem.petColor;
 		startingPower = baseItem.startingPower;
 		maxPower = baseItem.maxPower;		
+		petUpgradeCosts = baseItem.upgradeCost;
 		level = 1;
 		exp = 0;
 		petSetBuffs.Clear();

@@ -187,7 +187,7 @@ public class UIMenu : MonoBehaviour
 		// Ranks the loot from 0 (none) to 6 (cards), and only the highest rank among lootable
 		// minions picks the hint sprite.
 		int mostValuableLoot = 0;
-		foreach (PlayerStats minionPS in MyInfo.friendRequestsList) {
+		foreach (PlayerStats minionPS in MyInfo.friendStatsList) {
 			if (!minionPS.isMinion || !minionPS.minionLoot.canLoot) {
 				continue;
 			}

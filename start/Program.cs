@@ -9,7 +9,7 @@ using UnityEngine;
 
 public static class Program
 {
-    const string Usage = "commands: frames N | click PATH | send PATH METHOD [ARG] | key NAME | touch | pause | resume | screen | prefs | quit";
+    const string Usage = "commands: frames N | click PATH | drag PATH ONTO | send PATH METHOD [ARG] | key NAME | touch | pause | resume | screen | prefs | quit";
 
     public static int Main(string[] args)
     {
@@ -45,9 +45,21 @@ public static class Program
                 break;
             case "click":
                 {
-                    var go = Target(words, 2);
+                    // The path is the rest of the line: names may hold spaces ("000 Minion (Ann)").
+                    var go = Target(words.Length < 2 ? words : new[] { words[0], string.Join(" ", words.Skip(1)) }, 2);
                     // NGUI's click: UICamera sends OnClick to the object under the touch.
                     if (go != null) go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+                    break;
+                }
+            case "drag":
+                {
+                    // NGUI's drag and drop: the drag starts on PATH and is released over ONTO.
+                    var go = Target(words, 3);
+                    if (go == null) break;
+                    go.SendMessage("OnDragStart", null, SendMessageOptions.DontRequireReceiver);
+                    UICamera.hoveredObject = Engine.FindPath(words[2]);
+                    go.SendMessage("OnDragEnd", null, SendMessageOptions.DontRequireReceiver);
+                    UICamera.hoveredObject = null;
                     break;
                 }
             case "send":

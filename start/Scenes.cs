@@ -95,6 +95,7 @@ public static class Scenes
         Add<NotificationLocalManager>(m); Add<NotificationRemoteManager>(m); Add<PromotionManager>(m);
         Add<GameAnalytics>(m); Add<AssetBundleManager>(m); Add<QuickStartManager>(m); Add<LanguageChanger>(m);
         Add<InitFmodHack>(m); Add<PetController>(m); Add<TicketTrigger>(m);
+        Add<AndroidButtonMap>(m);   // the phone's back button
 
         // The run: the hero (MainCharacter on "GamePlay", the boy below it), the world's generators (they
         // run from GameManager.StartGame on, which enables them) and the pools they spawn into (PoolManager
@@ -109,8 +110,11 @@ public static class Scenes
         Add<SpeechBubble>("GamePlay/SchoolBoy");
         Add<BoySpeechHolder>("GamePlay/SchoolBoy/BoySpeechHolder");
         Add<SpellCaster>("GamePlay/SpellCaster");
-        Add<LandsGeneratorStageMode>(m).enabled = false;
-        Add<ObjectsGeneratorStageMode>(m).enabled = false;
+        // A flying pet hovers by the boy in its flight animation.
+        Path(m).GetComponent<PetManager>().flightAnimation = Add<Animation>("GamePlay/SchoolBoy/PetFlight");
+        // The generators read the hero (MainCharacter.tf) when they wake: made after it.
+        Add<LandsGeneratorStageMode>(m + "/Generators").enabled = false;
+        Add<ObjectsGeneratorStageMode>(m + "/Generators").enabled = false;
         Add<SpawnPool>("Lands");        // the pool "Lands": the land pieces are its children
         Path("NextLand");
         Add<SharkTrap>("SharkHolder/SharkTrap");
@@ -118,6 +122,30 @@ public static class Scenes
         Add<SpawnPool>("LootsPool");
         Add<SpawnPool>("MonstersPool");
         Add<SpawnPool>("MinibossPool");
+        // The bundles' prefabs that the runner meets, as much of them as it needs: a land piece is 200
+        // wide from its left end, its floor (on the Blocks layer) topped at y 0.
+        foreach (var world in new[] { "LandscapeGeneric", "city", "park", "ship", "graveyard", "desert" })
+        {
+            var floor = Add<BoxCollider>(Prefab(world, "floorWIthBG_Lands"), "Floor");
+            floor.center = new Vector3(100, -50, 0);
+            floor.size = new Vector3(200, 100, 100);
+            floor.gameObject.layer = LayerCacher.blocksLayer;
+        }
+        // What the boy collects, touched through its trigger box on the Loots layer: what it is and its worth.
+        Loot<CollidableObjects>("Coin_Loots", CollideType.Coin, 1);
+        Loot<CollidableObjects>("Cryon_Loots", CollideType.Particle, 1);
+        foreach (var candy in new[] { "Candy1_Loots", "Candy2_Loots", "Candy3_Loots" }) Loot<CollidableObjects>(candy, CollideType.Candy, 1);
+        Loot<CollidableObjects>("LifeBottle_Loots", CollideType.LifeBottle, 1);        // the large milk: 50 HP
+        Loot<CollidableObjects>("LifeBottleSmall_Loots", CollideType.LifeBottle, 0);   // the small one: 20 HP
+        Loot<LootGenerator>("LootRain", CollideType.Undefine, 1);                      // a kill's drop (it draws its kind)
+        // The stages' monsters (MonsterAI; their stats and layer come from MonsterDatabase): a trigger box
+        // standing on their feet.
+        foreach (var monster in new[] { "Chicka", "ChickaBaby", "ChickaRunner", "FlyChicka", "ChickaHipster", "Fatty" })
+        {
+            var prefab = Prefab("enemies", monster + "_Monsters");
+            Add<MonsterAI>(prefab, null);
+            Box(prefab, new Vector3(0, 5, 0), new Vector3(10, 10, 10));
+        }
 
         // The in-game UI comes first: other screens read its parts when they wake.
         var g = "UIGamePlay/Camera/";
@@ -138,6 +166,9 @@ public static class Scenes
         Path(g + "AnchorLeft/SkillManager/manaBar");
         Path(g + "AnchorLeft/SkillManager/manaText");
         Add<LogoAnimController>(g + "OffInGame/AnchorCenter/G2SLogoAnim");
+        // The run's ending and its stats board, shown when the run ends, while the menu is off.
+        Add<UIEnding>(g + "OffInGame/AnchorCenter/Ending").transform.localPosition = Away;
+        Add<UIStatsShare>(g + "OffInGame/AnchorCenter/StatsShare");
         Add<UIProgress>(g + "AnchorTop/Progress");
         Add<CardCapsuleManager>(g + "AnchorTopLeft/CardCapsule");
         Add<CenteredText>(g + "AnchorCenter/CenteredText");
@@ -170,7 +201,10 @@ public static class Scenes
         for (int i = 1; i <= 32; i++) Path(c + "WorldMap/Chick/BigChick/Slots/Medal" + i + "/Rank");
         Add<UIFrontpage>(c + "FrontpagePanel").worldScrollView = worldScroll;
         Path(c + "FrontpagePanel/friendScrollView");
-        Add<UIFriendRank>(c + "FrontpagePanel/friendRankPanelGO");
+        // The ranks of the friends and of the world, and the other lists of players: each a grid of rows.
+        var friendRank = Add<UIFriendRank>(c + "FrontpagePanel/friendRankPanelGO");
+        friendRank.friendGrid = Add<UIGrid>(c + "FrontpagePanel/friendRankPanelGO/Friends/friendGrid");
+        friendRank.worldGrid = Add<UIGrid>(c + "FrontpagePanel/friendRankPanelGO/World/worldGrid");
         Add<UIStatusBar>(c + "StatusBar");
         Add<UIMenuBar>(c + "MenuBar");
         Add<UIQuickStartButton>(c + "MenuBar/QuickStartButton");
@@ -178,32 +212,64 @@ public static class Scenes
         Add<UIMedals>(c + "Medals");
         Add<UIStats>(c + "Stats");
         var library = Add<UILibrary>(c + "Library");
+        // The brief pages and the detail list, each inside its panel (SwitchPanel shows one of the two).
+        library.slotsPanelBriefGO = Path(c + "Library/panelBriefGO/slotsPanelBriefGO");
+        library.detailUIGrid = Add<UIGrid>(c + "Library/panelDetailGO/DetailPanel/slotsGridDetailGO");
+        library.slotsGridDetailGO = library.detailUIGrid.gameObject;
         // A brief page: its grid of slots, maxPerLine to a row and three rows (UILibrary's page size).
         library.libraryBriefPagePrefab = Prefab("LibraryBriefPage");
         var pageGrid = Add<UIGrid>(library.libraryBriefPagePrefab, "ItemSlotsGrid");
         pageGrid.maxPerLine = 4;
-        for (int i = 0; i < pageGrid.maxPerLine * 3; i++) Add<UICardLibrarySlot>(library.libraryBriefPagePrefab, "ItemSlotsGrid/" + i.ToString("D2"));
+        // The slots answer clicks (isEnabled, saved in the prefabs; the tutorials turn it off).
+        for (int i = 0; i < pageGrid.maxPerLine * 3; i++) Add<UICardLibrarySlot>(library.libraryBriefPagePrefab, "ItemSlotsGrid/" + i.ToString("D2")).isEnabled = true;
         library.librarySlotDetailPrefab = Prefab("LibrarySlotDetail");
-        Add<UICardLibrarySlot>(library.librarySlotDetailPrefab, null);
+        Add<UICardLibrarySlot>(library.librarySlotDetailPrefab, null).isEnabled = true;
+        Add<UILibraryDragDropSlot>(library.librarySlotDetailPrefab, null);     // dragged onto a deck slot
         Add<UIDeck>(c + "Library/Deck");
         Add<UICardSell>(c + "Library/CardSell");
+        foreach (var by in new[] { CardSortBy.Rareness, CardSortBy.Particles, CardSortBy.Color, CardSortBy.Type })
+            Add<UICardSort>(c + "Library/Sort" + by).sortBy = by;     // the sort buttons
         Add<UIExtendBag>(c + "Library/ExtendBag");
         Add<UIWorld>(c + "Library/World");
+        // The collection: UIWorld's cards page (shown on its Start) lists every card from a template slot.
+        Path(c + "Library/World/panelCards").SetActive(false);
+        var collection = Add<UICardCollection>(c + "Library/World/panelCards/ScrollView/Grid");
+        collection.template = Prefab("CardCollectionSlot");
+        Add<UICardStaticSlot>(collection.template, null);
         Add<UIPrepareGame>(c + "PrepareGame");
-        Add<UIConsumableItems>(c + "PrepareGame/ConsumableItems");
+        // The items to take into the run: three rows, the two offered to every player (SettingConstants)
+        // and one drawn at random.
+        var consumables = Add<UIConsumableItems>(c + "PrepareGame/ConsumableItems");
+        consumables.rows = new UIConsumableItemRow[3];
+        for (int i = 0; i < 3; i++) consumables.rows[i] = Add<UIConsumableItemRow>(c + "PrepareGame/ConsumableItems/Row" + i);
         Add<PetDisplayer>(c + "PrepareGame/PetDisplayer");
-        Add<UIFriendItems>(c + "PrepareGame/FriendItems");
+        Add<UIFriendItems>(c + "PrepareGame/FriendItems").uiGrid = Add<UIGrid>(c + "PrepareGame/FriendItems/ScrollView/uiGrid");
         Add<UIOptions>(c + "Options");
-        Add<UIEnding>(c + "Ending").transform.localPosition = Away;
-        Add<UIStatsShare>(c + "StatsShare");
         Add<UILottery>(c + "Lottery");
         Add<UILoginGift>(c + "LoginGift");
-        Add<UIFriendRequests>(c + "FriendRequests");
+        Add<UIFriendRequests>(c + "FriendRequests").uiGrid = Add<UIGrid>(c + "FriendRequests/ScrollView/uiGrid");
         Add<UIGiftPackShop>(c + "GiftPackShop");
         Add<UIInputBox>(c + "InputBox");
         Add<UIAds>(c + "Ads");
-        Add<UIRank>(c + "Rank");
-        Add<UIPets>(c + "Pets").transform.localPosition = Away;
+        // The minions: a screen of its own, shown while the menu is hidden.
+        var rank = Add<UIRank>("UIRank");
+        rank.uiGrid = Add<UIGrid>("UIRank/Camera/uiGrid");
+        // A friend minion: its loot, when ready, is clicked to collect it.
+        rank.minionPrefab = Prefab("Minion");
+        var loot = Add<MinionLootManager>(rank.minionPrefab, "Loot");
+        Add<UIEventTrigger>(rank.minionPrefab, "Loot").onClick.Add(new EventDelegate(loot, "GetLoot"));
+        var pets = Add<UIPets>(c + "Pets");
+        pets.transform.localPosition = Away;
+        pets.petEquipGameObject = Path(c + "Pets/PetItems");
+        pets.petShopGameObject = Path(c + "Pets/PetBuyEggs");
+        pets.petUpgradeGameObject = Path(c + "Pets/PetUpgrade");
+        // A slot of the pet list; the list puts a pet in each copy.
+        pets.libraryPetSlotPrefab = Prefab("LibraryPetSlot");
+        if (pets.libraryPetSlotPrefab.GetComponents<UIPetSlot>().Length == 0)
+            Engine.LeaveEmpty(pets.libraryPetSlotPrefab.AddComponent<UIPetSlot>(), "petCompanion");
+        // The pets' bodies (PetDatabase.csv): how each comes along in a run.
+        Pet<PetWalker>("Puppy", PetType.Walker); Pet<PetWalker>("Kitty", PetType.Walker);
+        Pet<PetFlyer>("Owl", PetType.Flyer); Pet<PetRider>("Baby Dragon", PetType.Rider);
         // No pet slot is selected before the list is made (an empty, hidden placeholder).
         Path(c + "Pets/selectedPetSlot").SetActive(false);
 
@@ -211,13 +277,43 @@ public static class Scenes
         var shop = Add<UIShop>("UIShop");
         var a = "UIShop/Camera/Anchor/";
         shop.clothingPanelGO = Path(a + "ClothingPanel");
-        Add<UIClothingShop>(a + "ClothingPanel");
+        Add<UIClothingShop>(a + "ClothingPanel").slotPrefab = ClothingSlot("ClothingShopSlot");
         shop.characterPanelGO = Path(a + "CharacterPanel");
         Add<UICharacterShop>(a + "CharacterPanel");
         shop.redeemShopGO = Path(a + "RedeemShop");
         Add<UIRedeemShop>(a + "RedeemShop");
-        Add<UIItems>(a + "Items");
-        Add<UIClothingItems>(a + "Items/ClothingItems");
+        // The inventory: the slots' sell buttons ("Sell") hold their kind and, for clothes, a flat price.
+        var items = Add<UIItems>(a + "Items");
+        items.ticketItemsSlotPrefab = Prefab("TicketItemsSlot");
+        Add<UIItemsItem>(items.ticketItemsSlotPrefab, "Sell").type = UIItemsItem.ItemsType.Tickets;
+        items.clothesItemsSlotPrefab = ClothingSlot("ClothesItemsSlot");
+        Add<UIItemsItem>(items.clothesItemsSlotPrefab, "Sell").coinsGain = 100;
+        Add<UIClothingItems>(a + "Items/ClothingItems").slotPrefab = items.clothesItemsSlotPrefab;
+        // The goods' pages (UIShop's tabs) and their slots: packs for real money (the products of
+        // BillingProductDatabase.csv), goods for coins or gems, one or ten cards; the card machine waits hidden.
+        shop.shopPanelGO = Path(a + "ShopPanel");
+        var p = a + "ShopPanel/";
+        shop.coinsShopGO = Path(p + "CoinsShop");
+        Slot(p + "CoinsShop/Coins", ShopItemType.Coin, 10000, "com.calririo.go2school.coins1", 0, 0);
+        shop.gemsShopGO = Path(p + "GemsShop");
+        Slot(p + "GemsShop/Gems", ShopItemType.Gem, 60, "com.calririo.go2school.gems1", 0, 0);
+        shop.staminaShopGO = Path(p + "StaminaShop");
+        Slot(p + "StaminaShop/EnergyPack", ShopItemType.Energy, 10, "com.calririo.go2school.energy1", 0, 0);
+        Slot(p + "StaminaShop/Energy", ShopItemType.Energy, 5, "", 0, 5);
+        shop.keysShopGO = Path(p + "KeysShop");
+        Slot(p + "KeysShop/Key", ShopItemType.Key, 1, "", 100, 0);
+        Slot(p + "KeysShop/GoldenKey", ShopItemType.GoldenKey, 1, "", 0, 5);
+        Slot(p + "KeysShop/Magnifier", ShopItemType.Magnifier, 1, "", 0, 3);
+        shop.cardsShopGO = Path(p + "CardsShop");
+        Slot(p + "CardsShop/Card", ShopItemType.Card, 1, "", 300, 0);
+        Slot(p + "CardsShop/Cards", ShopItemType.Card, 10, "", 2700, 0);
+        Slot(p + "CardsShop/GoldCard", ShopItemType.Card, 1, "", 0, 10);
+        Slot(p + "CardsShop/GoldCards", ShopItemType.Card, 10, "", 0, 90);
+        shop.ticketsShopGO = Path(p + "TicketsShop");
+        shop.cardMachineGO = Path(a + "CardMachine");
+        Add<DrawMachine>(a + "CardMachine/Machine");
+        shop.cardMachineGO.SetActive(false);
+        Path("UIShop/confirmPanelGO").SetActive(false);     // the buying confirm waits hidden
         Add<UIShopTenCards>("UIShopTenCards");
         Path("UIShopTenCards/uiScrollView");
 
@@ -226,9 +322,13 @@ public static class Scenes
         Add<UILoadingDialogue>("UILoadingDialogue");
         // The detail slot wakes before the detail screen, which reads it in its Awake.
         AddFirst<UICardDetailSlot>("UICardDetail/Camera/Anchor/CardDetailSlot");
+        Add<CardUpgradeAnimController>("UICardDetail/Camera/Anchor/CardDetailSlot/upgradeAnimator");   // its animations' events
         Add<UICardDetail>("UICardDetail");
         Add<UIRewardAnimation>("UIRewardAnimation");
-        Add<UIAnimations>("UIAnimations");
+        Add<RewardAnimController>("UIRewardAnimation/animator");   // its animation's end credits the prize
+        // The egg that hatches the cards bought (its animation's events are typed, as the intro's are).
+        Add<UIAnimations>("UIAnimations").cameraTF = Path("UIAnimations/Camera").transform;
+        Add<EggEvents>("UIAnimations/Camera/EggHatchHolder").gameObject.SetActive(false);
 
         // The tutorials' holder: the mask they darken the screen with and the hint panel they lend out.
         Add<TutorialHolder>("TutorialHolder");
@@ -269,13 +369,50 @@ public static class Scenes
 
     // A prefab that the scene's components make copies of: the placeholder asset that the game's own
     // loader gives for that name (AssetBundleManager.LoadPrefab), never in the scene itself.
-    static GameObject Prefab(string name) { return Resources.Load<GameObject>("Vanilla/prefabs/" + name); }
+    static GameObject Prefab(string name) { return Prefab("prefabs", name); }
+    static GameObject Prefab(string bundle, string name) { return Resources.Load<GameObject>("Vanilla/" + bundle + "/" + name); }
+
+    // A pet's body (bundle "pets") with the way it comes along in a run.
+    static void Pet<T>(string name, PetType type) where T : PetCompanion
+    {
+        var pet = Prefab("pets", name);
+        if (pet.GetComponents<T>().Length == 0) pet.AddComponent<T>().petType = type;
+    }
+
+    // A trigger box on a prefab.
+    static void Box(GameObject prefab, Vector3 center, Vector3 size)
+    {
+        var box = Add<BoxCollider>(prefab, null);
+        box.isTrigger = true;
+        box.center = center;
+        box.size = size;
+    }
+
+    // A collectable's prefab (bundle "collectables"): its kind and worth, its trigger box on the Loots layer.
+    static void Loot<T>(string name, CollideType type, int value) where T : CollidableObjects
+    {
+        var prefab = Prefab("collectables", name);
+        var loot = Add<T>(prefab, null);
+        loot.collideType = type;
+        loot.collectedValue = value;
+        prefab.layer = LayerCacher.lootsLayer;
+        Box(prefab, Vector3.zero, new Vector3(10, 10, 10));
+    }
 
     // The component T on a prefab's part at that path (the prefab itself for null), once.
     static T Add<T>(GameObject prefab, string path) where T : Component
     {
         var go = path == null ? prefab : prefab.transform.Find(path).gameObject;
         return go.GetComponent<T>();
+    }
+
+    // A clothing slot prefab whose price labels are the prices it shows (hidden with them).
+    static GameObject ClothingSlot(string name)
+    {
+        var slot = Add<UIClothingSlot>(Prefab(name), null);
+        slot.costCoinsGO = slot.costCoinsLabel.gameObject;
+        slot.costGemsGO = slot.costGemsLabel.gameObject;
+        return slot.gameObject;
     }
 
     // A planet of the world map with the stage buttons of its stages (server ids first..last).
@@ -285,6 +422,15 @@ public static class Scenes
         Add<UIStageButtonHolder>(path + "/StageButtons");
         for (int id = first; id <= last; id++) Add<UIStageButton>(path + "/StageButtons/LvlBtn" + id);
         return planet;
+    }
+
+    // A shop slot as the scene sets it: what it sells and how many, and its price: a product id of
+    // BillingProductDatabase.csv (real money), else coins, else gems.
+    static void Slot(string path, ShopItemType type, int value, string productId, int coins, int gems)
+    {
+        var slot = Add<UIShopSlot>(path);
+        slot.type = type; slot.productValue = value; slot.productId = productId;
+        slot.coinsCost = coins; slot.gemsCost = gems; slot.productName = slot.name;
     }
 
     // The same, but the object is made before its parents, so that it wakes before them.

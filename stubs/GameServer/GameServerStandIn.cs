@@ -6,10 +6,9 @@
 // The answers carry no checksum: the `License` key for checksums is not shipped, so the game's
 // checked paths stop there. The last requests' paths and queries are kept in requests.
 //
-// The setting GAME_SERVER (a URL on this machine) replaces ServerSettings.DOMAIN. Call
-// UseSetting() (or Start()) first thing, before any code reads ServerURLs: its fields are built
-// from DOMAIN once, when the class is first used. Nothing is ever sent to the address written in
-// src/P31Server.cs.
+// The setting GAME_SERVER (a URL on this machine) replaces ServerSettings.DOMAIN and the URLs of
+// ServerURLs built from it. Call UseSetting() (or Start()) first thing, before any code reads
+// ServerURLs. Nothing is ever sent to the address written in src/P31Server.cs.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -91,15 +90,18 @@ public static class GameServerStandIn
 		if (!url.EndsWith("/"))
 			url += "/";
 		ServerSettings.DOMAIN = url;
-		CheckServerURLs(url);
+		PointServerURLs(url);
 	}
 
-	// Kept apart (and not inlined) so that ServerURLs is first touched here, after DOMAIN is set.
+	// Kept apart (and not inlined) so that ServerURLs is first touched here, after DOMAIN is set. Its
+	// URLs are built from DOMAIN once: a later change of the setting (a test's closed port) points
+	// them at the new URL too.
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	static void CheckServerURLs(string url)
+	static void PointServerURLs(string url)
 	{
-		if (!ServerURLs.pingURL.StartsWith(url, StringComparison.Ordinal))
-			throw new InvalidOperationException("ServerURLs were built before " + Setting + " was applied: call GameServerStandIn.UseSetting() before anything reads ServerURLs");
+		string old = ServerURLs.pingURL.Substring(0, ServerURLs.pingURL.Length - "ping?".Length);
+		foreach (var field in typeof(ServerURLs).GetFields())
+			field.SetValue(null, url + ((string)field.GetValue(null)).Substring(old.Length));
 	}
 
 	static int FreePort()

@@ -627,7 +627,8 @@ namespace UnityEngine
                     var v = f.GetValue(comp);
                     if (typeof(Object).IsAssignableFrom(f.FieldType))
                     {
-                        if (Object.Alive(v as Object)) continue;
+                        // A [HideInInspector] reference is never set in a scene: the game's code sets it.
+                        if (Object.Alive(v as Object) || f.IsDefined(typeof(HideInInspector), false)) continue;
                         var r = FillReference(go, f.Name, f.FieldType);
                         if (r != null) f.SetValue(comp, r);
                     }
@@ -702,7 +703,7 @@ namespace UnityEngine
                 {
                     if (c is Transform || c._destroyed) continue;
                     var n = (Component)Activator.CreateInstance(c.GetType(), true);
-                    n._go = g;
+                    n._go = g; n._leftEmpty = c._leftEmpty;
                     g._comps.Add(n);
                     if (n is MonoBehaviour b) behaviours.Add(b);
                     map[c] = n;

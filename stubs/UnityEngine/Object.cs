@@ -139,7 +139,8 @@ namespace UnityEngine
         {
             foreach (var go in Engine.Tree(this, false))
                 foreach (var c in go._comps) if (c is T t) return t;
-            return default(T);
+            // As GetComponent: a placeholder adds the missing T (on itself).
+            return _placeholder && typeof(Component).IsAssignableFrom(typeof(T)) ? GetComponent<T>() : default(T);
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive)

@@ -214,6 +214,8 @@ namespace UnityEngine
                 {
                     Collider a = all[i], b = all[j];
                     if (!(a.isTrigger || b.isTrigger) || !(dyn[i] || dyn[j]) || a._go == b._go || !boxes[i].Intersects(boxes[j])) continue;
+                    // A collider that an earlier message of this step turned off (a loot collected) gets no more.
+                    if (!a.enabled || !b.enabled || !a._go.activeInHierarchy || !b._go.activeInHierarchy) continue;
                     var k = Key(a, b);
                     if (ignored.Contains(k)) continue;
                     now.Add(k);

@@ -3,6 +3,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -31,7 +32,48 @@ namespace Game.Tests
         {
             Engine.Reset();
             GameManager.ResetScene();
+            // What a new process starts without, and the game's reset leaves: its caches of saved values.
+            AssetBundleManager.isCompleted = false;
+            typeof(GameManager).GetField("_totalGamePlayed", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, -1);
+            typeof(StageManager).GetField("_localStageCompleteStrArray", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Engine.LoadScene("Loading");
+        }
+
+        /// <summary>A first launch up to the main menu, as README shows: the intro's colour pick (RED), the
+        /// game scene, the logo's end.</summary>
+        protected static void ReachMainMenu()
+        {
+            Launch();
+            Assert.True(RunUntil(() => Engine.FindPath("IntroCutscene/SkipButton") != null), "the intro never came");
+            Command("click IntroCutscene/SkipButton");
+            Command("send IntroCutscene/ColourPick/Colours/RED OnMouseDown");
+            Command("click IntroCutscene/ColourPick/ConfirmSprite");
+            Command("send IntroCutscene LoadGameScene");
+            Assert.True(RunUntil(() => UIGamePlay.instance != null && Engine.FindPath("IntroCutscene/SkipButton").activeSelf), "the game scene never came");
+            Command("click IntroCutscene/SkipButton");
+            Assert.True(RunUntil(() => GameState.state == CurrentGameState.Logo && Engine.FindPath("IntroCutscene") == null), "the logo never started");
+            Command("send UIGamePlay/Camera/OffInGame/AnchorCenter/G2SLogoAnim OnLogoFinish");
+            Command("frames 50");
+            Assert.Equal(CurrentGameState.MainMenu, GameState.state);
+        }
+
+        /// <summary>A later launch (the intro played), up to the logo's end: the start-up's steps then run on
+        /// (the server's checks, the pop-ups) towards the main menu.</summary>
+        protected static void LaunchAgain()
+        {
+            Launch();
+            Assert.True(RunUntil(() => GameState.state == CurrentGameState.Logo), "the logo never started");
+            Command("send UIGamePlay/Camera/OffInGame/AnchorCenter/G2SLogoAnim OnLogoFinish");
+        }
+
+        /// <summary>A run of a story stage from the main menu, as a player starts it: the stage's button on the
+        /// world map (Earth's stages 1-4), then the prepare screen's start.</summary>
+        protected static void StartRun(int stage = 1)
+        {
+            Command("click UIMenu/Camera/AnchorCenter/WorldMap/Planets/Earth/StageButtons/LvlBtn" + stage);
+            Assert.True(RunUntil(() => UIPrepareGame.instance.gameObject.activeSelf, 50), "the prepare screen never came");
+            Command("send UIMenu/Camera/AnchorCenter/PrepareGame StartGame");
+            Assert.True(RunUntil(() => GameState.state == CurrentGameState.Game, 50), "the run never started");
         }
 
         /// <summary>Runs frames until the condition holds (at most max frames); false if it never did.</summary>

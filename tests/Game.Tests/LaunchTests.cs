@@ -35,13 +35,21 @@ namespace Game.Tests
             Assert.Equal(200, CoinsGemsManager.GetCoins());
             Assert.Equal(10, CoinsGemsManager.GetGems());
             Assert.Equal("200", Engine.FindPath("UIMenu/Camera/AnchorCenter/StatusBar/coinsNumLabel").GetComponent<UILabel>().text);
+            // The colour's card (RED: Fireball) in the deck and the collection; clothes 1-3 owned and worn.
+            Assert.Equal("Fireball", CardDeck.GetItem(0).name);
+            Assert.Equal(new[] { CardDatabase.GetItem("Fireball").id }, PlayerPrefsX.GetIntArray("CardCollection"));
+            Assert.Equal(new[] { 1, 2, 3 }, PlayerPrefsX.GetIntArray("OwnedClothings"));
+            Assert.Equal(new[] { 2, -1, -1, 3, -1, -1, 1 }, PlayerPrefsX.GetIntArray("WearedClothings"));
             Assert.Empty(Exceptions());
         }
 
         [Fact]
-        public void SecondLaunchGoesStraightToTheGame()
+        public void SecondLaunchGoesStraightToTheGameAndAfterARunGivesNothingAgain()
         {
             FirstLaunch();
+            // A run played (its stage's button): the game's rule (GameManager.isNewInstall) gives the starter
+            // pack on each launch until then.
+            Command("click UIMenu/Camera/AnchorCenter/WorldMap/Planets/Earth/StageButtons/LvlBtn1");
             Engine.Quit();
 
             Launch();
@@ -50,6 +58,9 @@ namespace Game.Tests
             Command("frames 10");
             Assert.Null(Object.FindObjectOfType<IntroController>());
             Assert.NotNull(UIMenu.instance);
+            Assert.Equal(200, CoinsGemsManager.GetCoins());
+            Assert.Equal(10, CoinsGemsManager.GetGems());
+            Assert.Single(PlayerPrefsX.GetIntArray("CardCollection"));
             Assert.Empty(Exceptions());
         }
     }

@@ -1,0 +1,221 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Prime31;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Issue 23: the options, the phone's back button, pause and resume, the local notifications, the
+    // sound (FMOD stand-in) and the analytics (Umeng stand-in), from the main menu of a first launch.
+    public class OptionsAndSystemTests : GameTest
+    {
+        const string Frontpage = "UIMenu/Camera/AnchorCenter/FrontpagePanel";
+        const string Options = "UIMenu/Camera/AnchorCenter/Options";
+        const string InputBox = "UIMenu/Camera/AnchorCenter/InputBox";
+
+        // A player registered on an earlier launch (the registration itself stops at the License key).
+        static void Registered() { PlayerPrefs.SetInt("MyID", 5); PlayerPrefs.Save(); }
+
+        static void OpenOptions() { Command("send " + Frontpage + " ShowOptions"); Command("frames 5"); }
+
+        // The phone's back button: down for a frame, handled in the next ones.
+        static void Back() { Command("key back"); Command("frames 3"); }
+
+        static string Title { get { return UIConfirm.instance.isShown ? UIConfirm.instance.titleLabel.text : null; } }
+
+        // Whether the FMOD stand-in plays the event of AudioDatabase.csv with that name.
+        static bool Playing(string name)
+        {
+            string id = File.ReadLines(Path.Combine(AppContext.BaseDirectory, "Resources", "AudioDatabase.csv"))
+                .First(l => l.EndsWith("/" + name)).Split(',')[0];
+            var e = FMOD_StudioSystem.instance.events.LastOrDefault(x => x.id == id);
+            FMOD.Studio.PLAYBACK_STATE state = FMOD.Studio.PLAYBACK_STATE.STOPPED;
+            if (e != null) e.getPlaybackState(out state);
+            return state == FMOD.Studio.PLAYBACK_STATE.PLAYING;
+        }
+
+        [Fact]
+        public void MusicAndSoundSwitchedOffAreSavedAndSilenceTheGame()
+        {
+            ReachMainMenu();
+            Assert.True(Playing("music_menu"));
+
+            OpenOptions();
+            Command("send " + Options + " OnMusicClick");
+            Command("send " + Options + " OnSoundClick");
+            Assert.Equal("off", UIOptions.instance.musicButtonSprite.spriteName);
+            Assert.Equal("off", UIOptions.instance.soundButtonSprite.spriteName);
+            Assert.Equal(0, PlayerPrefs.GetInt("MusicEnabled"));
+            Assert.Equal(0, PlayerPrefs.GetInt("SoundEnabled"));
+            Assert.False(Playing("music_menu"));
+
+            Back();
+            int sounds = FMOD_StudioSystem.instance.events.Count;
+            Command("send UIMenu/Camera/AnchorCenter/WorldMap/Chick ToggleLeftEyes");    // the mascot's eye squish
+            Assert.Equal(sounds, FMOD_StudioSystem.instance.events.Count);
+            Assert.Empty(Exceptions());
+        }
+
+        [Fact]
+        public void NoticesSwitchedOffScheduleNoNotificationOnPause()
+        {
+            ReachMainMenu();
+            OpenOptions();
+            Command("send " + Options + " OnNoticeClick");
+            Assert.Equal("off", UIOptions.instance.noticeButtonSprite.spriteName);
+            Assert.Equal(0, PlayerPrefs.GetInt("NoticeEnabled"));
+
+            EtceteraAndroid.scheduled.Clear();
+            Command("pause");
+            Assert.Empty(EtceteraAndroid.scheduled);
+            Command("resume");
+        }
+
+        [Fact]
+        public void FeedbackIsThankedAndGoesToTheServerUpToTheLicenseKey()
+        {
+            Registered();
+            ReachMainMenu();
+            OpenOptions();
+            UIOptions.instance.feedbackInput.value = "Great game";     // typed
+            Command("send " + Options + " OnFeedbackChange");
+            Assert.Equal("Great game", UIOptions.instance.feedbackLabel.text);
+            Command("send " + Options + " OnFeedbackSubmit");
+            Command("frames 10");
+
+            Assert.Equal("Feedback Submitted", Title);
+            Assert.Equal("", UIOptions.instance.feedbackInput.value);
+            // The post needs the checksum of the License key, which is not shipped: it stops there.
+            Assert.Contains(Engine.Log, l => l.Contains("ServerHelper.get_licenseKey") && l.Contains("ServerManager.PostFeedback"));
+        }
+
+        [Fact]
+        public void EmptyFeedbackIsRefused()
+        {
+            ReachMainMenu();
+            OpenOptions();
+            Command("send " + Options + " OnFeedbackSubmit");
+            Command("frames 10");
+            Assert.Null(Title);
+        }
+
+        [Fact]
+        public void RedeemCodeOfTwelveCharactersGoesToTheServerUpToTheLicenseKey()
+        {
+            Registered();
+            ReachMainMenu();
+            OpenOptions();
+            Command("send " + Options + " ShowRedeemCode");
+            Assert.Equal("Redeem Gift", UIInputBox.instance.titleLabel.text);
+            UIInputBox.instance.textInput.value = "ABCD1234EFGH";     // typed
+            Command("send " + InputBox + " OnInputChange");
+            Assert.True(UIInputBox.instance.confirmButtonGO.collider.enabled);
+
+            Command("send " + InputBox + " OnInputConfirm");
+            Command("frames 10");
+            Assert.False(UIInputBox.isShown);
+            Assert.Contains(Engine.Log, l => l.Contains("ServerHelper.get_licenseKey") && l.Contains("ServerManager.PostRedeemCode"));
+        }
+
+        [Fact]
+        public void RedeemCodeOfAnotherLengthIsRefused()
+        {
+            ReachMainMenu();
+            OpenOptions();
+            Command("send " + Options + " ShowRedeemCode");
+            UIInputBox.instance.textInput.value = "abcd1234";
+            Command("send " + InputBox + " OnInputChange");
+            Assert.False(UIInputBox.instance.confirmButtonGO.collider.enabled);
+        }
+
+        [Fact]
+        public void TutorialReplayRestartsTheGameFromLoading()
+        {
+            ReachMainMenu();
+            OpenOptions();
+            Command("send " + Options + " OnTutorialClick");
+            Assert.Equal(1, PlayerPrefs.GetInt("ForceIntro"));
+            Assert.True(RunUntil(() => Application.loadedLevelName == "Loading"));
+            Assert.True(RunUntil(() => Application.loadedLevelName == "game"));
+            Assert.Empty(Exceptions());
+        }
+
+        [Fact]
+        public void BackButtonClosesTheOpenScreenAnswersTheConfirmAndQuitsFromTheMainMenu()
+        {
+            ReachMainMenu();
+            OpenOptions();
+            Back();
+            Assert.Equal(CurrentGameState.MainMenu, GameState.state);
+            Assert.False(UIOptions.instance.gameObject.activeSelf);
+
+            Command("send " + Frontpage + " ShowClothingShop");
+            Command("frames 5");
+            Assert.Equal(CurrentGameState.Shop, GameState.state);
+            Back();
+            Assert.Equal(CurrentGameState.MainMenu, GameState.state);
+
+            Command("send " + Frontpage + " ShowLottery");        // offline: the confirm asks for internet
+            Assert.NotNull(Title);
+            Back();
+            Assert.Null(Title);
+
+            Back();
+            Assert.True(Engine.QuitRequested);
+            Assert.Empty(Exceptions());
+        }
+
+        [Fact]
+        public void PauseOnTheMenuSchedulesTheNotificationsAndResumeCancelsThem()
+        {
+            ReachMainMenu();
+            EtceteraAndroid.scheduled.Clear();
+            Command("pause");
+            Assert.Contains(EtceteraAndroid.scheduled, n => n.subtitle == "Collect your daily gift!");
+            Command("resume");
+            Assert.Empty(EtceteraAndroid.scheduled);
+        }
+
+        [Fact]
+        public void FiveMinutesAwayFromTheMenuRestartTheGameFromLoading()
+        {
+            ReachMainMenu();
+            Command("pause");
+            // Six minutes pass on the phone's clock (GameManager keeps when it was paused).
+            var pausedAt = typeof(GameManager).GetField("gamePausedDateTime", BindingFlags.NonPublic | BindingFlags.Instance);
+            pausedAt.SetValue(GameManager.instance, DateTime.Now.AddMinutes(-6));
+            Command("resume");
+            Assert.True(RunUntil(() => Application.loadedLevelName == "Loading"));
+            Assert.True(RunUntil(() => Application.loadedLevelName == "game" && GameState.state == CurrentGameState.Logo));
+            Assert.Empty(Exceptions());
+        }
+
+        [Fact]
+        public void ScreenChangesAndEventsReachTheAnalytics()
+        {
+            ReachMainMenu();
+            Assert.Contains("Analytics.Event(Start_Color, {color=RED})", Umeng.Analytics.calls);
+            Assert.Contains("Analytics.PageBegin(MainMenu)", Umeng.Analytics.calls);
+            OpenOptions();
+            Assert.Equal("Analytics.PageBegin(Options)", Umeng.Analytics.calls.Last());
+        }
+
+        [Fact]
+        public void AFlaggedClientSendsNoAnalytics()
+        {
+            ReachMainMenu();
+            ServerManager.isHack = true;      // the server's verdict
+            try
+            {
+                Umeng.Analytics.calls.Clear();
+                OpenOptions();
+                Back();
+                Assert.Empty(Umeng.Analytics.calls);
+            }
+            finally { ServerManager.isHack = false; }
+        }
+    }
+}
