@@ -303,11 +303,11 @@ public class BossAI : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The boss leaves the world; subclasses put the object away after this.
+	/// The boss leaves the world (beaten if it died); subclasses put the object away after this.
 	/// </summary>
 	public virtual void Despawn()
 	{
-		EndBattle(false);
+		EndBattle(isDead);
 		if (BossDatabase.activeBoss == this)
 		{
 			BossDatabase.EndBossBattle();

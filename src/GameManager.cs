@@ -463,6 +463,7 @@ public class GameManager : MonoBehaviour
         AudioManager.instance.GamePlayBMG();
 
         GameState.SwitchState_Enter(CurrentGameState.Game);
+        UIMissionController.Toggle(true);
         StageManager.UpdateCurrentStageInfo();
 
         if (SkillManager.HasPassiveSkill()) UIGamePlay.SetCoinCounterPositionUp(false);

@@ -54,7 +54,7 @@ public class MA_Train : MA_Frontal
 		{
 			num = 1;
 		}
-		MainCharacter.bc.DoHit(this.stats.rebounce, num, true, false);
+		MainCharacter.bc.DoHit(this.stats.rebounce, -num, true, false);
 		this._myAI.BounceBack(150f);
 		// Touching the player cancels the slow motion set in FixedUpdate.
 		TimeManager.instance.ResetTimeScale();

@@ -35,6 +35,9 @@ public class MedalManager : MonoBehaviour
 	void Awake()
 	{
 		instance = this;
+		// A restart reads the medals anew (MedalDatabase.StaticReset): the old ones are dropped.
+		unsavedMedals.Clear();
+		unpostedMedals.Clear();
 		localMedalProgressIdList = new List<int>(PlayerPrefsX.GetIntArray(KEY_LOCAL_MEDAL_PROGRESS));
 	}
 

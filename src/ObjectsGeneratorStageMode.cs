@@ -49,8 +49,16 @@ public class ObjectsGeneratorStageMode : ObjectsGenerator
 			base.FireEvent(objPos);
 			return;
 		}
-		// One event at a time, in the stage's order.
-		if (eventIndex >= stage.eventNames.Count || !string.IsNullOrEmpty(specialEvents))
+		// The stage's random event (StageManager.SetRandomEventThisStage), once, at its distance.
+		StageManager manager = StageManager.instance;
+		if (manager.hasRandomEvent && MainCharacter.ss.distance >= manager.randomEventDistance)
+		{
+			manager.RemoveRandomEventThisStage();
+			GenerateEvent(objPos, manager.randomEvent);
+			return;
+		}
+		// In the stage's order (an event that runs on by itself, as the money rain, does not hold back the next).
+		if (eventIndex >= stage.eventNames.Count)
 		{
 			return;
 		}

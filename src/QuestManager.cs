@@ -87,11 +87,13 @@ public class QuestManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// An endless run starts: it spawns the endless quest's item, counting from zero.
+	/// An endless run starts: it spawns the endless quest's item, and its mission icon shows how
+	/// many the quest has collected.
 	/// </summary>
 	public static void SetEndlessQuestNumCollected()
 	{
 		Arm(QuestDatabase.endlessQuest);
+		UIMissionController.UpdateMissionProgress(MissionExcuteKeyword.CollectItems, QuestDatabase.numEndlessQuestCollectItems);
 	}
 
 	public static void CollectQuestItem(QuestItem item)
@@ -99,6 +101,8 @@ public class QuestManager : MonoBehaviour
 		item.amount++;
 		numCollectedThisRound++;
 		UIGamePlay.FeedGamePlayText(StringHelper.Localize("{0} collected!", StringHelper.Localize(item.name)));
+		if (activeQuest == QuestDatabase.endlessQuest)
+			UIMissionController.UpdateMissionProgress(MissionExcuteKeyword.CollectItems, item.amount);
 	}
 
 	/// <summary>

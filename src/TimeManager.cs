@@ -10,7 +10,6 @@ public class TimeManager : MonoBehaviour
 {
 	public static TimeManager instance;
 
-	static bool isPaused = false;
 	static float timeScaleBeforePause = 1f;
 
 	/// <summary>
@@ -21,28 +20,27 @@ public class TimeManager : MonoBehaviour
 	void Awake()
 	{
 		instance = this;
-		// A new scene starts unpaused (GameManager.ResetScene sets timeScale back to 1).
-		isPaused = false;
 		timeScaleBeforePause = 1f;
 	}
 
 	/// <summary>
-	/// Pauses (timeScale 0) or resumes the game at the speed it had; repeated calls with the same
-	/// value do nothing.
+	/// Pauses (timeScale 0, state GamePause) or resumes the game at the speed and state it had;
+	/// a call that matches the state (GameState.isPause) does nothing.
 	/// </summary>
 	public static void GamePauseToggle(bool pause)
 	{
-		if (pause == isPaused) return;
+		if (pause == GameState.isPause) return;
 		if (pause)
 		{
 			timeScaleBeforePause = Time.timeScale;
 			Time.timeScale = 0f;
+			GameState.SwitchState_Enter(CurrentGameState.GamePause);
 		}
 		else
 		{
 			Time.timeScale = timeScaleBeforePause;
+			GameState.SwitchState_Backward();
 		}
-		isPaused = pause;
 	}
 
 	/// <summary>
@@ -79,7 +77,7 @@ public class TimeManager : MonoBehaviour
 
 	static void ApplyTimeScale(float timeScale)
 	{
-		if (isPaused) timeScaleBeforePause = timeScale;
+		if (GameState.isPause) timeScaleBeforePause = timeScale;
 		else Time.timeScale = timeScale;
 	}
 }

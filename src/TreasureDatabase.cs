@@ -94,6 +94,15 @@ public static class TreasureDatabase
 	}
 
 	/// <summary>
+	/// Whether the player has the keys that open the treasure in that slot.
+	/// </summary>
+	public static bool HasKeys(int index)
+	{
+		TreasureInfo info = index >= 0 && index < obtainedTreasures.Count ? GetInfo(obtainedTreasures[index]) : null;
+		return info != null && GetNumKeys(info.keyType) >= info.keyAmount;
+	}
+
+	/// <summary>
 	/// Opens the treasure in that slot with its keys and gives its reward; false, changing
 	/// nothing, when the player lacks the keys.
 	/// </summary>

@@ -45,7 +45,7 @@ public abstract class UIClothing : MonoBehaviour {
     }
 
     public void HideClothingChanger() {
-        ClothingChanger.instance.ParentToUI(null);
+        ClothingChanger.instance.gameObject.SetActive(false);
     }
 
     public virtual void ShowAll() {

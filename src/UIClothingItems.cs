@@ -75,7 +75,7 @@ public class UIClothingItems : UIClothing {
     /// </summary>
     public void ProcessSell(ClothingItem ci){
 
-            ClothingDatabase.ownedClothes.Remove(ci);
+            ClothingDatabase.ownedItems.Remove(ci);
             ClothingDatabase.SaveOwnedClothes();
 
         ReloadPage();

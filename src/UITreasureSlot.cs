@@ -24,10 +24,16 @@ public class UITreasureSlot : MonoBehaviour {
 
 	/// <summary>
 	/// Asks to open this treasure. The confirm runs the Drop item with openTreasureOnSell set, so it
-	/// opens instead of discarding; a cancel clears UIItems.onConfirm and nothing changes.
+	/// opens instead of discarding; a cancel clears UIItems.onConfirm and nothing changes. Lacking
+	/// its keys, the keys shop is offered.
 	/// </summary>
 	public void Open() {
 		if (index < 0) return;
+		// Without the keys it needs, the keys shop is offered instead.
+		if (!TreasureDatabase.HasKeys(index)) {
+			UIConfirm.Show(UIItems.instance.ShowKeysShop, null, UIConfirm.Type.Normal, StringHelper.Localize("Opps"), StringHelper.Localize("Not enough keys, buy some?"));
+			return;
+		}
 
 		UIItemsItem dropItem = transform.Find("Drop").GetComponent<UIItemsItem>();
 		UIItems.instance.ShowConfirm(dropItem, StringHelper.Localize("Open {0}?", dropItem.productName));

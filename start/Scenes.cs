@@ -138,6 +138,12 @@ public static class Scenes
         Loot<CollidableObjects>("LifeBottle_Loots", CollideType.LifeBottle, 1);        // the large milk: 50 HP
         Loot<CollidableObjects>("LifeBottleSmall_Loots", CollideType.LifeBottle, 0);   // the small one: 20 HP
         Loot<LootGenerator>("LootRain", CollideType.Undefine, 1);                      // a kill's drop (it draws its kind)
+        Loot<CollidableObjects>("QuestItem", CollideType.QuestItem, 1);                // a quest's item (QuestManager spawns it)
+        Add<QuestItemGenerator>(Prefab("collectables", "QuestItem"), null);
+        // The school's portal (bundle "events"): the boy arrives on touching its gate (a child: the boy reads its parent).
+        var gate = Add<CollidableObjects>(Prefab("events", "portal"), "Gate");
+        gate.collideType = CollideType.Portal;
+        Box(gate.gameObject, new Vector3(0, 50, 0), new Vector3(10, 100, 10));
         // The stages' monsters (MonsterAI; their stats and layer come from MonsterDatabase): a trigger box
         // standing on their feet.
         foreach (var monster in new[] { "Chicka", "ChickaBaby", "ChickaRunner", "FlyChicka", "ChickaHipster", "Fatty" })
@@ -146,11 +152,42 @@ public static class Scenes
             Add<MonsterAI>(prefab, null);
             Box(prefab, new Vector3(0, 5, 0), new Vector3(10, 10, 10));
         }
+        // The events' parts (ObjectsGenerator.DoSpecialEvent), each with its own part and the box the boy meets.
+        Event<MA_Train>("enemies", "TrainHead", CollideType.Enemy);
+        Event<MA_Tornado>("enemies", "Tornado_Monsters", CollideType.Enemy);
+        Event<MonsterAI>("enemies", "Torpedo_Monsters", CollideType.Bullet);     // the missiles
+        Event<MonsterAI>("enemies", "Cow_Monsters", CollideType.Enemy);
+        Event<Landmine>("enemies", "Landmine_Objects", CollideType.Landmine);
+        Event<CollidableObjects>("events", "blackhole", CollideType.Blackhole);
+        Loot<CollidableObjects>("LifeBottleRain", CollideType.LifeBottle, 0);      // the money rain's milk
+        Event<VehicleAI>("events", "truck", CollideType.Vehicle);
+        Event<VehicleAI>("events", "ChickaHelicopter", CollideType.Vehicle);
+        Event<EnemyDamage>("weathers", "Meteor", CollideType.EnemyDamage).AddComponent<MeteorEvent>().pool = "Objects";
+        Add<Rigidbody>(Prefab("weathers", "Meteor"), null);        // it falls
+        // A card's spell (bundle "cards"): it flies in a trigger box and hurts what it meets (SkillDamage).
+        var fireball = Add<SkillDamage>(Prefab("cards", "Fireball"), null);
+        Engine.LeaveEmpty(fireball, "destructRootGO");      // the spell itself goes back to the pool
+        fireball.destructRootGO = null;
+        Box(fireball.gameObject, Vector3.zero, new Vector3(10, 10, 10));
+        Add<Rigidbody>(fireball.gameObject, null).useGravity = false;
+        // The bosses (BossDatabase's fights): a part that hurts the boy and the weak point that skills hit.
+        Boss<BigTruckAI>("BigTruck", "Front/Back/BossWeakpoint");
+        Boss<IceChickaBossAI>("IceChickenBoss_Monsters", "BossWeakpoint");
+        Boss<KingChickaTruckAI>("KingChickaTruck", "BossWeakpoint");
+        Event<MonsterAI>("enemies", "ChickaNoble_Monsters", CollideType.Enemy);        // their troops
+        Event<MonsterAI>("enemies", "IceChicken_Monsters", CollideType.Enemy);
+        Event<MA2_LandShooter>("enemies", "ChickaFreeze_Monsters", CollideType.Enemy);
+        var shark = Prefab("enemies", "SharkChaser");              // the shark chases from behind and bites
+        Add<SharkChaser>(shark, null);
+        Add<InstantKill>(shark, null);
+        Box(shark, new Vector3(0, 10, 0), new Vector3(20, 20, 10));
 
         // The in-game UI comes first: other screens read its parts when they wake.
         var g = "UIGamePlay/Camera/";
         var gamePlay = Add<UIGamePlay>("UIGamePlay");
         gamePlay.uiBossHP = Add<UIBossHP>(g + "AnchorTop/BossHP");
+        gamePlay.uiBossHP.myGO = gamePlay.uiBossHP.gameObject;     // the bar, shown by a boss
+        gamePlay.uiBossHP.myGO.SetActive(false);
         Add<EventHolder>(g + "EventHolder");
         Add<UIhp>(g + "AnchorTopLeft/Status/HP_Bar/hpBar");
         // The skill buttons: a slot each for up to four active and four passive cards of the deck.
@@ -175,7 +212,17 @@ public static class Scenes
         Add<DadSpeech>(g + "AnchorBottom/DadSpeech");
         Add<CowSpeech>(g + "AnchorBottom/CowSpeech");
         Add<Debugger>(g + "Debugger");
-        Add<UIMissionController>(g + "AnchorCenter/MissionController");
+        var missions = Add<UIMissionController>(g + "AnchorCenter/MissionController");
+        missions.missionProgressPrefab = Prefab("MissionProgress");     // a mission's icon (the controller clears its children)
+        // The mission cards on the mission panel: the centre one for a stage's single mission, left and right for two.
+        missions.uiCardCenter = Add<UIMissionDescCard>(g + "AnchorCenter/MissionDescPanel/CardCenter");
+        missions.uiCardLeft = Add<UIMissionDescCard>(g + "AnchorCenter/MissionDescPanel/CardLeft");
+        missions.uiCardRight = Add<UIMissionDescCard>(g + "AnchorCenter/MissionDescPanel/CardRight");
+        // The pause button, and the mission panel's buttons: OK and Continue close it, Back to Menu quits the run.
+        Button(Path(g + "AnchorTopRight/PauseButton"), missions, "OnPauseButtonClick");
+        Button(Path(g + "AnchorCenter/MissionDescPanel/OKBtn"), gamePlay, "HideMissionDescPanel");
+        Button(Path(g + "AnchorCenter/MissionDescPanel/ContinueBtn"), gamePlay, "HideMissionDescPanel");
+        Button(Path(g + "AnchorCenter/MissionDescPanel/BackToMenuBtn"), gamePlay, "BackToMenu");
         Add<UIRevive>(g + "AnchorCenter/Revive");
         Add<UICurse>("UICurse");
 
@@ -188,13 +235,12 @@ public static class Scenes
         var worldScroll = Add<UIScrollView>(c + "WorldMap/Planets");     // the map scrolls (centred on a stage)
         // The world map's planets (UIPlanet), a stage button each for the stages of StageDatabase.csv
         // ("LvlBtn" + server id); the planets wake before PlanetController, which shows the first
-        // unlocked one.
-        var earth = Planet(c + "WorldMap/Planets/Earth", 1, 4);
-        var park = Planet(c + "WorldMap/Planets/Park", 5, 8);
-        park.gameObject.SetActive(false);   // locked: not on the map
-        var planets = Add<PlanetController>(c + "WorldMap/PlanetController");
-        planets.unlockedPlanets.Add(earth);
-        planets.lockedPlanets.Add(park);
+        // unlocked one. The released worlds, then one not released yet (its stage has no data).
+        var planets = new[] { Planet(c + "WorldMap/Planets/Earth", 1, 4), Planet(c + "WorldMap/Planets/Park", 5, 8),
+            Planet(c + "WorldMap/Planets/Lake", 9, 15), Planet(c + "WorldMap/Planets/Moon", 16, 16) };
+        var planetController = Add<PlanetController>(c + "WorldMap/PlanetController");
+        planetController.unlockedPlanets.AddRange(new[] { planets[0], planets[1], planets[2] });
+        planetController.lockedPlanets.Add(planets[3]);
         var chick = Add<UIChick>(c + "WorldMap/Chick");
         // The mascot shows the obtained medals in its 32 slots "Medal1".."Medal32", each with its "Rank".
         chick.bigChickTrans = Path(c + "WorldMap/Chick/BigChick").transform;
@@ -209,7 +255,10 @@ public static class Scenes
         Add<UIMenuBar>(c + "MenuBar");
         Add<UIQuickStartButton>(c + "MenuBar/QuickStartButton");
         Add<UIPromotion>(c + "PromotionPanel").transform.localPosition = Away;
-        Add<UIMedals>(c + "Medals");
+        var medals = Add<UIMedals>(c + "Medals");
+        // The medal list: a row of the row prefab for each medal, in the scroll view's grid.
+        medals.uiGrid = Add<UIGrid>(c + "Medals/ScrollView/uiGrid");
+        medals.medalRowPrefab = Add<UIMedalRow>(Prefab("MedalRow"), null).gameObject;
         Add<UIStats>(c + "Stats");
         var library = Add<UILibrary>(c + "Library");
         // The brief pages and the detail list, each inside its panel (SwitchPanel shows one of the two).
@@ -221,11 +270,13 @@ public static class Scenes
         var pageGrid = Add<UIGrid>(library.libraryBriefPagePrefab, "ItemSlotsGrid");
         pageGrid.maxPerLine = 4;
         // The slots answer clicks (isEnabled, saved in the prefabs; the tutorials turn it off).
-        for (int i = 0; i < pageGrid.maxPerLine * 3; i++) Add<UICardLibrarySlot>(library.libraryBriefPagePrefab, "ItemSlotsGrid/" + i.ToString("D2")).isEnabled = true;
+        for (int i = 0; i < pageGrid.maxPerLine * 3; i++) CardSlot<UICardLibrarySlot>(library.libraryBriefPagePrefab, "ItemSlotsGrid/" + i.ToString("D2")).isEnabled = true;
         library.librarySlotDetailPrefab = Prefab("LibrarySlotDetail");
-        Add<UICardLibrarySlot>(library.librarySlotDetailPrefab, null).isEnabled = true;
+        CardSlot<UICardLibrarySlot>(library.librarySlotDetailPrefab, null).isEnabled = true;
         Add<UILibraryDragDropSlot>(library.librarySlotDetailPrefab, null);     // dragged onto a deck slot
-        Add<UIDeck>(c + "Library/Deck");
+        var deck = Add<UIDeck>(c + "Library/Deck");
+        deck.equipmentSlotPrefab = Prefab("EquipmentSlot");
+        CardSlot<UIDeckSlot>(deck.equipmentSlotPrefab, null);
         Add<UICardSell>(c + "Library/CardSell");
         foreach (var by in new[] { CardSortBy.Rareness, CardSortBy.Particles, CardSortBy.Color, CardSortBy.Type })
             Add<UICardSort>(c + "Library/Sort" + by).sortBy = by;     // the sort buttons
@@ -349,8 +400,11 @@ public static class Scenes
     {
         Add<Animator>("PandaScenes/Panda");
         for (int i = 0; i < 3; i++) Add<EnemyDamage>("PandaScenes/Panda/body/Damage" + i);
+        // Its weak point: the belly, down where the runner's spells fly (the panda stands 60 up, 85 back).
+        var weak = Add<BossWeakpoint>("PandaScenes/Panda/body/Weakpoint");
+        Box(weak.gameObject, new Vector3(0, -30, -85), new Vector3(40, 60, 40));
         Add<MonsterSpawner>("PandaScenes/Panda/MonsterSpawner");
-        Add<PandaAI>("PandaScenes/Panda");
+        weak.bossAI = Add<PandaAI>("PandaScenes/Panda");
     }
 
     // ---------------------------------------------------------------- helpers
@@ -388,6 +442,26 @@ public static class Scenes
         box.size = size;
     }
 
+    // An event's prefab: its part T (what it is to the boy) and a trigger box on it.
+    static GameObject Event<T>(string bundle, string name, CollideType type) where T : CollidableObjects
+    {
+        var prefab = Prefab(bundle, name);
+        Add<T>(prefab, null).collideType = type;
+        Box(prefab, new Vector3(0, 10, 0), new Vector3(20, 20, 10));
+        return prefab;
+    }
+
+    // A boss's prefab (bundle "enemies"): its part T, a damage part and its weak point, a box where the
+    // runner's spells fly.
+    static void Boss<T>(string name, string weakpoint) where T : BossAI
+    {
+        var prefab = Prefab("enemies", name);
+        Add<EnemyDamage>(prefab, "Damage");
+        var weak = Add<BossWeakpoint>(prefab, weakpoint);
+        weak.bossAI = Add<T>(prefab, null);
+        Box(weak.gameObject, new Vector3(0, 30, 0), new Vector3(40, 60, 40));
+    }
+
     // A collectable's prefab (bundle "collectables"): its kind and worth, its trigger box on the Loots layer.
     static void Loot<T>(string name, CollideType type, int value) where T : CollidableObjects
     {
@@ -406,6 +480,15 @@ public static class Scenes
         return go.GetComponent<T>();
     }
 
+    // A card slot of a prefab: its use count and level bar sit in holders, which an empty slot hides.
+    static T CardSlot<T>(GameObject prefab, string path) where T : UICardSlot
+    {
+        var slot = Add<T>(prefab, path);
+        slot.useCountLabel.transform.parent = slot.transform.Find("UseCountHolder");
+        slot.levelFillSprite.transform.parent = slot.transform.Find("LevelFill");
+        return slot;
+    }
+
     // A clothing slot prefab whose price labels are the prices it shows (hidden with them).
     static GameObject ClothingSlot(string name)
     {
@@ -420,7 +503,14 @@ public static class Scenes
     {
         var planet = Add<UIPlanet>(path);
         Add<UIStageButtonHolder>(path + "/StageButtons");
-        for (int id = first; id <= last; id++) Add<UIStageButton>(path + "/StageButtons/LvlBtn" + id);
+        for (int id = first; id <= last; id++)
+        {
+            var button = Add<UIStageButton>(path + "/StageButtons/LvlBtn" + id);
+            // Its stars and its quest's under-attack mark wait hidden (they are only turned on as
+            // earned), and so does its boss icon (a sprite the scene keeps disabled; set before anything reads it).
+            foreach (var star in new[] { "/star_01", "/star_02", "/star_03", "/underAttackIconGO" }) Path(path + "/StageButtons/LvlBtn" + id + star).SetActive(false);
+            Engine.Post(() => button.bossSprite.enabled = false);
+        }
         return planet;
     }
 

@@ -649,7 +649,9 @@ namespace UnityEngine
                 if (child != null) return child.GetComponent(type);
                 for (var t = go._tr; t != null; t = t._parent)
                     foreach (var c in t._go._comps) if (type.IsInstanceOfType(c) && !c._destroyed) return c;
-                var made = (loadingMade ?? sceneMade).FirstOrDefault(c => !c._destroyed && type.IsInstanceOfType(c));
+                // While a scene is built or loads, only its own (a scene refers to nothing outside it).
+                var scene = loadingMade ?? (building != null ? building.SelectMany(g => g._comps) : sceneMade);
+                var made = scene.FirstOrDefault(c => !c._destroyed && type.IsInstanceOfType(c));
                 if (made != null) return made;
                 if (type.IsAbstract && type != typeof(Collider)) return null;
                 return AddComponent(MakeChild(go, name), type, true);

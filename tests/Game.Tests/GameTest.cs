@@ -36,6 +36,9 @@ namespace Game.Tests
             AssetBundleManager.isCompleted = false;
             typeof(GameManager).GetField("_totalGamePlayed", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, -1);
             typeof(StageManager).GetField("_localStageCompleteStrArray", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            // Its static lists: a run's mission handlers (a run left unfinished), the quests' stages.
+            MissionManager.missionHandlerList.Clear();
+            Quest.stages.Clear();
             Engine.LoadScene("Loading");
         }
 
@@ -66,11 +69,27 @@ namespace Game.Tests
             Command("send UIGamePlay/Camera/OffInGame/AnchorCenter/G2SLogoAnim OnLogoFinish");
         }
 
+        /// <summary>A player back with progress: a first launch, then the save of a run played with story stages
+        /// 1..cleared cleared (as StageManager and GameManager keep them), then a later launch up to the main
+        /// menu (the start-up's server checks wait out their timeouts).</summary>
+        protected static void ReachMainMenuWithStagesCleared(int cleared)
+        {
+            ReachMainMenu();
+            PlayerPrefs.SetInt("StageLatestFinishServerID", cleared);
+            PlayerPrefs.SetInt("TotalGamePlayed", 1);
+            Engine.Quit();
+            LaunchAgain();
+            Assert.True(RunUntil(() => GameState.state == CurrentGameState.MainMenu && !UILoadingDialogue.isLoading, 3000), "the main menu never came");
+        }
+
+        /// <summary>The text of the label at that path.</summary>
+        protected static string Label(string path) { return Engine.FindPath(path).GetComponent<UILabel>().text; }
+
         /// <summary>A run of a story stage from the main menu, as a player starts it: the stage's button on the
-        /// world map (Earth's stages 1-4), then the prepare screen's start.</summary>
+        /// world map, then the prepare screen's start.</summary>
         protected static void StartRun(int stage = 1)
         {
-            Command("click UIMenu/Camera/AnchorCenter/WorldMap/Planets/Earth/StageButtons/LvlBtn" + stage);
+            Command("click " + Engine.PathOf(Engine.AllObjects().First(go => go.name == "LvlBtn" + stage)));
             Assert.True(RunUntil(() => UIPrepareGame.instance.gameObject.activeSelf, 50), "the prepare screen never came");
             Command("send UIMenu/Camera/AnchorCenter/PrepareGame StartGame");
             Assert.True(RunUntil(() => GameState.state == CurrentGameState.Game, 50), "the run never started");

@@ -26,15 +26,35 @@ namespace Game.Tests
 
         static string Title { get { return UIConfirm.instance.isShown ? UIConfirm.instance.titleLabel.text : null; } }
 
-        // Whether the FMOD stand-in plays the event of AudioDatabase.csv with that name.
-        static bool Playing(string name)
+        // The last instance the FMOD stand-in made of the event of AudioDatabase.csv with that name.
+        static FMOD.Studio.EventInstance Sound(string name)
         {
             string id = File.ReadLines(Path.Combine(AppContext.BaseDirectory, "Resources", "AudioDatabase.csv"))
                 .First(l => l.EndsWith("/" + name)).Split(',')[0];
-            var e = FMOD_StudioSystem.instance.events.LastOrDefault(x => x.id == id);
-            FMOD.Studio.PLAYBACK_STATE state = FMOD.Studio.PLAYBACK_STATE.STOPPED;
-            if (e != null) e.getPlaybackState(out state);
+            return FMOD_StudioSystem.instance.events.LastOrDefault(x => x.id == id);
+        }
+
+        static bool Playing(string name)
+        {
+            var state = FMOD.Studio.PLAYBACK_STATE.STOPPED;
+            if (Sound(name) != null) Sound(name).getPlaybackState(out state);
             return state == FMOD.Studio.PLAYBACK_STATE.PLAYING;
+        }
+
+        static float Parameter(string sound, string name)
+        {
+            FMOD.Studio.ParameterInstance p;
+            float value;
+            Sound(sound).getParameter(name, out p);
+            p.getValue(out value);
+            return value;
+        }
+
+        // While the app is away, six minutes pass on the phone's clock (GameManager keeps when it left).
+        static void SixMinutesPass()
+        {
+            typeof(GameManager).GetField("gamePausedDateTime", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(GameManager.instance, DateTime.Now.AddMinutes(-6));
         }
 
         [Fact]
@@ -57,6 +77,11 @@ namespace Game.Tests
             Command("send UIMenu/Camera/AnchorCenter/WorldMap/Chick ToggleLeftEyes");    // the mascot's eye squish
             Assert.Equal(sounds, FMOD_StudioSystem.instance.events.Count);
             Assert.Empty(Exceptions());
+
+            Engine.Quit();
+            LaunchAgain();              // the next launch keeps the music off
+            Assert.True(RunUntil(() => GameState.state == CurrentGameState.MainMenu));
+            Assert.False(Playing("music_menu"));
         }
 
         [Fact]
@@ -184,9 +209,7 @@ namespace Game.Tests
         {
             ReachMainMenu();
             Command("pause");
-            // Six minutes pass on the phone's clock (GameManager keeps when it was paused).
-            var pausedAt = typeof(GameManager).GetField("gamePausedDateTime", BindingFlags.NonPublic | BindingFlags.Instance);
-            pausedAt.SetValue(GameManager.instance, DateTime.Now.AddMinutes(-6));
+            SixMinutesPass();
             Command("resume");
             Assert.True(RunUntil(() => Application.loadedLevelName == "Loading"));
             Assert.True(RunUntil(() => Application.loadedLevelName == "game" && GameState.state == CurrentGameState.Logo));
@@ -194,13 +217,57 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ScreenChangesAndEventsReachTheAnalytics()
+        public void PauseInARunOpensTheMissionPanelPausedAndSchedulesTheFullEnergyNotice()
+        {
+            ReachMainMenu();
+            StartRun();
+            Command("frames 20");
+            EtceteraAndroid.scheduled.Clear();
+            Command("pause");
+            Assert.Equal(CurrentGameState.GamePause, GameState.state);
+            Assert.Equal(0, Time.timeScale);
+            Assert.Contains(EtceteraAndroid.scheduled, n => n.subtitle == "Your energy is full! Come back and play!" && n.secondsFromNow > 0);
+
+            var game = GameManager.instance;
+            SixMinutesPass();           // under the twenty minutes that restart a run
+            Command("resume");
+            Command("frames 20");
+            Assert.Empty(EtceteraAndroid.scheduled);
+            Assert.Same(game, GameManager.instance);     // not restarted
+            Assert.Equal(CurrentGameState.GamePause, GameState.state);
+            Assert.Empty(Exceptions());
+        }
+
+        [Fact]
+        public void MenuAndRunMusicAndTheEffectsPlayThroughFmod()
+        {
+            ReachMainMenu();
+            Assert.True(Playing("music_menu"));
+            Command("send UIMenu/Camera/AnchorCenter/WorldMap/Chick ToggleLeftEyes");
+            Assert.True(Playing("titlescreen_eyesquish"));
+
+            StartRun();
+            Assert.False(Playing("music_menu"));
+            Assert.True(Playing("music_gameplay"));
+            Assert.Equal(0, Parameter("music_gameplay", "End"));
+            Assert.Empty(Exceptions());
+        }
+
+        [Fact]
+        public void ScreenChangesAndTheRunsEventsReachTheAnalytics()
         {
             ReachMainMenu();
             Assert.Contains("Analytics.Event(Start_Color, {color=RED})", Umeng.Analytics.calls);
             Assert.Contains("Analytics.PageBegin(MainMenu)", Umeng.Analytics.calls);
             OpenOptions();
             Assert.Equal("Analytics.PageBegin(Options)", Umeng.Analytics.calls.Last());
+            Back();
+
+            StartRun();
+            Assert.Contains("GA.StartLevel(1)", Umeng.Analytics.calls);
+            Assert.True(RunUntil(() => GameState.state == CurrentGameState.Ending, 10000), "the run never ended");
+            Assert.Contains("GA.FailLevel(1)", Umeng.Analytics.calls);
+            Assert.Contains(Umeng.Analytics.calls, c => c.StartsWith("Analytics.Event(Stage_Finish, {stages=1"));
         }
 
         [Fact]

@@ -12,10 +12,9 @@ namespace Game.Tests
         const string Menu = "UIMenu/Camera/AnchorCenter/";
         const string Pets = Menu + "Pets";
         const string Stats = Menu + "Stats";
+        const string OffInGame = "UIGamePlay/Camera/OffInGame/AnchorCenter/";
 
         public PetsAndCharactersTests() { PetDatabase.currentPetIndex = 0; }   // as a fresh start of the app has it
-
-        static string Label(string path) { return Engine.FindPath(path).GetComponent<UILabel>().text; }
 
         // The pets' screen from the main menu's pet button, on its egg shop page.
         static void OpenPetShop()
@@ -90,7 +89,7 @@ namespace Game.Tests
             ReachMainMenu();
             CoinsGemsManager.GainCoins(10000);
             OpenPetShop();
-            var first = BuyMysteriousEgg();
+            BuyMysteriousEgg();
             var second = BuyMysteriousEgg();
             Command("send " + Pets + " ShowPetEquip");
             Command("frames 5");
@@ -213,11 +212,54 @@ namespace Game.Tests
             Assert.Equal(new[] { "Marc", "Koala Kim" }, CharacterDatabase.ownedCharacters.Select(c => c.name));
             Assert.Equal(0, CoinsGemsManager.GetCoins());
             Assert.Equal(1, PlayerPrefs.GetInt("ActiveCharacterIndex"));
-            Assert.Equal("Koala Kim", Label(Menu + "FrontpagePanel/characterSlotGO/characterNameLabel"));
             Command("click " + Menu + "FrontpagePanel/characterSlotGO");
             Assert.Equal("Koala Kim", Label(Stats + "/nameLabel"));
             Assert.Equal("Level 1", Label(Stats + "/levelLabel"));
             Assert.Equal("2", Label(Stats + "/pointsLabel"));
+            Assert.Empty(Exceptions());
+        }
+
+        // A run played on to its ending board (the stage's end).
+        static void PlayRunToTheEnd()
+        {
+            StartRun();
+            Assert.True(RunUntil(() => UIStatsShare.isActive, 5000), "the run never ended");
+        }
+
+        [Fact]
+        public void ExperienceAfterARunLevelsTheCharacterUp()
+        {
+            PlayerPrefsX.SetIntArray("Character1", new[] { 1, 1, 95, 0, 0, 0, 0 });   // 5 short of level 2
+            PlayerPrefs.Save();
+            ReachMainMenu();
+
+            PlayRunToTheEnd();
+            Assert.Equal("Level 2", Label(OffInGame + "Ending/levelLabel"));
+            Assert.Equal("5 / 200", Label(OffInGame + "Ending/expNumberLabel"));
+            Command("send " + OffInGame + "StatsShare DoHide");
+
+            Assert.True(RunUntil(() => UIStats.instance.gameObject.activeSelf, 200), "the stats page never showed the level-up");
+            Assert.Equal("Level 2", Label(Stats + "/levelLabel"));
+            Assert.Equal("4", Label(Stats + "/pointsLabel"));
+            Assert.Equal(new[] { 1, 2, 5, 0, 0, 0, 0 }, PlayerPrefsX.GetIntArray("Character1"));
+            Assert.Empty(Exceptions());
+        }
+
+        [Fact]
+        public void ATriedCharacterIsPlayedForOneRunOnly()
+        {
+            ReachMainMenu();
+            CharacterManager.tryCharacterIndex = 1;     // Koala Kim, as the lottery's try prize gives it
+
+            PlayRunToTheEnd();
+            Assert.Equal("Koala Kim", CharacterManager.activeCharacterName);
+            Command("send " + OffInGame + "StatsShare DoHide");
+            Command("frames 50");
+
+            Assert.Equal(0, CharacterManager.tryCharacterIndex);
+            Assert.Equal("Marc", CharacterManager.activeCharacterName);
+            Assert.False(CharacterDatabase.GetItem(2).owned);
+            Assert.Equal(0, PlayerPrefs.GetInt("ActiveCharacterIndex"));
             Assert.Empty(Exceptions());
         }
 

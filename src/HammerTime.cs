@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class HammerTime : MeleeAttack {
+
+	void Awake() {
+		actionName = "HammerTime";
+		shotAudio = AudioManager.GamingSoundEffect.HammerTime;
+	}
+}

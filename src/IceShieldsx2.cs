@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class IceShieldsx2 : Summon {
+
+	protected override string prefabName {
+		get {
+			return "IceShieldsx2";
+		}
+	}
+}

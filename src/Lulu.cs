@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class Lulu : PetSkill {
+
+	protected override string prefabName {
+		get {
+			return "Lulu";
+		}
+	}
+}

@@ -1,0 +1,352 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Stage missions and their stars, daily missions, quests and medals (issue 17). The server's parts need a
+    // checksum and stop at ServerHelper's `License` key, which is not shipped (Exceptions() leaves those out):
+    // registration (so MyInfo.myID stays 0), the daily missions and the quests the server gives.
+    public class MissionsQuestsMedalsTests : GameTest
+    {
+        const string Menu = "UIMenu/Camera/AnchorCenter/";
+        const string Missions = "UIGamePlay/Camera/AnchorCenter/MissionController/";
+        const string Cards = "UIGamePlay/Camera/AnchorCenter/MissionDescPanel/";
+        const string Redeem = "UIShop/Camera/Anchor/RedeemShop/";
+        const string Row = Menu + "Medals/ScrollView/uiGrid/00Fashionista";
+
+        static bool Shown(string path) { var go = Engine.FindPath(path); return go != null && go.activeInHierarchy; }
+
+        static bool StoppedAtLicense(string serverCall)
+        {
+            return Engine.Log.Any(l => l.Contains("ServerHelper.get_licenseKey") && l.Contains("ServerManager." + serverCall));
+        }
+
+        // A player back with a save that only the server (or time) could have made, up to the main menu.
+        static void ReachMainMenuWith(Action save)
+        {
+            ReachMainMenu();
+            save();
+            Engine.Quit();
+            LaunchAgain();
+            Assert.True(RunUntil(() => GameState.state == CurrentGameState.MainMenu && !UILoadingDialogue.isLoading, 3000), "the main menu never came");
+        }
+
+        static string TimeRecord(DateTime t) { return t.Year + "/" + t.Month + "/" + t.Day + "/" + t.Hour + "/" + t.Minute + "/" + t.Second; }
+
+        // The quests the server gave in an earlier session: a stage quest (4 of 10 apples, for 3 gems) and the
+        // endless one (the golden feathers, for 500 coins), with the feathers collected so far.
+        static void SaveQuests(int feathers)
+        {
+            PlayerPrefsX.SetStringArray("QuestStageQuest", new[] { "5", "0", "0.5", "1", "10", "1", "3", "0", "7", "Apple", "apple", "4" });
+            PlayerPrefsX.SetStringArray("QuestEndlessQuest", new[] { "6", "1", "0.3", "0", "200", "0", "500", "0", "1", "Golden Feather", "golden_feather", "" + feathers });
+        }
+
+        static void OpenRedeemTab()
+        {
+            Command("send " + Menu + "MenuBar ShowCardsShop");
+            Command("send UIShop DoShowRedeemShop");
+            Command("frames 5");
+        }
+
+        // Buys the Tracksuit (7 gems) in the clothing shop: the first clothes bought rank the medal Fashionista.
+        static void BuyClothes()
+        {
+            const string shop = "UIShop/Camera/Anchor/ClothingPanel";
+            Command("send " + Menu + "FrontpagePanel ShowClothingShop");
+            Command("frames 5");
+            Command("send " + shop + " ShowClothes");
+            Command("click " + shop + "/clothesHolderGO/ClothingShopSlot02");
+            Command("send " + shop + " ConfirmBuy");
+            Command("send UIConfirm ConfirmYes");
+            Command("frames 5");
+            Command("send UIShop DoHide");
+            Command("frames 10");
+        }
+
+        // The reward pop-up's collect animation plays to its end (its events are typed): the prize is credited.
+        static void CollectReward()
+        {
+            Assert.True(RunUntil(() => UIRewardAnimation.instance.gameObject.activeInHierarchy, 200), "no reward shown");
+            var reward = Engine.PathOf(UIRewardAnimation.instance.gameObject);
+            Command("send " + reward + " PlayCollectAnim");
+            Command("send " + reward + "/animator EndOfAnimation");
+            Command("frames 10");
+        }
+
+        // ---------------------------------------------------------------- stage missions
+
+        // Stage 1's mission, "Run 500 meters": its icon counts the meters and is ticked at 500; arriving at
+        // school with it done gives the stage's 3 stars (2 for the arrival with one mission, 1 for the mission).
+        // The boy drinks the milk put ahead of him when his HP runs low, as a pattern puts it.
+        [Fact]
+        public void AStageMissionCountsInTheRunAndGivesTheStagesStarsAtSchool()
+        {
+            ReachMainMenu();
+            StartRun(1);
+            Command("frames 300");
+            Assert.Equal(MainCharacter.ss.distance.ToString(), Label(Missions + "MissionProgress(Clone)/progressLabel"));
+            var tick = Engine.FindPath(Missions + "MissionProgress(Clone)/checkRenderer").GetComponent<SpriteRenderer>();
+            Assert.False(tick.enabled);
+
+            int frame = 0;
+            Assert.True(RunUntil(() =>
+            {
+                if (MainCharacter.bc.hp < 50 && ++frame % 50 == 0)
+                    ObjectsGenerator.GenerateObject(MainCharacter.tf.position + Vector3.right * 30, "collectables", "LifeBottle_Loots", default(Vector3), default(Vector3), "Loots");
+                return GameState.state != CurrentGameState.Game;
+            }, 8000), "the run never ended");
+            Assert.True(tick.enabled);
+
+            Assert.Equal(CurrentGameState.Ending, GameState.state);
+            Assert.True(Shown("UIGamePlay/Camera/AnchorCenter/CenteredText/Stars/Star_3"));
+            Assert.Equal(3, PlayerPrefs.GetInt("StageStart1"));
+            Assert.True(RunUntil(() => UIStatsShare.isActive, 1000), "no stats board");
+            Command("send UIGamePlay/Camera/OffInGame/AnchorCenter/StatsShare DoHide");
+            Command("frames 10");
+            CollectReward();                                // the first clear's reward, then the menu
+            Assert.True(Shown(Menu + "WorldMap/Planets/Earth/StageButtons/LvlBtn1/star_03"));
+            Assert.Empty(Exceptions());
+        }
+        // Stage 5 (Park) has two missions, "Run 1000 meters" and "Kill 20 enemies": the mission panel shows them
+        // on the left and right cards as the run starts; a chicka stomped counts for the second (MissionManager.
+        // DoMission), and the pause shows how far each has got.
+        [Fact]
+        public void TheMissionCardsShowTheStagesMissionsAndThePauseTheirProgress()
+        {
+            ReachMainMenuWithStagesCleared(4);
+            Command("click " + Menu + "WorldMap/Planets/Park/StageButtons/LvlBtn5");
+            Assert.True(RunUntil(() => UIPrepareGame.instance.gameObject.activeSelf, 50), "the prepare screen never came");
+            Command("send " + Menu + "PrepareGame StartGame");
+            Command("frames 5");
+            Assert.True(Shown(Cards + "CardLeft") && Shown(Cards + "CardRight") && !Shown(Cards + "CardCenter"));
+            Assert.Equal("1000", Label(Cards + "CardLeft/difficultyLable"));
+            Assert.Equal("20", Label(Cards + "CardRight/difficultyLable"));
+
+            Command("frames 300");                          // the panel hides; the run goes on
+            Assert.False(Shown(Cards + "CardLeft"));
+            var boy = MainCharacter.bc;
+            Assert.True(RunUntil(() => boy.controller.isGrounded && boy._characterState == CharacterState.Running, 200));
+            Command("touch");
+            Assert.True(RunUntil(() => boy.verticalSpeed < 0 && MainCharacter.tf.position.y < 15, 100), "never came down");
+            var chicka = ObjectsGenerator.GenerateMonster(new Vector3(MainCharacter.tf.position.x + 5, 0, 0), "Chicka").GetComponent<MonsterAI>();
+            Assert.True(RunUntil(() => chicka.hp <= 0, 100), "not stomped");
+            Assert.Equal("1", UIMissionController.instance.missions[1].progressLabel.text);
+
+            Command("click UIGamePlay/Camera/AnchorTopRight/PauseButton");
+            Assert.Equal(MainCharacter.ss.distance + "/1000", Label(Cards + "CardLeft/difficultyLable"));
+            Assert.Equal("1/20", Label(Cards + "CardRight/difficultyLable"));
+            Assert.Empty(Exceptions());
+        }
+
+        // ---------------------------------------------------------------- daily missions
+
+        // A new player's registration stops at the License key, so MyInfo.myID stays 0: the daily missions are
+        // never fetched, their button asks for internet, and what is done in a run counts for none.
+        [Fact]
+        public void DailyMissionsWaitForARegistrationWhichStopsAtTheLicenseKey()
+        {
+            ReachMainMenu();
+            Assert.True(StoppedAtLicense("PostPlayer"));
+            Assert.Equal(0, MyInfo.myID);
+
+            Command("send " + Menu + "FrontpagePanel ShowDailyMission");
+            Assert.Equal("We demand internet!", Label("UIConfirm/titleLabel"));
+            Command("send UIConfirm ConfirmYes");
+            Command("frames 100");
+            Assert.False(DailyMissionManager.isReady);
+            Assert.Null(DailyMissionManager.dailyMissionHandler);
+            Assert.Empty(DailyMissionDatabase.dailyMissions);
+            Assert.False(PlayerPrefs.HasKey("DailyMissions1"));
+            Assert.Empty(Exceptions());
+        }
+
+        // A player registered before (MyID kept) has the day's missions asked of the server: the answer's check
+        // needs the License key and stops there, so the missions (and their day's reset, CheckDate, which runs
+        // on the server's answer) never come, and the button still asks for internet.
+        [Fact]
+        public void ARegisteredPlayersDailyMissionsAreAskedOfTheServerAndStopAtTheLicenseKey()
+        {
+            ReachMainMenuWith(() => PlayerPrefs.SetInt("MyID", 7));
+            Command("send " + Menu + "FrontpagePanel ShowDailyMission");
+            Command("frames 100");
+
+            Assert.Contains(GameServerStandIn.requests, r => r.StartsWith("/getdailymissiondatabase?players_id=7"));
+            Assert.True(StoppedAtLicense("PostError"));      // the answer's missing checksum is reported: it needs the key
+            Assert.False(DailyMissionManager.isReady);
+            Assert.Equal("We demand internet!", Label("UIConfirm/titleLabel"));
+            Assert.Empty(Exceptions());
+        }
+
+        // ---------------------------------------------------------------- quests
+
+        // An endless run from the mascot's eyes: the endless quest's golden feathers appear ahead now and then
+        // (QuestManager), and the boy jumps for them (and over what stops him; milk is put ahead when his HP runs
+        // low). The quest's icon counts them, and leaving the run keeps the count.
+        [Fact]
+        public void QuestItemsAppearInARunAndAreCollected()
+        {
+            ReachMainMenu();
+            Command("send " + Menu + "WorldMap/Chick ToggleLeftEyes");
+            Command("send " + Menu + "WorldMap/Chick ToggleRightEyes");
+            Assert.True(RunUntil(() => UIPrepareGame.instance.gameObject.activeSelf, 200), "the prepare screen never came");
+            Command("send " + Menu + "PrepareGame StartGame");
+            Assert.True(RunUntil(() => GameState.state == CurrentGameState.Game, 50), "the run never started");
+            Assert.Equal("0", Label(Missions + "MissionProgress(Clone)/progressLabel"));
+
+            int frame = 0;
+            float lastX = 0;
+            Assert.True(RunUntil(() =>
+            {
+                float x = MainCharacter.tf.position.x;
+                bool stopped = ++frame % 10 == 0 && Mathf.Abs(x - lastX) < 1;
+                if (frame % 10 == 0) lastX = x;
+                if (MainCharacter.bc.hp < 50 && frame % 50 == 0)
+                    ObjectsGenerator.GenerateObject(new Vector3(x + 30, 0, 0), "collectables", "LifeBottle_Loots", default(Vector3), default(Vector3), "Loots");
+                if (MainCharacter.bc.controller.isGrounded && (stopped || Engine.AllObjects().Any(g => g.name == "Golden Feather"
+                    && g.activeInHierarchy && g.transform.position.x > x + 20 && g.transform.position.x < x + 40)))
+                    Engine.Tap();
+                return QuestDatabase.endlessQuest.collectedQuestItemsAmount > 0;
+            }, 6000), "no feather collected");
+            Assert.Equal("1", Label(Missions + "MissionProgress(Clone)/progressLabel"));
+
+            Command("click UIGamePlay/Camera/AnchorTopRight/PauseButton");
+            Command("click " + Cards + "BackToMenuBtn");
+            Command("send UIConfirm ConfirmYes");
+            Command("frames 10");
+            Assert.Equal("1", PlayerPrefsX.GetStringArray("QuestEndlessQuest")[11]);
+            Assert.Empty(Exceptions());
+        }
+
+        // Without the server's stage quest (the quests are the server's, asked for a registered player only) the
+        // shop's redeem tab is not shown: it asks for internet.
+        [Fact]
+        public void WithoutTheServersQuestsTheRedeemTabAsksForInternet()
+        {
+            ReachMainMenu();
+            OpenRedeemTab();
+
+            Assert.Equal("We demand internet!", Label("UIConfirm/titleLabel"));
+            Assert.False(Shown(Redeem + "endlessQuestSlot"));
+            Assert.Equal(new[] { "1", "1", "0.3", "0", "200", "2", "1", "42", "1", "Golden Feather", "golden_feather", "0" },
+                PlayerPrefsX.GetStringArray("QuestEndlessQuest"));     // the built-in endless quest, kept
+            Assert.Empty(Exceptions());
+        }
+
+        // The endless quest done (200 of 200 feathers): the redeem tab lists both quests, and redeeming it spends
+        // the feathers and gives its 500 coins.
+        [Fact]
+        public void AFinishedQuestIsRedeemedInTheShopForItsReward()
+        {
+            ReachMainMenuWith(() => SaveQuests(200));
+            int coins = CoinsGemsManager.GetCoins();
+            OpenRedeemTab();
+            Assert.Equal("4 / 10", Label(Redeem + "stageQuestSlot/progressLabel"));
+            Assert.Equal("200 / 200", Label(Redeem + "endlessQuestSlot/progressLabel"));
+            Assert.Equal("x500", Label(Redeem + "endlessQuestSlot/rewardAmountLabel"));
+
+            Command("send " + Redeem + "endlessQuestSlot Redeem");
+            Assert.Equal("Redeem coins?", Label("UIShop/confirmPanelGO/Subtitle"));
+            Command("send UIShop ProcessConfirm");
+            CollectReward();
+
+            Assert.Equal(coins + 500, CoinsGemsManager.GetCoins());
+            Assert.Equal("0 / 200", Label(Redeem + "endlessQuestSlot/progressLabel"));
+            Assert.Equal("0", PlayerPrefsX.GetStringArray("QuestEndlessQuest")[11]);
+            Assert.Empty(Exceptions());
+        }
+
+        [Fact]
+        public void AnUnfinishedQuestIsNotRedeemed()
+        {
+            ReachMainMenuWith(() => SaveQuests(200));
+            int gems = CoinsGemsManager.GetGems();
+            OpenRedeemTab();
+
+            Command("send " + Redeem + "stageQuestSlot Redeem");
+            Assert.Equal("Not Yet", Label("UIConfirm/titleLabel"));
+            Assert.Equal("Collect 4/10 Apple", Label("UIConfirm/subtitleLabel"));
+            Assert.Equal(gems, CoinsGemsManager.GetGems());
+            Assert.Equal("4", PlayerPrefsX.GetStringArray("QuestStageQuest")[11]);
+            Assert.Empty(Exceptions());
+        }
+
+        // Earth's stage quest (on stage 4, the one cleared stage of its quest range) was hidden two hours ago: a
+        // hidden quest comes back after an hour, so at the main menu its stage is under attack again.
+        // (The hiding itself, StageManager.ResetCurrentStageIfQuestAttached, has no caller in src.)
+        [Fact]
+        public void AHiddenQuestComesBackAfterItsHour()
+        {
+            ReachMainMenuWith(() =>
+            {
+                PlayerPrefs.SetInt("StageLatestFinishServerID", 4);
+                PlayerPrefs.SetInt("TotalGamePlayed", 1);
+                SaveQuests(0);
+                PlayerPrefsX.SetStringArray("QuestStageIDs", new[] { "0 1 4" });
+                PlayerPrefs.SetString("QuestPlanetReloadDate", TimeRecord(ServerManager.serverTime));
+                PlayerPrefs.SetString("QuestPlanetHideDate0", TimeRecord(ServerManager.serverTime.AddHours(-2)));
+            });
+
+            Assert.True(Shown(Menu + "WorldMap/Planets/Earth/StageButtons/LvlBtn4/underAttackIconGO"));
+            Assert.False(PlayerPrefs.HasKey("QuestPlanetHideDate0"));
+            Assert.Equal("0 1 4", PlayerPrefsX.GetStringArray("QuestStageIDs")[0]);
+            Assert.Empty(Exceptions());
+        }
+
+        // ---------------------------------------------------------------- medals
+
+        // The first clothes bought rank the medal Fashionista (bronze): the front page marks a reward, the medal
+        // list shows it first with its reward, the claim gives its 5 gems, and on the next launch the mascot
+        // wears its texture and rank.
+        [Fact]
+        public void AMedalEarnedIsListedClaimedAndWornByTheChick()
+        {
+            ReachMainMenu();
+            BuyClothes();
+            Assert.True(UIFrontpage.instance.medalBtnNewGO.activeSelf);
+
+            Command("send " + Menu + "FrontpagePanel ShowMedals");
+            Command("frames 5");
+            Assert.Equal("1 / 102", Label(Menu + "Medals/medalsCountLabel"));
+            Assert.Equal("Fashionista", Label(Row + "/nameLabel"));
+            Assert.Equal("x5", Label(Row + "/rewardLabel"));
+            int gems = CoinsGemsManager.GetGems();
+            Command("send " + Row + " DoReward");
+            Command("frames 5");
+            Assert.Equal(gems + 5, CoinsGemsManager.GetGems());
+            Assert.False(Shown(Row + "/rewardButtonGO"));
+            Assert.Equal("1 / 10", Label(Row + "/progressBarLabel"));     // on to silver
+            Assert.Equal(new[] { 1, 1, 1 }, PlayerPrefsX.GetIntArray("Medal34"));
+
+            Engine.Quit();
+            LaunchAgain();
+            Assert.True(RunUntil(() => GameState.state == CurrentGameState.MainMenu, 3000), "the main menu never came");
+            var slot = Engine.FindPath(Menu + "WorldMap/Chick/BigChick/Slots/Medal1").GetComponent<UITexture>();
+            var rank = Engine.FindPath(Menu + "WorldMap/Chick/BigChick/Slots/Medal1/Rank").GetComponent<UITexture>();
+            Assert.True(slot.enabled && rank.enabled);
+            Assert.Equal("medal_fashionista", slot.mainTexture.name);
+            Assert.Equal("medal_rank_bronze", rank.mainTexture.name);
+            Assert.False(Engine.FindPath(Menu + "WorldMap/Chick/BigChick/Slots/Medal2").GetComponent<UITexture>().enabled);
+            Assert.Empty(Exceptions());
+        }
+
+        [Fact]
+        public void AMedalsRewardIsClaimedOnce()
+        {
+            ReachMainMenu();
+            BuyClothes();
+            Command("send " + Menu + "FrontpagePanel ShowMedals");
+            Command("frames 5");
+            int gems = CoinsGemsManager.GetGems();
+            Command("send " + Row + " DoReward");
+            Command("frames 5");
+            Command("send " + Row + " DoReward");
+            Command("frames 5");
+
+            Assert.Equal(gems + 5, CoinsGemsManager.GetGems());
+            Assert.Equal(new[] { 1, 1, 1 }, PlayerPrefsX.GetIntArray("Medal34"));   // bronze, bronze claimed
+            Assert.Empty(Exceptions());
+        }
+    }
+}
