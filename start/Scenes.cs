@@ -140,6 +140,14 @@ public static class Scenes
         Loot<LootGenerator>("LootRain", CollideType.Undefine, 1);                      // a kill's drop (it draws its kind)
         Loot<CollidableObjects>("QuestItem", CollideType.QuestItem, 1);                // a quest's item (QuestManager spawns it)
         Add<QuestItemGenerator>(Prefab("collectables", "QuestItem"), null);
+        // A card capsule (the park's patterns hold one): touched, it opens into a card after its timer. It homes
+        // in on the boy only once thrown (CardCapsuleGenerator.Initialize).
+        var capsule = Add<CardCapsuleGenerator>(Prefab("collectables", "CardCapsule"), null);
+        Box(capsule.gameObject, Vector3.zero, new Vector3(10, 10, 10));
+        var homing = Add<homingScript>(capsule.gameObject, null);
+        Engine.LeaveEmpty(homing, "target");
+        homing.target = null;
+        homing.enabled = false;
         // The school's portal (bundle "events"): the boy arrives on touching its gate (a child: the boy reads its parent).
         var gate = Add<CollidableObjects>(Prefab("events", "portal"), "Gate");
         gate.collideType = CollideType.Portal;

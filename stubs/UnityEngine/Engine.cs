@@ -651,7 +651,7 @@ namespace UnityEngine
                     foreach (var c in t._go._comps) if (type.IsInstanceOfType(c) && !c._destroyed) return c;
                 // While a scene is built or loads, only its own (a scene refers to nothing outside it).
                 var scene = loadingMade ?? (building != null ? building.SelectMany(g => g._comps) : sceneMade);
-                var made = scene.FirstOrDefault(c => !c._destroyed && type.IsInstanceOfType(c));
+                var made = go._asset ? null : scene.FirstOrDefault(c => !c._destroyed && type.IsInstanceOfType(c));   // nor a prefab's
                 if (made != null) return made;
                 if (type.IsAbstract && type != typeof(Collider)) return null;
                 return AddComponent(MakeChild(go, name), type, true);

@@ -155,7 +155,7 @@ namespace Game.Tests
             OpenDeck("Petrol");
             var grid = L + "World/panelCards/ScrollView/Grid/CollectionSlot";
 
-            Assert.Equal("2 / 24", Label(L + "World/numberHintLabel"));
+            Assert.Equal("2 / " + CardDatabase.itemsTotal, Label(L + "World/numberHintLabel"));
             Assert.Equal("Lucifer's Hall", Label(grid + "018/nameLabel"));
             Assert.False(Engine.FindPath(grid + "000").GetComponent<UICardStaticSlot>().lockSprite.enabled);   // Fireball
             Assert.False(Engine.FindPath(grid + "002").GetComponent<UICardStaticSlot>().lockSprite.enabled);   // Petrol
