@@ -1960,6 +1960,11 @@ public class LandsGenerator : MonoBehaviour
 			}
 			prevLifeBottlePosX = position.x;
 		}
+		else if(prefabName == "CardCapsule")		// thrown in by its generator (none while one is opening)
+		{
+			ObjectsGenerator.GenerateCardCapsule(position, false);
+			return;
+		}
 		else if(poolName == "Monsters")
 		{
 			if (!endlessMode) {

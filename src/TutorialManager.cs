@@ -54,12 +54,12 @@ public class TutorialManager : MonoBehaviour
 	{
 		new TutorialInfo(ID_COLLECT_MONEY, "Tutorial_CollectMoney", CurrentGameState.MainMenu, 1, 300),
 		new TutorialInfo(ID_BUY_CARD, "Tutorial_BuyCard", CurrentGameState.MainMenu, 1, 0),
-		new TutorialInfo(ID_EQUIP_CARD, "Tutorial_EquipCard", CurrentGameState.MainMenu, 1, 0),
+		new TutorialInfo(ID_EQUIP_CARD, "Tutorial_EquipCard", CurrentGameState.MainMenu, 4, 0),
 		new TutorialInfo(ID_ENDING_PANEL, "Tutorial_EndingPanel", CurrentGameState.Ending, 1, 0),
-		new TutorialInfo(ID_UPGRADE_CARD, "Tutorial_UpgradeCard", CurrentGameState.MainMenu, 2, 0),
+		new TutorialInfo(ID_UPGRADE_CARD, "Tutorial_UpgradeCard", CurrentGameState.MainMenu, 4, 0),
 		new TutorialInfo(ID_LOTTERY, "Tutorial_Lottery", CurrentGameState.MainMenu, 2, 0),
 		new TutorialInfo(ID_WORLD_SWITCH, "Tutorial_WorldSwitch", CurrentGameState.MainMenu, 3, 0),
-		new TutorialInfo(ID_ENDLESS, "Tutorial_Endless", CurrentGameState.MainMenu, 3, 0),
+		new TutorialInfo(ID_ENDLESS, "Tutorial_Endless", CurrentGameState.MainMenu, 6, 0),
 		new TutorialInfo(ID_HAPPILON, "Tutorial_Happilon", CurrentGameState.Game, -1, 0),
 		new TutorialInfo(ID_MILK_BOTTLE, "Tutorial_MilkBottle", CurrentGameState.Game, -1, 0),
 	};
@@ -139,8 +139,8 @@ public class TutorialManager : MonoBehaviour
 		{
 			if (t.state != state || t.isDone || clearedStage < t.requiredStage)
 				continue;
-			instance.Show(t, null);
-			return;
+			if (instance.Show(t, null))
+				return;
 		}
 	}
 
@@ -165,6 +165,10 @@ public class TutorialManager : MonoBehaviour
 	{
 		if (debugMode)
 			Debug.Log("TutorialManager:Show(" + t.name + ")");
+		// A tutorial whose prefab has no pages is not started.
+		GameObject prefab = AssetBundleManager.LoadPrefab("tutorials", t.name);
+		if (prefab == null || prefab.GetComponents<TutorialInstance>().Length == 0)
+			return false;
 		TutorialInstance ti = TutorialInstance.CreateTutorialInstance(t.name, parent);
 		if (ti == null)
 		{

@@ -10,6 +10,11 @@ public class TutorialSign : MonoBehaviour
 
 	protected virtual void Awake()
 	{
+	}
+
+	// Also when a pooled piece carrying the sign comes back.
+	void OnEnable()
+	{
 		if (!string.IsNullOrEmpty(KEY) && PlayerPrefs.GetInt(KEY, 0) > 0)
 			gameObject.SetActive(false);
 	}

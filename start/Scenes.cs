@@ -140,21 +140,20 @@ public static class Scenes
         Loot<LootGenerator>("LootRain", CollideType.Undefine, 1);                      // a kill's drop (it draws its kind)
         Loot<CollidableObjects>("QuestItem", CollideType.QuestItem, 1);                // a quest's item (QuestManager spawns it)
         Add<QuestItemGenerator>(Prefab("collectables", "QuestItem"), null);
-        // A card capsule (the park's patterns hold one): touched, it opens into a card after its timer. It homes
-        // in on the boy only once thrown (CardCapsuleGenerator.Initialize).
+        // A card capsule (the park's patterns hold one): it homes in on the boy (its target, none set: the boy) and,
+        // touched, opens into a card after its timer.
         var capsule = Add<CardCapsuleGenerator>(Prefab("collectables", "CardCapsule"), null);
         Box(capsule.gameObject, Vector3.zero, new Vector3(10, 10, 10));
         var homing = Add<homingScript>(capsule.gameObject, null);
         Engine.LeaveEmpty(homing, "target");
         homing.target = null;
-        homing.enabled = false;
         // The school's portal (bundle "events"): the boy arrives on touching its gate (a child: the boy reads its parent).
         var gate = Add<CollidableObjects>(Prefab("events", "portal"), "Gate");
         gate.collideType = CollideType.Portal;
         Box(gate.gameObject, new Vector3(0, 50, 0), new Vector3(10, 100, 10));
         // The stages' monsters (MonsterAI; their stats and layer come from MonsterDatabase): a trigger box
         // standing on their feet.
-        foreach (var monster in new[] { "Chicka", "ChickaBaby", "ChickaRunner", "FlyChicka", "ChickaHipster", "Fatty" })
+        foreach (var monster in new[] { "Chicka", "ChickaBaby", "ChickaRunner", "FlyChicka", "ChickaHipster", "Fatty", "ChickaSwimmer", "ChickaKing" })
         {
             var prefab = Prefab("enemies", monster + "_Monsters");
             Add<MonsterAI>(prefab, null);
@@ -166,6 +165,10 @@ public static class Scenes
         Event<MonsterAI>("enemies", "Torpedo_Monsters", CollideType.Bullet);     // the missiles
         Event<MonsterAI>("enemies", "Cow_Monsters", CollideType.Enemy);
         Event<Landmine>("enemies", "Landmine_Objects", CollideType.Landmine);
+        // Its sign (until the boy has passed one), a box standing before the mine.
+        var mineSign = Add<LandmineTutorial>(Prefab("enemies", "Landmine_Objects"), "LandmineTutorial").gameObject;
+        Engine.LeaveOut(mineSign, typeof(CollidableObjects));
+        Box(mineSign, new Vector3(-30, 50, 0), new Vector3(10, 100, 10));
         Event<CollidableObjects>("events", "blackhole", CollideType.Blackhole);
         Loot<CollidableObjects>("LifeBottleRain", CollideType.LifeBottle, 0);      // the money rain's milk
         Event<VehicleAI>("events", "truck", CollideType.Vehicle);
@@ -217,7 +220,7 @@ public static class Scenes
         Add<UIProgress>(g + "AnchorTop/Progress");
         Add<CardCapsuleManager>(g + "AnchorTopLeft/CardCapsule");
         Add<CenteredText>(g + "AnchorCenter/CenteredText");
-        Add<DadSpeech>(g + "AnchorBottom/DadSpeech");
+        Add<DadSpeech>(g + "EventHolder/DadSpeech");     // shown with its holder (the stage's end lines, the tutorials' text)
         Add<CowSpeech>(g + "AnchorBottom/CowSpeech");
         Add<Debugger>(g + "Debugger");
         var missions = Add<UIMissionController>(g + "AnchorCenter/MissionController");
@@ -309,7 +312,7 @@ public static class Scenes
         Add<UIFriendRequests>(c + "FriendRequests").uiGrid = Add<UIGrid>(c + "FriendRequests/ScrollView/uiGrid");
         Add<UIGiftPackShop>(c + "GiftPackShop");
         Add<UIInputBox>(c + "InputBox");
-        Add<UIAds>(c + "Ads");
+        Add<UIAds>("UIAds");        // the offer at a run's ending: a screen of its own (the menu is hidden then)
         // The minions: a screen of its own, shown while the menu is hidden.
         var rank = Add<UIRank>("UIRank");
         rank.uiGrid = Add<UIGrid>("UIRank/Camera/uiGrid");
@@ -397,6 +400,61 @@ public static class Scenes
         Add<TutorialPanel>("TutorialHolder/TutorialPanel");
         Path("TutorialHolder/TutorialPanel/Hand");
         Path("TutorialHolder/TutorialPanel/Text");
+        // A page with nothing named to tap ends on a tap on the mask, which then hangs under the holder's camera.
+        Engine.LeaveOut(Path("TutorialHolder/TutorialMask"), typeof(Camera));
+        Engine.LeaveOut(Path("TutorialHolder/TutorialMask/ColliderMask"), typeof(Camera));
+        // The buttons the guided tutorials point at (TutorialManager's table, bundle "tutorials"), and their pages.
+        Button(Path(c + "MenuBar/Buttons/Shop"), Path(c + "MenuBar").GetComponent<UIMenuBar>(), "ShowCardsShop");
+        Button(Path(c + "FrontpagePanel/DeckButton"), Path(c + "FrontpagePanel").GetComponent<UIFrontpage>(), "ShowDeck");
+        Button(Path(c + "StatusBar/EndlessButton"), Path(c + "StatusBar").GetComponent<UIStatusBar>(), "ShowEndlessChick");
+        var d = "UICardDetail|Camera|Anchor|CardDetailSlot|";
+        var detail = Path("UICardDetail/Camera/Anchor/CardDetailSlot").GetComponent<UICardDetailSlot>();
+        Button(Path("UICardDetail/Camera/Anchor/CardDetailSlot/CloseButton"), Path("UICardDetail").GetComponent<UICardDetail>(), "DoHide");
+        Button(Path("UICardDetail/Camera/Anchor/CardDetailSlot/equipButtonGO"), detail, "OnEquipButtonClick");
+        Button(Path("UICardDetail/Camera/Anchor/CardDetailSlot/upgradeButtonCoinsGO"), detail, "OnCoinsUpgradeClick");
+        var u = "UIMenu|Camera|AnchorCenter|";
+        var none = TutorialTriggerEvent.NONE;
+        var shown = TutorialTriggerEvent.UICardDetail_Show;
+        var bonus = Tutorial("Tutorial_CollectMoney", ("Here are some coins to start with!", "", none));
+        bonus.giveMoneyThisPage = true;     // the coins of the table; it ends once they are collected
+        bonus.endTriggerEvent = TutorialEndTriggerEvent.Collect_Money;
+        Tutorial("Tutorial_BuyCard", ("Let's get a new card in the shop.", u + "MenuBar|Buttons|Shop", none),
+            ("A gold card costs 10 gems.", "UIShop|Camera|Anchor|ShopPanel|CardsShop|GoldCard", none),
+            ("Here is your new card!", d + "CloseButton", shown));
+        Tutorial("Tutorial_EquipCard", ("Let's put your new card in your deck.", u + "FrontpagePanel|DeckButton", none),
+            ("Tap the card.", u + "Library|panelDetailGO|DetailPanel|slotsGridDetailGO|StorageSlotDetail000", none), ("Equip it.", d + "equipButtonGO", shown),
+            ("Choose a slot of your deck.", u + "Library|Deck|equipmentsHolderGO|EquipmentSlot1", none));
+        Tutorial("Tutorial_UpgradeCard", ("Cards grow stronger with upgrades.", u + "FrontpagePanel|DeckButton", none),
+            ("Tap a card of your deck.", u + "Library|Deck|equipmentsHolderGO|EquipmentSlot0", none), ("Upgrade it with coins.", d + "upgradeButtonCoinsGO", shown),
+            ("Well done!", d + "CloseButton", TutorialTriggerEvent.StartTrigger_CardUpgradeAnimation_Done));
+        Tutorial("Tutorial_Endless", ("Endless mode is open!", u + "StatusBar|EndlessButton", none),
+            ("Run as far as you can!", "", TutorialTriggerEvent.StartTrigger_ShowEndlessMode_Done));
+    }
+
+    // A guided tutorial's prefab: its pages (TutorialInstance), the first on the prefab, the next ones on its
+    // children "Page2", ... (a page ends by a message to its object), each turning on the next when it ends.
+    // A page: its text, the path ("Root|child|...") of what the player taps to end it (none: the mask), the
+    // event it waits for (NONE: it starts at once; nothing walks into it). Returns the first page.
+    static TutorialInstance Tutorial(string name, params (string text, string tap, TutorialTriggerEvent start)[] pages)
+    {
+        var prefab = Prefab("tutorials", name);
+        if (prefab.GetComponents<TutorialInstance>().Length > 0) return prefab.GetComponent<TutorialInstance>();
+        TutorialInstance last = null;
+        for (int i = 0; i < pages.Length; i++)
+        {
+            var go = i == 0 ? prefab : prefab.transform.Find("Page" + (i + 1)).gameObject;
+            Engine.LeaveOut(go, typeof(Collider));
+            var p = go.AddComponent<TutorialInstance>();
+            Engine.LeaveEmpty(p, "nextTutorial", "skipToTutorial");
+            (p.tutorialText, p.endTriggerName, p.triggerEvent) = pages[i];
+            // The panels and scroll views it would look for are the scene's, not probes' placeholders.
+            p.isAddOrChangePanel = p.disableScroll = p.disableDrag = false;
+            p.enabled = i == 0;
+            p.destroyOnFinish = i > 0;      // the first page holds the others
+            if (last != null) last.nextTutorial = p;
+            last = p;
+        }
+        return prefab.GetComponent<TutorialInstance>();
     }
 
     // Where a screen waits out of sight until it is shown.

@@ -91,6 +91,7 @@ public static class GameServerStandIn
 			url += "/";
 		ServerSettings.DOMAIN = url;
 		PointServerURLs(url);
+		lock (gate) _requests.Clear();      // a new use (a new test) starts a new record
 	}
 
 	// Kept apart (and not inlined) so that ServerURLs is first touched here, after DOMAIN is set. Its

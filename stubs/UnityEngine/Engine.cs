@@ -112,6 +112,12 @@ namespace UnityEngine
             (comp._leftEmpty ??= new HashSet<string>()).UnionWith(fields);
         }
 
+        /// <summary>For scene builders: the object carries no component of these types (GetComponent gives null), in its copies too.</summary>
+        public static void LeaveOut(GameObject go, params Type[] types)
+        {
+            (go._lacks ??= new HashSet<Type>()).UnionWith(types);
+        }
+
         public static GameObject Path(string path)
         {
             var parts = path.Trim('/').Split('/');
@@ -696,7 +702,7 @@ namespace UnityEngine
             GameObject CopyTree(GameObject s, Transform parent)
             {
                 var g = new GameObject(s._name);
-                g._pending = true; g._placeholder = s._placeholder; g._activeSelf = s._activeSelf; g.tag = s.tag; g.layer = s.layer;
+                g._pending = true; g._placeholder = s._placeholder; g._lacks = s._lacks; g._activeSelf = s._activeSelf; g.tag = s.tag; g.layer = s.layer;
                 made.Add(g);
                 map[s] = g; map[s._tr] = g._tr;
                 g._tr._lp = s._tr._lp; g._tr._lr = s._tr._lr; g._tr._ls = s._tr._ls;

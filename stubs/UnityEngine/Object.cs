@@ -82,6 +82,7 @@ namespace UnityEngine
         [NonSerialized] internal bool _keep;          // DontDestroyOnLoad
         [NonSerialized] internal bool _dying;
         [NonSerialized] internal bool _pending;       // being made (scene load, Instantiate): no Awake yet
+        [NonSerialized] internal HashSet<Type> _lacks;  // component types the scene data doesn't give it (Engine.LeaveOut)
         public string tag = "Untagged";
         public int layer;
 
@@ -126,7 +127,7 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             foreach (var c in _comps) if (type.IsInstanceOfType(c)) return c;
-            return _placeholder && !_destroyed ? Engine.AddComponent(this, type, true) : null;
+            return _placeholder && !_destroyed && (_lacks == null || !_lacks.Contains(type)) ? Engine.AddComponent(this, type, true) : null;
         }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public T[] GetComponents<T>()

@@ -120,5 +120,53 @@ namespace Game.Tests
             Assert.Empty(MyInfo.randomStatsList);
             Assert.Contains(Engine.Log, l => l.Contains("ServerHelper.get_licenseKey"));
         }
+
+        // The guided tutorials (TutorialManager): a player back from clearing stage 1 is given coins on the main
+        // menu, then led to the card shop; a tutorial done never comes again, one left unfinished starts over.
+        [Fact]
+        public void TheGuidedTutorialsRunInOrderOnTheMenuAndNotAgainOnceDone()
+        {
+            const string Dad = "UIGamePlay/Camera/EventHolder/DadSpeech/Text";
+            ReachMainMenuWithStagesCleared(1);
+            Command("frames 2");
+            Assert.Equal("Here are some coins to start with!", Text(Dad));
+            Assert.True(Engine.FindPath("TutorialHolder/TutorialMask/ColliderMask").activeInHierarchy);    // the mask
+            Command("click TutorialHolder/TutorialMask/ColliderMask");
+            Assert.Equal(500, CoinsGemsManager.GetCoins());
+            Assert.Equal(BonusClassify.Tutorial, UIRewardAnimation.bonusFor);
+            Command("send UIRewardAnimation/animator EndOfAnimation");      // the coins collected
+            Command("frames 2");
+
+            Assert.Equal("Let's get a new card in the shop.", Text(Dad));
+            Assert.Equal(Menu + "MenuBar/Buttons/Shop/TutorialPanel", Engine.PathOf(TutorialPanel.panel));    // the hand points at it
+            Command("click " + Menu + "MenuBar/Buttons/Shop");
+            Command("frames 2");
+            Assert.Equal(CurrentGameState.Shop, GameState.state);
+            Assert.Equal("A gold card costs 10 gems.", Text(Dad));
+
+            Engine.Quit();
+            LaunchAgain();
+            Assert.True(RunUntil(() => GameState.state == CurrentGameState.MainMenu && !UILoadingDialogue.isLoading, 3000));
+            Command("frames 2");
+            Assert.Equal(1, PlayerPrefs.GetInt(TutorialManager.KEY_TUTORIAL_DONE + 1));
+            Assert.Equal("Let's get a new card in the shop.", Text(Dad));
+            Assert.Empty(Exceptions());
+        }
+
+        // LandmineTutorial: a minefield's mine (as ObjectsGenerator.CreateMinefield puts one on the boy's way) carries
+        // its sign until the boy has passed one.
+        [Fact]
+        public void TheLandmineSignShowsUntilTheBoyHasPassedOne()
+        {
+            ReachMainMenu();
+            StartRun(1);
+            var mine = ObjectsGenerator.GenerateObject(new Vector3(MainCharacter.tf.position.x + 100, 0, 0), "enemies", "Landmine_Objects");
+            Assert.True(mine.transform.Find("LandmineTutorial").gameObject.activeSelf);
+            Assert.True(RunUntil(() => PlayerPrefs.GetInt(LandmineTutorial.TUTORIAL_KEY) == 1, 500), "the sign was never passed");
+
+            mine = ObjectsGenerator.GenerateObject(new Vector3(MainCharacter.tf.position.x + 100, 0, 0), "enemies", "Landmine_Objects");
+            Assert.False(mine.transform.Find("LandmineTutorial").gameObject.activeSelf);
+            Assert.Empty(Exceptions());
+        }
     }
 }

@@ -39,6 +39,10 @@ namespace Game.Tests
             // Its static lists: a run's mission handlers (a run left unfinished), the quests' stages.
             MissionManager.missionHandlerList.Clear();
             Quest.stages.Clear();
+            // A run's mode, monsters and unlimited power (a run left at its ending).
+            LandsGenerator.endlessMode = false;
+            MonsterAI.monsters.Clear();
+            Skill.thereIsNoSpoon = false;
             Engine.LoadScene("Loading");
         }
 

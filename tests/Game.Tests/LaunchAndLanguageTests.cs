@@ -49,7 +49,7 @@ namespace Game.Tests
             Assert.Contains(GameServerStandIn.requests, r => r.StartsWith("/getbundles?"));
             Assert.False(AssetBundleManager.ContainsBundle("cards"));       // the stand-in lists none
             Assert.NotNull(AssetBundleManager.LoadPatternTextAsset("flatMode"));   // from Resources/Vanilla
-            Assert.Equal(24, CardDatabase.itemsTotal);
+            Assert.Equal(31, CardDatabase.itemsTotal);
             Assert.Equal(17, ClothingDatabase.GetItems().Count);
             Assert.Equal(6, CharacterDatabase.itemsTotal);
             Assert.Equal("2", Label("UIMenu/Camera/AnchorCenter/WorldMap/Planets/Earth/StageButtons/LvlBtn2/serverIDText_01"));
