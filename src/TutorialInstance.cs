@@ -629,7 +629,6 @@ public class TutorialInstance : MonoBehaviour
         {
             StartCoroutine(ServerManager.instance.PostStartTutorial(giveMoneyTutorialID));
         }
-        CoinsGemsManager.GainCoins(giveMoneyAmount);
         GameAnalytics.BonusCoinTutorial(giveMoneyAmount);
         ChangeCameraDepth(UIRewardAnimation.instance.transform.Find("RewardAnim"));
         UIRewardAnimation.Play(ShopItemType.Coin, giveMoneyAmount, -1, string.Empty, BonusClassify.Tutorial, waitForSeconds: 3);

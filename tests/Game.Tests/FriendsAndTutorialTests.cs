@@ -132,10 +132,10 @@ namespace Game.Tests
             Assert.Equal("Here are some coins to start with!", Text(Dad));
             Assert.True(Engine.FindPath("TutorialHolder/TutorialMask/ColliderMask").activeInHierarchy);    // the mask
             Command("click TutorialHolder/TutorialMask/ColliderMask");
-            Assert.Equal(500, CoinsGemsManager.GetCoins());
             Assert.Equal(BonusClassify.Tutorial, UIRewardAnimation.bonusFor);
             Command("send UIRewardAnimation/animator EndOfAnimation");      // the coins collected
             Command("frames 2");
+            Assert.Equal(500, CoinsGemsManager.GetCoins());                 // credited once
 
             Assert.Equal("Let's get a new card in the shop.", Text(Dad));
             Assert.Equal(Menu + "MenuBar/Buttons/Shop/TutorialPanel", Engine.PathOf(TutorialPanel.panel));    // the hand points at it
