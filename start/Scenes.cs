@@ -288,7 +288,9 @@ public static class Scenes
         var deck = Add<UIDeck>(c + "Library/Deck");
         deck.equipmentSlotPrefab = Prefab("EquipmentSlot");
         CardSlot<UIDeckSlot>(deck.equipmentSlotPrefab, null);
-        Add<UICardSell>(c + "Library/CardSell");
+        var sell = Add<UICardSell>(c + "Library/CardSell");
+        var sellCoins = Path(c + "Library/CardSell/Coins");      // the coins label's holder, shown and hidden by the game
+        Engine.Post(() => sell.coinsLabel.transform.parent = sellCoins.transform);
         foreach (var by in new[] { CardSortBy.Rareness, CardSortBy.Particles, CardSortBy.Color, CardSortBy.Type })
             Add<UICardSort>(c + "Library/Sort" + by).sortBy = by;     // the sort buttons
         Add<UIExtendBag>(c + "Library/ExtendBag");

@@ -59,7 +59,7 @@ namespace Game.Tests
             Command("click " + L + "CardSell");
             Command("click " + Brief + "00");
             Command("click " + Brief + "02");
-            Assert.Equal("200", Label(L + "CardSell/coinsLabel"));
+            Assert.Equal("200", Label(L + "CardSell/Coins/coinsLabel"));
             Command("click " + L + "CardSell");
             Command("frames 5");
 
@@ -67,6 +67,12 @@ namespace Game.Tests
             Assert.Equal("Petrol", Label(Brief + "00/nameLabel"));
             Assert.Equal("Petrol", CardGameItem.CreateFromPlayerPrefs(PlayerPrefs.GetString("CardLibrary0")).name);
             Assert.False(PlayerPrefs.HasKey("CardLibrary1"));
+
+            Command("click " + L + "CardSell");                        // a second sale in the same visit
+            Command("click " + Brief + "00");
+            Command("click " + L + "CardSell");
+            Command("frames 5");
+            Assert.Equal(500, CoinsGemsManager.GetCoins());
             Assert.Empty(Exceptions());
         }
 
