@@ -58,7 +58,6 @@ namespace UnityEngine
         public static void LoadScene(string name, bool additive = false) { LoadNow(name, additive); }
         /// <summary>Runs one frame.</summary>
         public static void RunFrame() { Frame(); }
-        public static void RunFrames(int n) { for (int i = 0; i < n; i++) Frame(); }
         /// <summary>Destroys the world (no callbacks), clears time, input, coroutines and the engine's statics,
         /// and reads PlayerPrefs again from GAME_DATA_DIR. Registered scenes stay.</summary>
         public static void Reset()

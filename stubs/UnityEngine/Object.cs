@@ -38,7 +38,6 @@ namespace UnityEngine
             set { var c = this as Component; if (c != null && !ReferenceEquals(c._go, null)) c._go._name = value; else _name = value; }
         }
         public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() { return _id; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
         public override int GetHashCode() { return _id; }
         public override bool Equals(object o) { return o is Object ob ? this == ob : o == null && !Alive(this); }
@@ -164,17 +163,10 @@ namespace UnityEngine
         }
 
         public static GameObject Find(string name) { return Engine.FindByName(name); }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject FindGameObjectWithTag(string tag)
         {
             foreach (var go in Engine.LiveObjects()) if (go.tag == tag && go.activeInHierarchy) return go;
             return null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var l = new List<GameObject>();
-            foreach (var go in Engine.LiveObjects()) if (go.tag == tag && go.activeInHierarchy) l.Add(go);
-            return l.ToArray();
         }
 
         // Unity 4's shortcut properties.
@@ -318,7 +310,6 @@ namespace UnityEngine
             get { return _enabled; }
             set { if (_enabled == value) return; _enabled = value; if (this is MonoBehaviour b) Engine.Sync(b); }
         }
-        public bool isActiveAndEnabled { get { return _enabled && _go.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -344,7 +335,6 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
         public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
         public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
-        public bool IsInvoking(string methodName) { return Engine.invokes.Exists(i => i.owner == this && i.method == methodName); }
     }
 
     public class ScriptableObject : Object

@@ -7,28 +7,10 @@ namespace Game.Tests
     // main menu after the colour pick; straight to the game on the next launch.
     public class LaunchTests : GameTest
     {
-        // The first launch, up to the main menu: the intro's colour pick (skip the story, pick a colour,
-        // confirm), the phone sequence's end (its animation event loads the game), skip, the logo's end.
-        static void FirstLaunch()
-        {
-            Launch();
-            Assert.True(RunUntil(() => Application.loadedLevelName != "Loading"), "Loading never ended");
-            Assert.Equal("Intro", Application.loadedLevelName);
-            Command("click IntroCutscene/SkipButton");
-            Command("send IntroCutscene/ColourPick/Colours/RED OnMouseDown");
-            Command("click IntroCutscene/ColourPick/ConfirmSprite");
-            Command("send IntroCutscene LoadGameScene");
-            Assert.True(RunUntil(() => UIGamePlay.instance != null && Engine.FindPath("IntroCutscene/SkipButton").activeSelf), "the game scene never came");
-            Command("click IntroCutscene/SkipButton");
-            Assert.True(RunUntil(() => GameState.state == CurrentGameState.Logo && Engine.FindPath("IntroCutscene") == null), "the logo never started");
-            Command("send UIGamePlay/Camera/OffInGame/AnchorCenter/G2SLogoAnim OnLogoFinish");
-            Command("frames 50");
-        }
-
         [Fact]
         public void FirstLaunchGoesThroughTheColourPickToTheMainMenuWithTheStarterPack()
         {
-            FirstLaunch();
+            ReachMainMenu();     // the first launch: Loading, the intro's colour pick, the game's logo
 
             Assert.Equal(CurrentGameState.MainMenu, GameState.state);
             Assert.Equal("RED", PlayerPrefs.GetString("SelectedColor"));
@@ -46,7 +28,7 @@ namespace Game.Tests
         [Fact]
         public void SecondLaunchGoesStraightToTheGameAndAfterARunGivesNothingAgain()
         {
-            FirstLaunch();
+            ReachMainMenu();     // the first launch: Loading, the intro's colour pick, the game's logo
             // A run played (its stage's button): the game's rule (GameManager.isNewInstall) gives the starter
             // pack on each launch until then.
             Command("click UIMenu/Camera/AnchorCenter/WorldMap/Planets/Earth/StageButtons/LvlBtn1");
