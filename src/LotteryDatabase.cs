@@ -74,17 +74,11 @@ public class LotteryDatabase : MonoBehaviour
 		databaseChecksumRaw = string.Empty;
 		foreach (string row in rows)
 		{
-			string[] cols = row.Split('|');
-			if (cols.Length < 4)
+			RewardItem item = RewardItem.FromRow(row);
+			if (item == null)
 				continue;
-			int id = CSVHelper.GetInt(cols[0], 0);
-			int type = CSVHelper.GetInt(cols[1], 0);
-			int amount = CSVHelper.GetInt(cols[2], 0);
-			int targetId = CSVHelper.GetInt(cols[3], 0);
-			RewardItem item = new RewardItem((ShopItemType)type, amount, targetId);
-			item.id = id;
 			items.Add(item);
-			databaseChecksumRaw += ServerHelper.GetChecksumRaw(new string[] { "" + id, "" + type, "" + amount, "" + targetId });
+			databaseChecksumRaw += item.checksumRaw;
 		}
 	}
 }

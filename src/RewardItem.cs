@@ -31,6 +31,25 @@ public class RewardItem
 	}
 
 	/// <summary>
+	/// A row of the lottery's or the login gifts' table as they are kept, "id|type|amount|targetId";
+	/// null for a short row. Its part of the table's checksum is checksumRaw.
+	/// </summary>
+	public static RewardItem FromRow(string row)
+	{
+		string[] cols = row.Split('|');
+		if (cols.Length < 4)
+			return null;
+		RewardItem item = new RewardItem((ShopItemType)CSVHelper.GetInt(cols[1], 0), CSVHelper.GetInt(cols[2], 0), CSVHelper.GetInt(cols[3], 0));
+		item.id = CSVHelper.GetInt(cols[0], 0);
+		return item;
+	}
+
+	public string checksumRaw
+	{
+		get { return ServerHelper.GetChecksumRaw(new string[] { "" + id, "" + (int)prizeType, "" + prizeAmount, "" + prizeTargetId }); }
+	}
+
+	/// <summary>
 	/// Characters are shown by their texture (iconTextrue); every other prize by a sprite.
 	/// </summary>
 	public bool isUseSprite
