@@ -9,7 +9,7 @@ using UnityEngine;
 
 public static class Program
 {
-    const string Usage = "commands: frames N | click PATH | drag PATH ONTO | send PATH METHOD [ARG] | key NAME | touch | pause | resume | screen | prefs | quit";
+    const string Usage = "commands: frames N | click PATH | drag PATH ONTO | send PATH METHOD [ARG] | key NAME | touch [X Y] | pause | resume | screen | prefs | quit";
 
     public static int Main(string[] args)
     {
@@ -47,8 +47,9 @@ public static class Program
                 {
                     // The path is the rest of the line: names may hold spaces ("000 Minion (Ann)").
                     var go = Target(words.Length < 2 ? words : new[] { words[0], string.Join(" ", words.Skip(1)) }, 2);
-                    // NGUI's click: UICamera sends OnClick to the object under the touch.
-                    if (go != null) go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+                    // NGUI's click: UICamera sends OnClick to the object under the touch; its ray misses a collider that is off.
+                    if (go != null && !NGUIInternal.ColliderOn(go)) Console.WriteLine("host: " + Engine.PathOf(go) + " is not clicked: its collider is off");
+                    else if (go != null) go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
                     break;
                 }
             case "drag":
@@ -81,9 +82,15 @@ public static class Program
                     break;
                 }
             case "touch":
-                Engine.Tap();
-                Engine.RunFrame();
-                break;
+                {
+                    // At the screen's centre, or at X Y (screen pixels, from the bottom left).
+                    float x, y;
+                    if (words.Length < 3) Engine.Tap();
+                    else if (float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x) && float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out y)) Engine.Tap(new Vector2(x, y));
+                    else { Console.WriteLine("host: touch [X Y]"); break; }
+                    Engine.RunFrame();
+                    break;
+                }
             case "pause": Engine.Pause(); break;
             case "resume": Engine.Resume(); break;
             case "screen":

@@ -269,7 +269,10 @@ public static class Scenes
         var medals = Add<UIMedals>(c + "Medals");
         // The medal list: a row of the row prefab for each medal, in the scroll view's grid.
         medals.uiGrid = Add<UIGrid>(c + "Medals/ScrollView/uiGrid");
-        medals.medalRowPrefab = Add<UIMedalRow>(Prefab("MedalRow"), null).gameObject;
+        var medalRow = Add<UIMedalRow>(Prefab("MedalRow"), null);
+        medals.medalRowPrefab = medalRow.gameObject;
+        var rewardButton = Add<UIButton>(medalRow.gameObject, "rewardButtonGO");     // a row's reward button claims it
+        if (rewardButton.onClick.Count == 0) rewardButton.onClick.Add(new EventDelegate(medalRow, "DoReward"));
         Add<UIStats>(c + "Stats");
         var library = Add<UILibrary>(c + "Library");
         // The brief pages and the detail list, each inside its panel (SwitchPanel shows one of the two).
@@ -374,6 +377,10 @@ public static class Scenes
         Slot(p + "CardsShop/GoldCard", ShopItemType.Card, 1, "", 0, 10);
         Slot(p + "CardsShop/GoldCards", ShopItemType.Card, 10, "", 0, 90);
         shop.ticketsShopGO = Path(p + "TicketsShop");
+        // The ticket shop's slot: one ticket of the world that the shop names it after, at that world's price.
+        var ticket = Add<UIShopSlot>(Prefab("TicketShopSlot"), null);
+        ticket.type = ShopItemType.Ticket; ticket.productValue = 1;
+        shop.ticketShopSlot = ticket.gameObject;
         shop.cardMachineGO = Path(a + "CardMachine");
         Add<DrawMachine>(a + "CardMachine/Machine");
         shop.cardMachineGO.SetActive(false);

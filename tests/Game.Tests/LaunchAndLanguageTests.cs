@@ -18,8 +18,6 @@ namespace Game.Tests
             Engine.Quit();
         }
 
-        static string Label(string path) { return Engine.FindPath(path).GetComponent<UILabel>().text; }
-
         [Fact]
         public void TheGameIsInSimplifiedChineseAndTheLoadingTextsShow()
         {

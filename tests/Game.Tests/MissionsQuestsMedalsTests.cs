@@ -312,7 +312,7 @@ namespace Game.Tests
             Assert.Equal("Fashionista", Label(Row + "/nameLabel"));
             Assert.Equal("x5", Label(Row + "/rewardLabel"));
             int gems = CoinsGemsManager.GetGems();
-            Command("send " + Row + " DoReward");
+            Command("click " + Row + "/rewardButtonGO");
             Command("frames 5");
             Assert.Equal(gems + 5, CoinsGemsManager.GetGems());
             Assert.False(Shown(Row + "/rewardButtonGO"));
@@ -339,9 +339,10 @@ namespace Game.Tests
             Command("send " + Menu + "FrontpagePanel ShowMedals");
             Command("frames 5");
             int gems = CoinsGemsManager.GetGems();
-            Command("send " + Row + " DoReward");
+            Command("click " + Row + "/rewardButtonGO");
+            Command("click " + Row + "/rewardButtonGO");     // tapped again while the claim runs
             Command("frames 5");
-            Command("send " + Row + " DoReward");
+            Command("click " + Row + "/rewardButtonGO");
             Command("frames 5");
 
             Assert.Equal(gems + 5, CoinsGemsManager.GetGems());

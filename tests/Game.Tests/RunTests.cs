@@ -185,7 +185,7 @@ namespace Game.Tests
         [Fact]
         public void PlayAgainFromTheEndingOpensThePrepareScreen()
         {
-            ReachMainMenu();
+            ReachMainMenuWithStagesCleared(1);
             StartRun(2);
             Command("frames 100");
             RunOutOfHp();

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using JavaStandIns;
 using UnityEngine;
@@ -13,8 +14,6 @@ namespace Game.Tests
     {
         const string Shop = "UIShop/Camera/Anchor/ShopPanel/";
 
-        static string Label(string path) { return Engine.FindPath(path).GetComponent<UILabel>().text; }
-
         static bool Shown(string path) { var go = Engine.FindPath(path); return go != null && go.activeInHierarchy; }
 
         static bool StoppedAtLicense(string serverCall)
@@ -23,20 +22,19 @@ namespace Game.Tests
         }
 
         // The player turns the machine's dial clockwise (a finger held on it, moved round the screen's
-        // centre a step a frame) until the egg hatches, then the hatch animation's event shows the cards.
+        // centre a step a frame, by typed touches) until the egg hatches, then the hatch animation's event
+        // shows the cards.
         static void TurnTheMachineAndHatch()
         {
             Assert.True(RunUntil(() => Shown("UIShop/Camera/Anchor/CardMachine/Machine"), 200), "the card machine never showed");
-            float angle = 0;
-            Engine.Tap(new Vector2(640 + 200, 400));
-            Engine.RunFrame();
+            Command("touch 840 400");
             Command("send UIShop/Camera/Anchor/CardMachine/Machine OnPress true");
-            Assert.True(RunUntil(() =>
+            for (int step = 1; step <= 200 && !Shown("UIAnimations/Camera/EggHatchHolder"); step++)
             {
-                angle -= 10 * Mathf.Deg2Rad;
-                Engine.Tap(new Vector2(640 + 200 * Mathf.Cos(angle), 400 + 200 * Mathf.Sin(angle)));
-                return Shown("UIAnimations/Camera/EggHatchHolder");
-            }, 200), "the egg never hatched");
+                float angle = -10 * step * Mathf.Deg2Rad;
+                Command(FormattableString.Invariant($"touch {640 + 200 * Mathf.Cos(angle):0} {400 + 200 * Mathf.Sin(angle):0}"));
+            }
+            Assert.True(Shown("UIAnimations/Camera/EggHatchHolder"), "the egg never hatched");
             Command("send UIAnimations/Camera/EggHatchHolder ShowShopCard");
             Command("frames 5");
         }
@@ -113,6 +111,37 @@ namespace Game.Tests
             Assert.Equal(5, CoinsGemsManager.GetGems());
             Assert.Equal(1, PlayerPrefs.GetInt("TreasureKeys"));
             Assert.Equal(1, PlayerPrefs.GetInt("TreasureGoldenKeys"));
+            Assert.True(StoppedAtLicense("PostShopTransaction"));
+            Assert.Empty(Exceptions());
+        }
+
+        // The ticket shop's slots (copies of its ticketShopSlot) sell one ticket each, for coins or gems.
+        [Fact]
+        public void TicketsBoughtWithCoinsOrGemsTakeThePriceAndAreKeptInTheInventory()
+        {
+            ReachMainMenu();
+            CoinsGemsManager.GainCoins(300);
+            CoinsGemsManager.GainGems(10);
+            LandsGenerator.maxLevel = 4;        // the worlds reached: city to sea
+            Command("send UIMenu/Camera/AnchorCenter/MenuBar ShowCardsShop");
+            Command("send UIShop DoShowTicketsShop");
+
+            Command("click " + Shop + "TicketsShop/UIGrid/00city");
+            Assert.Equal("Purchase 1 City using 500 coins?", Label("UIShop/confirmPanelGO/Subtitle"));
+            Command("send UIShop ProcessConfirm");
+            Command("frames 5");
+            Command("click " + Shop + "TicketsShop/UIGrid/03sea");
+            Command("send UIShop ProcessConfirm");
+            Command("frames 5");
+
+            Assert.StartsWith("[4c4c4c]You now have 1 Sea ticket.", Label("UIConfirm/subtitleLabel"));
+            Assert.Equal(0, CoinsGemsManager.GetCoins());
+            Assert.Equal(0, CoinsGemsManager.GetGems());
+            Assert.Equal(1, PlayerPrefs.GetInt("Ticketcity"));
+            Assert.Equal(1, PlayerPrefs.GetInt("Ticketsea"));
+            Command("send UIShop/Camera/Anchor/Items ShowTicketsItems");
+            Assert.True(Shown("UIShop/Camera/Anchor/Items/TicketsItems/UIGrid/00city"));
+            Assert.True(Shown("UIShop/Camera/Anchor/Items/TicketsItems/UIGrid/03sea"));
             Assert.True(StoppedAtLicense("PostShopTransaction"));
             Assert.Empty(Exceptions());
         }

@@ -48,6 +48,8 @@ namespace Game.Tests
             Assert.True(four.lockedGO.activeSelf && !four.collider.enabled && !four.star_01.activeSelf);
             Assert.True(four.bossSprite.enabled && !three.bossSprite.enabled);
             Assert.True(Button(5).lockedGO.activeSelf);     // the next world's stages are on the map too
+            ClickStage(4);      // a locked stage's button takes no click
+            Assert.False(UIPrepareGame.instance.gameObject.activeSelf);
             Assert.Empty(Exceptions());
         }
 
