@@ -309,8 +309,33 @@ public static class Scenes
         Add<PetDisplayer>(c + "PrepareGame/PetDisplayer");
         Add<UIFriendItems>(c + "PrepareGame/FriendItems").uiGrid = Add<UIGrid>(c + "PrepareGame/FriendItems/ScrollView/uiGrid");
         Add<UIOptions>(c + "Options");
-        Add<UILottery>(c + "Lottery");
-        Add<UILoginGift>(c + "LoginGift");
+        // The lottery (it hides itself): the wheel's mid ball is the draw button (FREE, STOP or the price), its own
+        // chicka cheers the spins; the wheel (WheelHolder, turned by iTween; its callback hands the turn's end to
+        // the lottery) holds the ten prize slots around it, clockwise from the top (the arrow), each with its icon
+        // (a sprite, or a character's texture) and amount.
+        var lottery = Add<UILottery>(c + "Lottery");
+        var drawButton = Path(c + "Lottery/LotteryWheel/MidBallHolder/MidBall");
+        Button(drawButton, lottery, "OnDrawButtonClick");
+        lottery.startLotteryBtn = drawButton.GetComponent<UIButton>();
+        lottery.chickaAnim = Add<Animation>(c + "Lottery/Chicka");
+        Add<UILotteryRouletteCallBack>(c + "Lottery/LotteryWheel/WheelHolder");
+        for (int i = 0; i < 10; i++)
+        {
+            var slot = c + "Lottery/LotteryWheel/WheelHolder/IconHolders/Prize" + i;
+            Add<UILotteryPrize>(slot).transform.localPosition = Quaternion.Euler(0, 0, -36 * i) * new Vector3(0, 200, 0);
+            foreach (var part in new[] { "iconSprite", "iconTexture", "itemCountLabel" }) Path(slot + "/" + part);
+        }
+        // The login gifts: a tab a page (the daily gift, the month's calendar, the recharge gifts); the calendar's
+        // grid is on its page, a slot a day from the slot prefab, whose collect button takes that day's gift.
+        var gift = Add<UILoginGift>(c + "LoginGift");
+        gift.dailyRewardPanelTF = Path(c + "LoginGift/Daily").transform;
+        gift.monthlyRewardsPanelTF = Path(c + "LoginGift/Monthly").transform;
+        gift.iapRewardsPanelTF = Path(c + "LoginGift/IAP").transform;
+        foreach (var page in new[] { "Daily", "Monthly", "IAP" }) Add<UIPanelTab>(c + "LoginGift/Tabs/Tab" + page).myTabGameObject = Path(c + "LoginGift/" + page);
+        gift.monthlyRewardsGridGO = Path(c + "LoginGift/Monthly/ScrollView/Grid");
+        gift.monthlyRewardsSlotPrefab = Prefab("MonthlyRewardsSlot");
+        var giftSlot = Add<UILoginGiftSlot>(gift.monthlyRewardsSlotPrefab, null);
+        Button(giftSlot.btnCollectGO, giftSlot, "CollectMonthlyReward");
         Add<UIFriendRequests>(c + "FriendRequests").uiGrid = Add<UIGrid>(c + "FriendRequests/ScrollView/uiGrid");
         Add<UIGiftPackShop>(c + "GiftPackShop");
         Add<UIInputBox>(c + "InputBox");

@@ -43,6 +43,11 @@ namespace Game.Tests
             LandsGenerator.endlessMode = false;
             MonsterAI.monsters.Clear();
             Skill.thereIsNoSpoon = false;
+            // The server's answer of what login gifts were collected (a test hands it in).
+            LoginGiftDatabase.isCollectedInfoObtained = false;
+            LoginGiftDatabase.lastDailyCollectedTime = default(DateTime);
+            LoginGiftDatabase.monthlyCollectedFlag = new string('0', 31);
+            LoginGiftDatabase.iapCollectedFlag = new string('0', LoginGiftDatabase.IAP_REQUIRE.Length);
             Engine.LoadScene("Loading");
         }
 
