@@ -271,8 +271,7 @@ public static class Scenes
         medals.uiGrid = Add<UIGrid>(c + "Medals/ScrollView/uiGrid");
         var medalRow = Add<UIMedalRow>(Prefab("MedalRow"), null);
         medals.medalRowPrefab = medalRow.gameObject;
-        var rewardButton = Add<UIButton>(medalRow.gameObject, "rewardButtonGO");     // a row's reward button claims it
-        if (rewardButton.onClick.Count == 0) rewardButton.onClick.Add(new EventDelegate(medalRow, "DoReward"));
+        Button(medalRow.rewardButtonGO, medalRow, "DoReward");     // a row's reward button claims it
         Add<UIStats>(c + "Stats");
         var library = Add<UILibrary>(c + "Library");
         // The brief pages and the detail list, each inside its panel (SwitchPanel shows one of the two).
@@ -641,9 +640,9 @@ public static class Scenes
         return go;
     }
 
-    // A button wired in the scene: a click calls target.method().
+    // A button wired in the scene or a prefab (once): a click calls target.method().
     static void Button(GameObject go, MonoBehaviour target, string method)
     {
-        go.AddComponent<UIButton>().onClick.Add(new EventDelegate(target, method));
+        if (go.GetComponents<UIButton>().Length == 0) go.AddComponent<UIButton>().onClick.Add(new EventDelegate(target, method));
     }
 }
