@@ -5,7 +5,8 @@ using UnityEngine;
 /// The objects generator of story stages. Instead of random events it fires the stage's own events
 /// in order, each once the run reaches its distance (Stage.events), its progress bar is the run
 /// distance over the stage's endDistance, and the stage's opening dialogue is spoken when the game
-/// starts. In endless mode it behaves as the plain generator.
+/// starts. In endless mode it fires the plain generator's random events and opens no portal: an
+/// endless run has no school, it goes on until the boy dies.
 /// </summary>
 public class ObjectsGeneratorStageMode : ObjectsGenerator
 {
@@ -80,7 +81,11 @@ public class ObjectsGeneratorStageMode : ObjectsGenerator
 	protected override void UpdateProgress(float shift)
 	{
 		Stage stage = StageManager.currentStage;
-		if (LandsGenerator.endlessMode || stage == null)
+		if (LandsGenerator.endlessMode)
+		{
+			return;
+		}
+		if (stage == null)
 		{
 			base.UpdateProgress(shift);
 			return;

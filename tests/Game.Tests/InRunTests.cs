@@ -107,7 +107,7 @@ namespace Game.Tests
             Command("send UIMenu/Camera/AnchorCenter/PrepareGame StartGame");
             Assert.True(RunUntil(() => GameState.state == CurrentGameState.Game, 50), "the run never started");
             Assert.True(LandsGenerator.endlessMode);
-            Assert.True(RunUntil(() => MainCharacter.ss.distance > 150, 2000), "the run stopped");
+            Assert.True(RunOn(() => MainCharacter.tf.position.x > 5000, 4000), "the run stopped");    // past where a school would come
 
             Assert.True(RunUntil(() => UIStatsShare.isActive || UIAds.isShown, 5000), "the run never ended");    // till the HP runs out
             if (UIAds.isShown) Command("send UIAds HideAds");     // an offer may come first
