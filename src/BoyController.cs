@@ -2436,8 +2436,6 @@ public class BoyController : MonoBehaviour
 		capsuleCollider.enabled = true;
 		isInvulerable = false;
 		
-		MainCharacter.ss.distance = 0;
-		
 		enabled = true;
 		
 		// The jump buff is added after the height is reset to 20, so it does not stack between

@@ -187,7 +187,8 @@ public class ScoreSystem : MonoBehaviour
 		UIProgress.UpdateScore(score);
 		
 		// Power points regenerate even while scoring is paused; the return below only stops
-		// distance and medal tracking.
+		// distance and medal tracking, also once the run is over (the boy is put back at the start,
+		// and the distance the run reached stays for the ending).
 		if (Time.time - _lastPPGained > _nextRegainPPTime)
 		{
 			particlesCollected++;
@@ -196,7 +197,7 @@ public class ScoreSystem : MonoBehaviour
 			_lastPPGained = Time.time;
 		}
 		
-		if (_enableScore < 0)
+		if (_enableScore < 0 || MainCharacter.bc._characterState == CharacterState.Dead)
 		{
 			return;
 		}

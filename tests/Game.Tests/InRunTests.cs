@@ -52,6 +52,7 @@ namespace Game.Tests
             Assert.Equal("Mission Completed!", Label(G + "AnchorCenter/CenteredText/Stars/BG/Board/Text"));
             Assert.Equal(3, PlayerPrefs.GetInt("StageStart1"));                 // the stage's stars
             Assert.Equal(1, PlayerPrefs.GetInt("StageLatestFinishServerID"));   // stage 2 is the next one
+            Assert.True(int.Parse(Label(StatsShare + "/distanceLabel").TrimEnd('m')) > StageManager.currentStage.endDistance);   // the distance reached
             int runCoins = int.Parse(Label(StatsShare + "/coinsLabel"));
             Command("send " + StatsShare + " DoHide");
             Assert.Equal(BonusClassify.StageComplete, UIRewardAnimation.bonusFor);    // the first-time reward

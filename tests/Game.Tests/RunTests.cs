@@ -163,8 +163,10 @@ namespace Game.Tests
             Ahead("Coin_Loots", "Loots", 30);
             Command("frames 30");
             RunOutOfHp();
+            int distance = MainCharacter.ss.distance;
             Command("send " + Revive + " GiveUp");
             Assert.True(RunUntil(() => UIStatsShare.isActive, 1000), "no stats board");
+            Assert.Equal(distance + "m", Label("UIGamePlay/Camera/OffInGame/AnchorCenter/StatsShare/distanceLabel"));
 
             var ending = "UIGamePlay/Camera/OffInGame/AnchorCenter/Ending/";
             int coins = MainCharacter.ss.coins;
