@@ -531,6 +531,8 @@ public class GameManager : MonoBehaviour
 
     public static void RestartGame()
     {
+        // The scene is left at the end of this frame: a run's objects stop now, before the statics are cleared.
+        MainCharacter.gamePlayGO.SetActive(false);
         GameManager.ResetScene();
         // Stops this object's coroutines so network steps do not run against the cleared statics.
         instance.StopAllCoroutines();

@@ -50,11 +50,11 @@ namespace Game.Tests
             return value;
         }
 
-        // While the app is away, six minutes pass on the phone's clock (GameManager keeps when it left).
-        static void SixMinutesPass()
+        // While the app is away, minutes pass on the phone's clock (GameManager keeps when it left).
+        static void MinutesPass(int minutes)
         {
             typeof(GameManager).GetField("gamePausedDateTime", BindingFlags.NonPublic | BindingFlags.Instance)
-                .SetValue(GameManager.instance, DateTime.Now.AddMinutes(-6));
+                .SetValue(GameManager.instance, DateTime.Now.AddMinutes(-minutes));
         }
 
         [Fact]
@@ -209,10 +209,23 @@ namespace Game.Tests
         {
             ReachMainMenu();
             Command("pause");
-            SixMinutesPass();
+            MinutesPass(6);
             Command("resume");
             Assert.True(RunUntil(() => Application.loadedLevelName == "Loading"));
             Assert.True(RunUntil(() => Application.loadedLevelName == "game" && GameState.state == CurrentGameState.Logo));
+            Assert.Empty(Exceptions());
+        }
+
+        [Fact]
+        public void TwentyMinutesAwayFromARunRestartTheGameFromLoading()
+        {
+            ReachMainMenu();
+            StartRun();
+            Command("frames 20");
+            Command("pause");
+            MinutesPass(21);
+            Command("resume");
+            Assert.True(RunUntil(() => Application.loadedLevelName == "Loading"));
             Assert.Empty(Exceptions());
         }
 
@@ -229,7 +242,7 @@ namespace Game.Tests
             Assert.Contains(EtceteraAndroid.scheduled, n => n.subtitle == "Your energy is full! Come back and play!" && n.secondsFromNow > 0);
 
             var game = GameManager.instance;
-            SixMinutesPass();           // under the twenty minutes that restart a run
+            MinutesPass(6);             // under the twenty minutes that restart a run
             Command("resume");
             Command("frames 20");
             Assert.Empty(EtceteraAndroid.scheduled);
