@@ -52,6 +52,7 @@ namespace Game.Tests
             Assert.Equal("Mission Completed!", Label(G + "AnchorCenter/CenteredText/Stars/BG/Board/Text"));
             Assert.Equal(3, PlayerPrefs.GetInt("StageStart1"));                 // the stage's stars
             Assert.Equal(1, PlayerPrefs.GetInt("StageLatestFinishServerID"));   // stage 2 is the next one
+            Assert.True(int.Parse(Label(StatsShare + "/distanceLabel").TrimEnd('m')) > StageManager.currentStage.endDistance);   // the distance reached
             int runCoins = int.Parse(Label(StatsShare + "/coinsLabel"));
             Command("send " + StatsShare + " DoHide");
             Assert.Equal(BonusClassify.StageComplete, UIRewardAnimation.bonusFor);    // the first-time reward
@@ -107,7 +108,7 @@ namespace Game.Tests
             Command("send UIMenu/Camera/AnchorCenter/PrepareGame StartGame");
             Assert.True(RunUntil(() => GameState.state == CurrentGameState.Game, 50), "the run never started");
             Assert.True(LandsGenerator.endlessMode);
-            Assert.True(RunUntil(() => MainCharacter.ss.distance > 150, 2000), "the run stopped");
+            Assert.True(RunOn(() => MainCharacter.tf.position.x > 5000, 4000), "the run stopped");    // past where a school would come
 
             Assert.True(RunUntil(() => UIStatsShare.isActive || UIAds.isShown, 5000), "the run never ended");    // till the HP runs out
             if (UIAds.isShown) Command("send UIAds HideAds");     // an offer may come first
