@@ -173,7 +173,7 @@ public static class Scenes
         Loot<CollidableObjects>("LifeBottleRain", CollideType.LifeBottle, 0);      // the money rain's milk
         Event<VehicleAI>("events", "truck", CollideType.Vehicle);
         Event<VehicleAI>("events", "ChickaHelicopter", CollideType.Vehicle);
-        Event<EnemyDamage>("weathers", "Meteor", CollideType.EnemyDamage).AddComponent<MeteorEvent>().pool = "Objects";
+        Add<MeteorEvent>(Event<EnemyDamage>("weathers", "Meteor", CollideType.EnemyDamage), null).pool = "Objects";
         Add<Rigidbody>(Prefab("weathers", "Meteor"), null);        // it falls
         // A card's spell (bundle "cards"): it flies in a trigger box and hurts what it meets (SkillDamage).
         var fireball = Add<SkillDamage>(Prefab("cards", "Fireball"), null);
@@ -348,7 +348,8 @@ public static class Scenes
         // A friend minion: its loot, when ready, is clicked to collect it.
         rank.minionPrefab = Prefab("Minion");
         var loot = Add<MinionLootManager>(rank.minionPrefab, "Loot");
-        Add<UIEventTrigger>(rank.minionPrefab, "Loot").onClick.Add(new EventDelegate(loot, "GetLoot"));
+        var lootTrigger = Add<UIEventTrigger>(rank.minionPrefab, "Loot");
+        if (lootTrigger.onClick.Count == 0) lootTrigger.onClick.Add(new EventDelegate(loot, "GetLoot"));     // once, however often the scene is built
         var pets = Add<UIPets>(c + "Pets");
         pets.transform.localPosition = Away;
         pets.petEquipGameObject = Path(c + "Pets/PetItems");

@@ -104,6 +104,16 @@ namespace Game.Tests
             Assert.True(RunUntil(() => GameState.state == CurrentGameState.Game, 50), "the run never started");
         }
 
+        /// <summary>The reward pop-up's collect animation plays to its end (its events are typed): the prize is credited.</summary>
+        protected static void CollectReward()
+        {
+            Assert.True(RunUntil(() => UIRewardAnimation.instance.gameObject.activeInHierarchy, 200), "no reward shown");
+            var reward = Engine.PathOf(UIRewardAnimation.instance.gameObject);
+            Command("send " + reward + " PlayCollectAnim");
+            Command("send " + reward + "/animator EndOfAnimation");
+            Command("frames 10");
+        }
+
         /// <summary>Runs frames until the condition holds (at most max frames); false if it never did.</summary>
         protected static bool RunUntil(Func<bool> condition, int max = 2000)
         {

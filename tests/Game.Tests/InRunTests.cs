@@ -57,9 +57,7 @@ namespace Game.Tests
             Command("send " + StatsShare + " DoHide");
             Assert.Equal(BonusClassify.StageComplete, UIRewardAnimation.bonusFor);    // the first-time reward
             Assert.Equal("x100", UIRewardAnimation.instance.prizeAmountTextMesh.text);
-            Command("send UIRewardAnimation PlayCollectAnim");
-            Command("send UIRewardAnimation/animator EndOfAnimation");
-            Command("frames 10");
+            CollectReward();
 
             Assert.Equal(CurrentGameState.MainMenu, GameState.state);
             Assert.Equal(200 + runCoins + 100, CoinsGemsManager.GetCoins());

@@ -63,10 +63,7 @@ namespace Game.Tests
             var top = Engine.FindPath(Lottery + "LotteryWheel/WheelHolder/IconHolders/Prize" + slot).transform.position
                 - Engine.FindPath(Lottery + "LotteryWheel/WheelHolder").transform.position;
             Assert.True(Mathf.Abs(top.x) < 1 && top.y > 0, "slot " + slot + " is not under the arrow: " + top);
-            var reward = Engine.PathOf(UIRewardAnimation.instance.gameObject);
-            Command("send " + reward + " PlayCollectAnim");
-            Command("send " + reward + "/animator EndOfAnimation");
-            Command("frames 10");
+            CollectReward();
         }
 
         // The prize table is asked for (its checksum first, then the table), but an answer can't be

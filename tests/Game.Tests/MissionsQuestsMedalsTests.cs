@@ -65,16 +65,6 @@ namespace Game.Tests
             Command("frames 10");
         }
 
-        // The reward pop-up's collect animation plays to its end (its events are typed): the prize is credited.
-        static void CollectReward()
-        {
-            Assert.True(RunUntil(() => UIRewardAnimation.instance.gameObject.activeInHierarchy, 200), "no reward shown");
-            var reward = Engine.PathOf(UIRewardAnimation.instance.gameObject);
-            Command("send " + reward + " PlayCollectAnim");
-            Command("send " + reward + "/animator EndOfAnimation");
-            Command("frames 10");
-        }
-
         // ---------------------------------------------------------------- stage missions
 
         // Stage 1's mission, "Run 500 meters": its icon counts the meters and is ticked at 500; arriving at
