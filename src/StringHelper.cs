@@ -79,8 +79,12 @@ public static class StringHelper
 		return char.ToUpper(s[0]) + s.Substring(1);
 	}
 
+	/// <summary>
+	/// The Roman numeral of a zero-based position, as the daily missions number their slots: 0 gives "I".
+	/// </summary>
 	public static string IntToRoman(int number)
 	{
+		number++;
 		if (number <= 0) return number.ToString();
 		int[] values = { 1000, 900, 500, 400, 100, 90, 50, 40, 10, 9, 5, 4, 1 };
 		string[] numerals = { "M", "CM", "D", "CD", "C", "XC", "L", "XL", "X", "IX", "V", "IV", "I" };

@@ -121,6 +121,51 @@ namespace Game.Tests
             Assert.Contains(Engine.Log, l => l.Contains("ServerHelper.get_licenseKey"));
         }
 
+        // Behind that stop: the server's random players as GetRandomStats puts them in MyInfo.randomStatsList from
+        // its checked answer. The prepare screen lists them with their cards before the robots; the one chosen
+        // lends its card to the run, and after the run's stats board the ending offers to befriend it: the
+        // request's post stops at the key, and the game goes back to the menu.
+        [Fact]
+        public void ARandomPlayersCardIsBorrowedAndTheEndingOffersToBefriendThem()
+        {
+            PlayerPrefs.SetInt("MyID", 5);
+            PlayerPrefs.SetInt("StageLatestFinishServerID", 3);
+            PlayerPrefs.Save();
+            ReachMainMenu();
+            Assert.True(RunUntil(() => MyInfo.randomStatsList != null, 300));
+            MyInfo.randomStatsList.Add(new PlayerStats(11, PlayerStatsType.Random, string.Empty, "Dee", 400, CardGameItem.CreateFromPlayerPrefs("19:0")));
+            MyInfo.randomStatsList.Add(new PlayerStats(12, PlayerStatsType.Random, string.Empty, "Eve", 250, CardGameItem.CreateFromPlayerPrefs("0:1")));
+            Command("click " + Menu + "WorldMap/Planets/Earth/StageButtons/LvlBtn4");
+            Command("frames 5");
+            var rows = Menu + "PrepareGame/FriendItems/ScrollView/uiGrid/";
+            Assert.Equal(new[] { "Dee Trophy Attack", "Eve Fireball" }, new[] { "00", "01" }.Select(r => Text(rows + r + "FriendsRow/nameLabel") + " " + Text(rows + r + "FriendsRow/cardSlot/nameLabel")));
+            Assert.Equal(3, Enumerable.Range(2, 3).Count(i => Engine.FindPath(rows + "0" + i + "FriendsRow") != null));   // the robots
+
+            Command("send " + rows + "01FriendsRow Select");
+            Command("send " + Menu + "PrepareGame StartGame");
+            Assert.True(RunUntil(() => GameState.state == CurrentGameState.Game, 100));
+            var skills = Engine.FindPath("UIGamePlay/Camera/AnchorLeft/SkillManager/ActiveSkills/ActiveSkillsHolder").GetComponentsInChildren<Skill>();
+            Assert.Contains(skills, s => s.item.baseItem.name == "Fireball");
+            Command("frames 100");
+            MainCharacter.bc.hp = 1;
+            Assert.True(RunUntil(() => Engine.FindPath("UIGamePlay/Camera/AnchorCenter/Revive").activeInHierarchy, 500), "no revive prompt");
+            Command("send UIGamePlay/Camera/AnchorCenter/Revive GiveUp");
+            Assert.True(RunUntil(() => UIStatsShare.isActive || UIAds.isShown, 1000), "no stats board");
+            if (UIAds.isShown) Command("send UIAds HideAds");   // a gift pack may be offered first
+            Assert.True(RunUntil(() => UIStatsShare.isActive, 100), "no stats board");
+            Command("send UIGamePlay/Camera/OffInGame/AnchorCenter/StatsShare DoHide");
+            Command("frames 5");
+
+            var board = Engine.PathOf(UIEnding.instance.addRandomFriendConfirmBoardTF.gameObject);
+            Assert.True(UIEnding.isAddFriendBoardShown);
+            Assert.Equal(StringHelper.Localize("Send friend request to {0}?", "Eve"), Text(board + "/Title"));
+            Command("send UIGamePlay/Camera/OffInGame/AnchorCenter/Ending OnAddFriendOK");
+            Command("frames 20");
+            Assert.Contains(Engine.Log, l => l.Contains("ServerHelper.get_licenseKey") && l.Contains("ServerManager.PostFriendRequest"));
+            Assert.Equal(CurrentGameState.MainMenu, GameState.state);
+            Assert.Empty(Exceptions());
+        }
+
         // The guided tutorials (TutorialManager): a player back from clearing stage 1 is given coins on the main
         // menu, then led to the card shop; a tutorial done never comes again, one left unfinished starts over.
         [Fact]

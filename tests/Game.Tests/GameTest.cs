@@ -43,6 +43,9 @@ namespace Game.Tests
             LandsGenerator.endlessMode = false;
             MonsterAI.monsters.Clear();
             Skill.thereIsNoSpoon = false;
+            // The day's missions and what the server's answers of them gave (a test hands them in).
+            DailyMissionManager.dailyMissionHandler = null;
+            DailyMissionManager.dailyMissionProgressingList = new DailyMissionProgressing[3];
             // The server's answer of what login gifts were collected (a test hands it in).
             LoginGiftDatabase.isCollectedInfoObtained = false;
             LoginGiftDatabase.lastDailyCollectedTime = default(DateTime);

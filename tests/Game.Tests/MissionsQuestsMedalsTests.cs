@@ -169,6 +169,53 @@ namespace Game.Tests
             Assert.Empty(Exceptions());
         }
 
+        // Behind that stop: the day's missions as the server's checked answers give them, the database's rows
+        // (DailyMissionDatabase.AddDailyMission, as ServerManager reads them) and the player's progress
+        // (SetDailyMissionProgressList). The button shows mission I and its progress; a run counts the meters
+        // and completes it, which the run's end tells; the claim posts the progress, which stops at the key:
+        // nothing is granted, and the game goes on to mission II.
+        [Fact]
+        public void TheDaysMissionsAreShownCountedInARunAndTheirClaimStopsAtTheLicenseKey()
+        {
+            ReachMainMenuWith(() => PlayerPrefs.SetInt("MyID", 7));
+            foreach (var row in new[] { "1,RunDistance_Daily,Meter,300,0,50,600,0,100,1000,1,5", "2,KillTarget_Daily,Enemy,3,0,50,8,0,100,15,1,5", "3,PlayLottery_Daily,Lottery,1,0,50,2,0,100,3,1,5" })
+                DailyMissionDatabase.AddDailyMission(new DailyMission(row.Split(',')));
+            DailyMissionManager.SetDailyMissionProgressList(ServerHelper.GetHashtable("{" + string.Join(",", Enumerable.Range(0, 3).Select(i =>
+                "\"" + i + "\":{\"daily_missions_id\":" + (i + 1) + ",\"count\":0,\"completed\":0,\"rewarded\":0}")) + "}"));
+            Command("send " + Menu + "FrontpagePanel ShowDailyMission");
+            Assert.Equal("Today's Mission I", Label("UIConfirm/titleLabel"));
+            Assert.Equal("Run 0/300 meters in one game", Label("UIConfirm/subtitleLabel"));
+            Command("send UIConfirm ConfirmYes");
+
+            StartRun(1);
+            Assert.True(RunUntil(() => DailyMissionManager.dailyMissionHandler.completed, 3000), "the meters never counted");
+            Assert.InRange(DailyMissionManager.currentDailyMissionProgressing.count, 300, 310);
+            MainCharacter.bc.hp = 1;
+            Assert.True(RunUntil(() => Shown("UIGamePlay/Camera/AnchorCenter/Revive"), 500), "no revive prompt");
+            Command("send UIGamePlay/Camera/AnchorCenter/Revive GiveUp");
+            Assert.True(RunUntil(() => Label("UIConfirm/titleLabel") == StringHelper.Localize("Daily Mission Completed"), 500), "the completion was not told");
+            Assert.Equal(StringHelper.Localize("Awesome! You have just completed one daily mission!"), Label("UIConfirm/subtitleLabel"));
+            Command("send UIConfirm ConfirmYes");
+            Assert.True(RunUntil(() => UIStatsShare.isActive, 1000), "no stats board");
+            Command("send UIGamePlay/Camera/OffInGame/AnchorCenter/StatsShare DoHide");
+            Command("frames 10");
+            Func<int> posts = () => Engine.Log.Count(l => l.Contains("ServerHelper.get_licenseKey") && l.Contains("ServerManager.PostDailyMissionProgress"));
+            Assert.Equal(2, posts());                           // the completion's and the run's end's
+
+            int coins = CoinsGemsManager.GetCoins(), gems = CoinsGemsManager.GetGems();
+            Command("send " + Menu + "FrontpagePanel ShowDailyMission");
+            Assert.Equal("Mission I Completed", Label("UIConfirm/titleLabel"));
+            Command("send UIConfirm ConfirmYes");
+            Command("frames 20");
+            Assert.Equal(3, posts());
+            Assert.Equal(coins, CoinsGemsManager.GetCoins());
+            Assert.Equal(gems, CoinsGemsManager.GetGems());
+            Command("send " + Menu + "FrontpagePanel ShowDailyMission");
+            Assert.Equal("Today's Mission II", Label("UIConfirm/titleLabel"));
+            Assert.Equal("Slay 0/8 enemies in one game", Label("UIConfirm/subtitleLabel"));
+            Assert.Empty(Exceptions());
+        }
+
         // ---------------------------------------------------------------- quests
 
         // An endless run from the mascot's eyes: the endless quest's golden feathers appear ahead now and then
