@@ -147,8 +147,7 @@ namespace Game.Tests
             var skills = Engine.FindPath("UIGamePlay/Camera/AnchorLeft/SkillManager/ActiveSkills/ActiveSkillsHolder").GetComponentsInChildren<Skill>();
             Assert.Contains(skills, s => s.item.baseItem.name == "Fireball");
             Command("frames 100");
-            MainCharacter.bc.hp = 1;
-            Assert.True(RunUntil(() => Engine.FindPath("UIGamePlay/Camera/AnchorCenter/Revive").activeInHierarchy, 500), "no revive prompt");
+            RunOutOfHp();
             Command("send UIGamePlay/Camera/AnchorCenter/Revive GiveUp");
             Assert.True(RunUntil(() => UIStatsShare.isActive || UIAds.isShown, 1000), "no stats board");
             if (UIAds.isShown) Command("send UIAds HideAds");   // a gift pack may be offered first
@@ -161,7 +160,7 @@ namespace Game.Tests
             Assert.Equal(StringHelper.Localize("Send friend request to {0}?", "Eve"), Text(board + "/Title"));
             Command("send UIGamePlay/Camera/OffInGame/AnchorCenter/Ending OnAddFriendOK");
             Command("frames 20");
-            Assert.Contains(Engine.Log, l => l.Contains("ServerHelper.get_licenseKey") && l.Contains("ServerManager.PostFriendRequest"));
+            Assert.Equal(1, StopsAtLicense("PostFriendRequest"));
             Assert.Equal(CurrentGameState.MainMenu, GameState.state);
             Assert.Empty(Exceptions());
         }

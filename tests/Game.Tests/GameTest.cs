@@ -94,6 +94,19 @@ namespace Game.Tests
             Assert.True(RunUntil(() => GameState.state == CurrentGameState.MainMenu && !UILoadingDialogue.isLoading, 3000), "the main menu never came");
         }
 
+        /// <summary>How many times that server call (ServerManager's) stopped at the missing `License` key.</summary>
+        protected static int StopsAtLicense(string call)
+        {
+            return Engine.Log.Count(l => l.Contains("ServerHelper.get_licenseKey") && l.Contains("ServerManager." + call));
+        }
+
+        /// <summary>In a run, the HP runs out (the last point drains) and the revive prompt comes.</summary>
+        protected static void RunOutOfHp()
+        {
+            MainCharacter.bc.hp = 1;
+            Assert.True(RunUntil(() => Engine.FindPath("UIGamePlay/Camera/AnchorCenter/Revive").activeInHierarchy, 500), "no revive prompt");
+        }
+
         /// <summary>The text of the label at that path.</summary>
         protected static string Label(string path) { return Engine.FindPath(path).GetComponent<UILabel>().text; }
 

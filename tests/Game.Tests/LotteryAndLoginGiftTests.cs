@@ -45,12 +45,6 @@ namespace Game.Tests
 
         static bool Shown(string path) { return Engine.FindPath(path).activeInHierarchy; }
 
-        // How many times that server call stopped at the missing key.
-        static int StopsAtLicense(string call)
-        {
-            return Engine.Log.Count(l => l.Contains("ServerHelper.get_licenseKey") && l.Contains("ServerManager." + call));
-        }
-
         // A draw: the button spins the wheel, a second tap stops it on the drawn prize's slot (under the arrow,
         // at the top), and the prize's pop-up is collected.
         static void Draw(int slot, string prize)
@@ -135,7 +129,7 @@ namespace Game.Tests
             Command("frames 20");
 
             Assert.Equal("We demand internet!", Label("UIConfirm/titleLabel"));
-            Assert.Contains(Engine.Log, l => l.Contains("ServerHelper.get_licenseKey") && l.Contains("ServerManager.PostPlayer"));
+            Assert.True(StopsAtLicense("PostPlayer") > 0);
             Assert.Equal(0, MyInfo.myID);
             Assert.False(LoginGiftDatabase.isReady);
             RetryUntilItGivesUp();

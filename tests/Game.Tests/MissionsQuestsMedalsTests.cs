@@ -18,10 +18,6 @@ namespace Game.Tests
 
         static bool Shown(string path) { var go = Engine.FindPath(path); return go != null && go.activeInHierarchy; }
 
-        static bool StoppedAtLicense(string serverCall)
-        {
-            return Engine.Log.Any(l => l.Contains("ServerHelper.get_licenseKey") && l.Contains("ServerManager." + serverCall));
-        }
 
         // A player back with a save that only the server (or time) could have made, up to the main menu.
         static void ReachMainMenuWith(Action save)
@@ -138,7 +134,7 @@ namespace Game.Tests
         public void DailyMissionsWaitForARegistrationWhichStopsAtTheLicenseKey()
         {
             ReachMainMenu();
-            Assert.True(StoppedAtLicense("PostPlayer"));
+            Assert.True(StopsAtLicense("PostPlayer") > 0);
             Assert.Equal(0, MyInfo.myID);
 
             Command("send " + Menu + "FrontpagePanel ShowDailyMission");
@@ -163,7 +159,7 @@ namespace Game.Tests
             Command("frames 100");
 
             Assert.Contains(GameServerStandIn.requests, r => r.StartsWith("/getdailymissiondatabase?players_id=7"));
-            Assert.True(StoppedAtLicense("PostError"));      // the answer's missing checksum is reported: it needs the key
+            Assert.True(StopsAtLicense("PostError") > 0);      // the answer's missing checksum is reported: it needs the key
             Assert.False(DailyMissionManager.isReady);
             Assert.Equal("We demand internet!", Label("UIConfirm/titleLabel"));
             Assert.Empty(Exceptions());
@@ -190,8 +186,7 @@ namespace Game.Tests
             StartRun(1);
             Assert.True(RunUntil(() => DailyMissionManager.dailyMissionHandler.completed, 3000), "the meters never counted");
             Assert.InRange(DailyMissionManager.currentDailyMissionProgressing.count, 300, 310);
-            MainCharacter.bc.hp = 1;
-            Assert.True(RunUntil(() => Shown("UIGamePlay/Camera/AnchorCenter/Revive"), 500), "no revive prompt");
+            RunOutOfHp();
             Command("send UIGamePlay/Camera/AnchorCenter/Revive GiveUp");
             Assert.True(RunUntil(() => Label("UIConfirm/titleLabel") == StringHelper.Localize("Daily Mission Completed"), 500), "the completion was not told");
             Assert.Equal(StringHelper.Localize("Awesome! You have just completed one daily mission!"), Label("UIConfirm/subtitleLabel"));
@@ -199,15 +194,14 @@ namespace Game.Tests
             Assert.True(RunUntil(() => UIStatsShare.isActive, 1000), "no stats board");
             Command("send UIGamePlay/Camera/OffInGame/AnchorCenter/StatsShare DoHide");
             Command("frames 10");
-            Func<int> posts = () => Engine.Log.Count(l => l.Contains("ServerHelper.get_licenseKey") && l.Contains("ServerManager.PostDailyMissionProgress"));
-            Assert.Equal(2, posts());                           // the completion's and the run's end's
+            Assert.Equal(2, StopsAtLicense("PostDailyMissionProgress"));                           // the completion's and the run's end's
 
             int coins = CoinsGemsManager.GetCoins(), gems = CoinsGemsManager.GetGems();
             Command("send " + Menu + "FrontpagePanel ShowDailyMission");
             Assert.Equal("Mission I Completed", Label("UIConfirm/titleLabel"));
             Command("send UIConfirm ConfirmYes");
             Command("frames 20");
-            Assert.Equal(3, posts());
+            Assert.Equal(3, StopsAtLicense("PostDailyMissionProgress"));
             Assert.Equal(coins, CoinsGemsManager.GetCoins());
             Assert.Equal(gems, CoinsGemsManager.GetGems());
             Command("send " + Menu + "FrontpagePanel ShowDailyMission");

@@ -114,7 +114,7 @@ namespace Game.Tests
             Assert.Equal("Feedback Submitted", Title);
             Assert.Equal("", UIOptions.instance.feedbackInput.value);
             // The post needs the checksum of the License key, which is not shipped: it stops there.
-            Assert.Contains(Engine.Log, l => l.Contains("ServerHelper.get_licenseKey") && l.Contains("ServerManager.PostFeedback"));
+            Assert.True(StopsAtLicense("PostFeedback") > 0);
         }
 
         [Fact]
@@ -142,7 +142,7 @@ namespace Game.Tests
             Command("send " + InputBox + " OnInputConfirm");
             Command("frames 10");
             Assert.False(UIInputBox.isShown);
-            Assert.Contains(Engine.Log, l => l.Contains("ServerHelper.get_licenseKey") && l.Contains("ServerManager.PostRedeemCode"));
+            Assert.True(StopsAtLicense("PostRedeemCode") > 0);
         }
 
         [Fact]

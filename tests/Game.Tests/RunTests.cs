@@ -19,13 +19,6 @@ namespace Game.Tests
             return ObjectsGenerator.GenerateObject(new Vector3(MainCharacter.tf.position.x + dx, 0, 0), "collectables", name, default(Vector3), default(Vector3), pool);
         }
 
-        // The HP runs out (the last point drains) and the revive prompt comes.
-        static void RunOutOfHp()
-        {
-            Boy.hp = 1;
-            Assert.True(RunUntil(() => Engine.FindPath(Revive).activeInHierarchy, 500), "no revive prompt");
-        }
-
         [Fact]
         public void TheBoyRunsOverTheLandsAndTapsJumpUpToTheAllowedCount()
         {

@@ -16,10 +16,6 @@ namespace Game.Tests
 
         static bool Shown(string path) { var go = Engine.FindPath(path); return go != null && go.activeInHierarchy; }
 
-        static bool StoppedAtLicense(string serverCall)
-        {
-            return Engine.Log.Any(l => l.Contains("ServerHelper.get_licenseKey") && l.Contains("ServerManager." + serverCall));
-        }
 
         // The player turns the machine's dial clockwise (a finger held on it, moved round the screen's
         // centre a step a frame, by typed touches) until the egg hatches, then the hatch animation's event
@@ -72,7 +68,7 @@ namespace Game.Tests
             Assert.Equal("Fail on paying. Try again later.", Label("UIConfirm/subtitleLabel"));
             Assert.Equal(200, CoinsGemsManager.GetCoins());
             Assert.Equal(0f, LoginGiftDatabase.iapTotal);
-            Assert.True(StoppedAtLicense("PostIAPTransactionUnpaid"), "the unpaid record was not asked for");
+            Assert.True(StopsAtLicense("PostIAPTransactionUnpaid") > 0, "the unpaid record was not asked for");
             Assert.Empty(Exceptions());
         }
 
@@ -87,7 +83,7 @@ namespace Game.Tests
             Assert.Equal(10200, CoinsGemsManager.GetCoins());
             Assert.Equal("10200", Label("UIMenu/Camera/AnchorCenter/StatusBar/coinsNumLabel"));
             Assert.Equal(6f, PlayerPrefs.GetFloat(LoginGiftDatabase.KEY_IAP_TOTAL));
-            Assert.True(StoppedAtLicense("PostIAPTransactionUnpaid"));
+            Assert.True(StopsAtLicense("PostIAPTransactionUnpaid") > 0);
             Assert.Empty(Exceptions());
         }
 
@@ -111,7 +107,7 @@ namespace Game.Tests
             Assert.Equal(5, CoinsGemsManager.GetGems());
             Assert.Equal(1, PlayerPrefs.GetInt("TreasureKeys"));
             Assert.Equal(1, PlayerPrefs.GetInt("TreasureGoldenKeys"));
-            Assert.True(StoppedAtLicense("PostShopTransaction"));
+            Assert.True(StopsAtLicense("PostShopTransaction") > 0);
             Assert.Empty(Exceptions());
         }
 
@@ -142,7 +138,7 @@ namespace Game.Tests
             Command("send UIShop/Camera/Anchor/Items ShowTicketsItems");
             Assert.True(Shown("UIShop/Camera/Anchor/Items/TicketsItems/UIGrid/00city"));
             Assert.True(Shown("UIShop/Camera/Anchor/Items/TicketsItems/UIGrid/03sea"));
-            Assert.True(StoppedAtLicense("PostShopTransaction"));
+            Assert.True(StopsAtLicense("PostShopTransaction") > 0);
             Assert.Empty(Exceptions());
         }
 
