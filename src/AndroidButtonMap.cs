@@ -24,6 +24,12 @@ public class AndroidButtonMap : MonoBehaviour
 
 	void FixedUpdate()
 	{        
+		if (!_isEnabled)
+		{
+			currentInput = InputKeyCode.NONE;
+			return;
+		}
+
 		// While a tutorial runs, the pending Escape stays stored and fires once the tutorial ends.
 		if (TutorialManager.hasTutorialActive)
 		{
