@@ -68,8 +68,7 @@ public class AssetBundleManager : MonoBehaviour
 		}
 		else
 		{
-			yield return StartCoroutine(GetBundles((List<ServerBundle> value) => serverBundles = value));
-			isBundlesUpdated = true;
+			yield return StartCoroutine(GetBundles((List<ServerBundle> value) => { serverBundles = value; isBundlesUpdated = true; }));
 		}
 		
 		// Download as WWW
