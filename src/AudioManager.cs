@@ -250,10 +250,9 @@ public class AudioManager : MonoBehaviour {
 	public void Reset() {
 		if( eventDict != null && eventDict.Count > 0 ) {
 			foreach (FMOD.Studio.EventInstance e in eventDict.Values) {
-				// This returns from all of Reset, not just the loop, so the Clear calls below are
-				// skipped when a null instance is found.
+				// A null instance is skipped, and the Clear calls below still run.
 				if (e == null) {//rare case, i think android killed it
-					return;
+					continue;
 				}
 
 				// Only instances that are not stopped are stopped and released; the dictionary
