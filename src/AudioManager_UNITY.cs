@@ -98,6 +98,7 @@ public class AudioManager_UNITY : MonoBehaviour
 	/// </summary>
 	public List<AudioSource> loopPlayingSourceList = new List<AudioSource>();
 	public List<AudioSource> pausedSourceList = new List<AudioSource>();
+	private bool stepsWerePlaying;
 	public GameObject currLoopPlayingGO;
 	
 	Transform myTransform;
@@ -254,7 +255,10 @@ public class AudioManager_UNITY : MonoBehaviour
 	public void DestroyLoopingAudio()
 	{		
 		if (currLoopPlayingGO) {
-			
+			AudioSource loopSource = currLoopPlayingGO.GetComponent<AudioSource>();
+			if (loopSource && loopSource.clip) audioGoDict.Remove(loopSource.clip.name);
+			loopPlayingSourceList.Remove(loopSource);
+			pausedSourceList.Remove(loopSource);
 			Destroy(currLoopPlayingGO);
 		}
 		else {
@@ -326,6 +330,7 @@ public class AudioManager_UNITY : MonoBehaviour
 		{
 			foreach(AudioSource source in loopPlayingSourceList)
 			{
+				if(source != null && source.clip != null && source.clip.name == "music_menu") continue;
 				FadeOut(source, fadeoutTime);
 			}
 		}
@@ -343,6 +348,11 @@ public class AudioManager_UNITY : MonoBehaviour
 		{
 			foreach(AudioSource source in loopPlayingSourceList)
 			{
+				if(source != null && source.clip != null && source.clip.name == "music_gameplay")
+				{
+					source.Stop();
+					continue;
+				}
 				FadeOut(source, fadeoutTime);
 			}
 		}
@@ -387,8 +397,8 @@ public class AudioManager_UNITY : MonoBehaviour
 	
 	public void StopBoyStepsAudio()
 	{
-		// Stops only when both step clips are playing at once.
-		if(CheckAudioExist("gameplay_footstep1") == 1 && CheckAudioExist("gameplay_footstep2") == 1)
+		// Stops when either step clip is playing.
+		if(CheckAudioExist("gameplay_footstep1") == 1 || CheckAudioExist("gameplay_footstep2") == 1)
 		{
 			StopGamingSoundEffect(GamingSoundEffect.BoySteps);
 		}
@@ -408,7 +418,7 @@ public class AudioManager_UNITY : MonoBehaviour
 	{
 		yield return new WaitForSeconds(delay);
 		AudioClip laserLoopClip = LoadAudioClip("gameplay_laserloop");
-		Play(laserLoopClip, 0.6f);
+		Play(laserLoopClip, 0.6f, 1, true);
 	}
 
 	IEnumerator PlayCowHeliLaser(float delay)
@@ -430,6 +440,7 @@ public class AudioManager_UNITY : MonoBehaviour
 	{
 		// Holds only the sources paused by the latest call.
 		pausedSourceList.Clear();
+		stepsWerePlaying = CheckAudioExist("gameplay_footstep1") == 1 || CheckAudioExist("gameplay_footstep2") == 1;
 		StopBoyStepsAudio();
 		foreach(string key in audioGoDict.Keys)
 		{
@@ -455,8 +466,8 @@ public class AudioManager_UNITY : MonoBehaviour
 
 	public void ResumeAllGameEffectAudio()
 	{
-		// With nothing paused, the footsteps are not restarted either.
-		if(pausedSourceList.Count == 0) return;
+		// With nothing paused and no steps stopped, the footsteps are not restarted either.
+		if(pausedSourceList.Count == 0 && !stepsWerePlaying) return;
 
 		PlayBoyStepsAudio();
 
