@@ -101,6 +101,9 @@ public class BuffManager : MonoBehaviour
         particlesCapacityBuff = 0;
         coinMultiBuff = 1f;
         scoreMultiBuff = 1f;
+        // A gravity buff cut off in the last run leaves no count behind.
+        gravityCortoutineCounter = 0;
+        ORI_GRAVITY = float.MinValue;
 
         // skill buffs
         for (int i = 0; i < 6; i++)
@@ -211,9 +214,9 @@ public class BuffManager : MonoBehaviour
 
         if (ORI_GRAVITY != float.MinValue)
         {
-            // Each finishing buff restores the original gravity, even while another buff is still
-            // running.
-            bc.gravity = ORI_GRAVITY;
+            // Only the last finishing buff restores the original gravity.
+            if (gravityCortoutineCounter == 1)
+                bc.gravity = ORI_GRAVITY;
         }
         else
         {
