@@ -117,6 +117,7 @@ public class CardLibrary : MonoBehaviour {
 			
 			itemsTotal++;
 			items.Add(cgi);
+			slotIndex = items.Count - 1;
 		}
 		else if (slotIndex < 0)
 		{
