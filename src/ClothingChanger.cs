@@ -706,13 +706,15 @@ public class ClothingChanger : MonoBehaviour {
             if(UIClothingShop.instance != null) {
                 UIClothingShop.UpdateDefenseLabel();
             }
-            // This refunds by price alone, without the unlocked check used in Wear. Owned or empty
-            // slots trigger a save instead.
+            // This refunds only a non-random item in the cart, with the same unlocked check used in
+            // Wear. Owned or empty slots trigger a save instead.
             if(prevItem != null && !prevItem.owned) {
-                if(prevItem.costCoins > 0 && UIClothingShop.coinsTotal > 0) {
-                    UIClothingShop.coinsTotal -= prevItem.costCoins;
-                } else if(prevItem.costGems > 0 && UIClothingShop.gemsTotal > 0) {
-                    UIClothingShop.gemsTotal -= prevItem.costGems;
+                if(UIClothingShop.cartClothingItems.Contains(prevItem) && (randomClothingItems == null || !randomClothingItems.Contains(prevItem))) {
+                    if(prevItem.isUnlocked && prevItem.costCoins > 0 && UIClothingShop.coinsTotal > 0) {
+                        UIClothingShop.coinsTotal -= prevItem.costCoins;
+                    } else if(!prevItem.isUnlocked && prevItem.costGems > 0 && UIClothingShop.gemsTotal > 0) {
+                        UIClothingShop.gemsTotal -= prevItem.costGems;
+                    }
                 }
                 UIClothingShop.cartClothingItems.Remove(prevItem);
             } else if(myGO.activeInHierarchy && savePlayerPrefs) {
