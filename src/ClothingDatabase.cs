@@ -112,6 +112,7 @@ public class ClothingDatabase : Database
         if (items.ContainsKey(newItem.id))
         {
             items[newItem.id].CloneFrom(newItem);
+            newItem = items[newItem.id];
         }
         // doesn't exist, add new
         else
@@ -142,7 +143,10 @@ public class ClothingDatabase : Database
         // Add to clothingSets
         if (clothingSets.ContainsKey(newItem.setName))
         {
-            clothingSets[newItem.setName].AddClothingItem(newItem);
+            if (!clothingSets[newItem.setName].clothingItems.Contains(newItem))
+            {
+                clothingSets[newItem.setName].AddClothingItem(newItem);
+            }
         }
         else
         {
@@ -464,8 +468,8 @@ public class ClothingDatabase : Database
     }
 	
     /// <summary>
-    /// Returns null when everything of the type is owned, so the loop below can end. The loop can
-    /// still spin forever when the only unowned items are locked.
+    /// Returns null when everything of the type is owned, so the loop below can end. When the only
+    /// unowned items are locked, the emergency loop picks any unowned item.
     /// </summary>
     public static ClothingItem GetRandomClothing(ClothingItem.Type type = ClothingItem.Type.None)
     {
@@ -484,8 +488,9 @@ public class ClothingDatabase : Database
         }
 
         ClothingItem randomItem = null;
+        bool anyAvailable = items.Values.Any(i => (type == ClothingItem.Type.None || i.type == type) && !ownedItems.Contains(i) && i.isUnlocked);
 
-        while (randomItem == null)
+        while (anyAvailable && randomItem == null)
         {
             var keysList = new List<int>(items.Keys);
             randomItem = items[keysList[UnityEngine.Random.Range(0, keysList.Count)]];
