@@ -12,7 +12,7 @@ public class Connector : MonoBehaviour {
 	/// Update stops drawing.
 	/// </summary>
 	public void Reset() {
-		Destroy(target.GetComponent<LineRenderer>());
+		if (target) Destroy(target.GetComponent<LineRenderer>());
 		target = null;
 		Destroy(GetComponent<LineRenderer>());
 	}
