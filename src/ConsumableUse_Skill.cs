@@ -19,9 +19,9 @@ public class ConsumableUse_Skill : ConsumableUse {
 	}
 
 	/// <summary>
-	/// Removes the added skill component along with this one.
+	/// Removes the added skill component once its duration has elapsed.
 	/// </summary>
 	void OnDestroy() {
-		Destroy(skill);
+		if (skill != null) Destroy(skill, (float)skill.skillDuration);
 	}
 }
