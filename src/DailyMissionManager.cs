@@ -27,9 +27,10 @@ public class DailyMissionManager : MonoBehaviour
 	private static int currentMissionIndex = -1;
 
 	/// <summary>
-	/// Readiness needs both a parsed first slot with a mission type and a live handler.
+	/// Readiness needs both a parsed first slot with a mission type and a live handler, or all
+	/// missions completed.
 	/// </summary>
-	public static bool isReady { get {	return dailyMissionProgressingList[0] != null && !string.IsNullOrEmpty(dailyMissionProgressingList[0].missionType) && dailyMissionHandler != null; } }
+	public static bool isReady { get {	return dailyMissionProgressingList[0] != null && !string.IsNullOrEmpty(dailyMissionProgressingList[0].missionType) && (dailyMissionHandler != null || isAllMissionsCompleted); } }
 	public static DailyMissionProgressing currentDailyMissionProgressing { get { return dailyMissionProgressingList[currentMissionIndex]; } }
 	/// <summary>
 	/// Once every mission is done, the current mission counts as completed whatever the slot says.
@@ -299,7 +300,7 @@ public class DailyMissionManager : MonoBehaviour
 			Debug.Log("DailyMissionManager:DoDailyMissionRewardCoroutine()");
 
 		// Marked rewarded before posting so the posted state includes the claim. It is rolled back
-		// only on the offline failure path.
+		// if the post fails.
 		currentDailyMissionProgressing.rewarded = true;
 
 		var rewarded = false;
@@ -334,6 +335,7 @@ public class DailyMissionManager : MonoBehaviour
 		{
 			// On an online failure the handler is rebuilt from the current slot data instead of
 			// retrying.
+			currentDailyMissionProgressing.rewarded = false;
 			DestoryCurrentDailyMission();
 			SetDailyMission();
 		}

@@ -169,7 +169,7 @@ namespace Game.Tests
         // (DailyMissionDatabase.AddDailyMission, as ServerManager reads them) and the player's progress
         // (SetDailyMissionProgressList). The button shows mission I and its progress; a run counts the meters
         // and completes it, which the run's end tells; the claim posts the progress, which stops at the key:
-        // nothing is granted, and the game goes on to mission II.
+        // nothing is granted, and mission I can be claimed again.
         [Fact]
         public void TheDaysMissionsAreShownCountedInARunAndTheirClaimStopsAtTheLicenseKey()
         {
@@ -205,8 +205,7 @@ namespace Game.Tests
             Assert.Equal(coins, CoinsGemsManager.GetCoins());
             Assert.Equal(gems, CoinsGemsManager.GetGems());
             Command("send " + Menu + "FrontpagePanel ShowDailyMission");
-            Assert.Equal("Today's Mission II", Label("UIConfirm/titleLabel"));
-            Assert.Equal("Slay 0/8 enemies in one game", Label("UIConfirm/subtitleLabel"));
+            Assert.Equal("Mission I Completed", Label("UIConfirm/titleLabel"));                   // the claim stays open
             Assert.Empty(Exceptions());
         }
 
