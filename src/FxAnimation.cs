@@ -86,7 +86,7 @@ public class FxAnimation
 	
 	public static void DoLoots(int num,Vector3 position)
 	{
-		for(int i=0;i<=num;i++)
+		for(int i=0;i<num;i++)
 		{
 			ObjectsGenerator.GenerateLoot(position,isAddForce : true);
 		}
@@ -253,7 +253,7 @@ public class FxAnimation
 	}
 	
 	/// <summary>
-	/// Same as the move above, but it also tweens the scale inside the same MoveTo call.
+	/// Same as the move above, but it also tweens the scale alongside the move.
 	/// </summary>
 	public static void AnimateTo(
 		GameObject 				go,
@@ -269,6 +269,14 @@ public class FxAnimation
 		Hashtable args = new Hashtable();
 		args.Add("position"			, pos);
 		args.Add("scale"				, scale);
+
+		Hashtable scaleArgs = new Hashtable();
+		scaleArgs.Add("scale"			, scale);
+		scaleArgs.Add("time"			, time);
+		scaleArgs.Add("easeType"		, ease);
+		scaleArgs.Add("ignoretimescale"	, true);
+		scaleArgs.Add("delay"			, delay);
+		iTween.ScaleTo(go,scaleArgs);
 		args.Add("time"				, time);		
 		args.Add("islocal"			, true);		
 		args.Add("easeType"			, ease);		

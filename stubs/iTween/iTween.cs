@@ -43,6 +43,7 @@ public class iTween : MonoBehaviour
 	}
 
 	public static void MoveTo(GameObject target, Hashtable args) { Launch(target, Kind.Move, args); }
+	public static void ScaleTo(GameObject target, Hashtable args) { Launch(target, Kind.Scale, args); }
 	public static void ScaleFrom(GameObject target, Hashtable args) { Launch(target, Kind.Scale, args, true); }
 	public static void ScaleFrom(GameObject target, Vector3 scale, float time) { ScaleFrom(target, Hash("scale", scale, "time", time)); }
 	public static void ScaleBy(GameObject target, Hashtable args) { Launch(target, Kind.Scale, args, false, true); }
