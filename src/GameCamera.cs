@@ -55,8 +55,8 @@ public class GameCamera : MonoBehaviour
     private float boyPosRatioY_temp = float.MinValue;
 
     /// <summary>
-    /// Static, filled in Awake from the field of view and the x field of the local rotation
-    /// quaternion. They take the half-angles above and below the view axis.
+    /// Static, filled in Awake from the field of view and the local pitch angle in degrees.
+    /// They take the half-angles above and below the view axis.
     /// </summary>
     private static float MULTIPLIER_FOR_POS_X_CALCULATION;
     private static float MULTIPLIER_FOR_POS_Y_CALCULATION;
@@ -108,13 +108,14 @@ public class GameCamera : MonoBehaviour
 
         // The average of the two half-angle tangents. Multiplied by |z| and the aspect it gives
         // half the visible width at that depth.
-        MULTIPLIER_FOR_POS_X_CALCULATION = (Mathf.Tan(Mathf.Deg2Rad * (camera.fieldOfView * 0.5f + myTransform.localRotation.x))
-            + Mathf.Tan(Mathf.Deg2Rad * (camera.fieldOfView * 0.5f - myTransform.localRotation.x))) * 0.5f;
-        MULTIPLIER_FOR_POS_Y_CALCULATION = Mathf.Tan(Mathf.Deg2Rad * (camera.fieldOfView * 0.5f + myTransform.localRotation.x));
+        float pitch = Mathf.DeltaAngle(0f, myTransform.localEulerAngles.x);
+        MULTIPLIER_FOR_POS_X_CALCULATION = (Mathf.Tan(Mathf.Deg2Rad * (camera.fieldOfView * 0.5f + pitch))
+            + Mathf.Tan(Mathf.Deg2Rad * (camera.fieldOfView * 0.5f - pitch))) * 0.5f;
+        MULTIPLIER_FOR_POS_Y_CALCULATION = Mathf.Tan(Mathf.Deg2Rad * (camera.fieldOfView * 0.5f + pitch));
 
-        MULTIPLIER_FOR_MAX_Y = Mathf.Tan(Mathf.Deg2Rad * (camera.fieldOfView * 0.5f - myTransform.localRotation.x));
-        MULTIPLIER_FOR_MAX_X = Mathf.Tan(Mathf.Deg2Rad * (camera.fieldOfView * 0.5f + myTransform.localRotation.x))
-            + Mathf.Tan(Mathf.Deg2Rad * (camera.fieldOfView * 0.5f - myTransform.localRotation.x));
+        MULTIPLIER_FOR_MAX_Y = Mathf.Tan(Mathf.Deg2Rad * (camera.fieldOfView * 0.5f - pitch));
+        MULTIPLIER_FOR_MAX_X = Mathf.Tan(Mathf.Deg2Rad * (camera.fieldOfView * 0.5f + pitch))
+            + Mathf.Tan(Mathf.Deg2Rad * (camera.fieldOfView * 0.5f - pitch));
     }
 
     void Start()
@@ -264,10 +265,9 @@ public class GameCamera : MonoBehaviour
         if (step > 0)
             Debug.LogWarning("For zoom out, step is supporsed be less than 0.");
 
-        // Frame-rate scaled. The buff multiplies the total zOffset on every call, so any buff
-        // other than 1 compounds each frame.
-        zOffset += step * Time.deltaTime;
-        zOffset *= useBuff ? BuffManager.visionBuff : 1;
+        // Frame-rate scaled. The buff scales only this call's step, so it does not compound
+        // across frames.
+        zOffset += step * Time.deltaTime * (useBuff ? BuffManager.visionBuff : 1);
     }
 
     public void SetCameraRotation(float zRotate, bool isWorldChange = false)
