@@ -31,7 +31,7 @@ public class GirlLogic : MonoBehaviour
 		if (hit.gameObject == MainCharacter.go)
 		{
 			// Without a letter nothing happens, and a later touch can still deliver.
-			if (MainCharacter.ss.loveLetter > 0)
+			if (!delivered && MainCharacter.ss.loveLetter > 0)
 			{
 				MainCharacter.ss.loveLetter--;
 
