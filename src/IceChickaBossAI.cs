@@ -549,6 +549,11 @@ public class IceChickaBossAI : BossAI
         {
             // Stops attacks, summons and flips so none run during the death animation.
             StopAllCoroutines();
+            // Returning lets DoMove back off to the idle distance without starting the reverse flip.
+            if (chickaState == ChargeState.Charging || chickaState == ChargeState.PreCharging)
+            {
+                chickaState = ChargeState.Returning;
+            }
             FxAnimation.PutExplosion(_myTrans.position, "mExplosion2Anim", EXPLOSION_SCALE);
             StartCoroutine("DeathCoroutine");
         }
