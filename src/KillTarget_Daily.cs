@@ -33,18 +33,16 @@ public class KillTarget_Daily : DailyMissionHandler
 
 	
 	/// <summary>
-	/// Only streak missions count here. For anything else this overload does nothing, and in streak
-	/// mode only "Enemy" and "Prop" targets can ever set name to match.
+	/// Only plain missions count here, from the kill events' target name. For streak missions this
+	/// overload does nothing, and "Enemy" and "Prop" targets count every kill of that type.
 	/// </summary>
-	public override void DoMission(MissionExcuteKeyword key, CollideType cType) {
-		if (inARow) {
+	public override void DoMission(MissionExcuteKeyword key, CollideType cType, string name) {
+		if (!inARow) {
 			if ((dailyMissionProgressing.missionObject == "Enemy") && (cType == CollideType.Enemy))
 				name = dailyMissionProgressing.missionObject;
 			else if ((dailyMissionProgressing.missionObject == "Prop") && (cType == CollideType.Prop))
 				name = dailyMissionProgressing.missionObject;
 			
-			// name keeps its last value across calls, so once it matches, a later hit of any type
-			// still counts.
 			if (dailyMissionProgressing.missionObject == name) {
 				completedCount++;
 				CheckCompleted();
