@@ -862,9 +862,8 @@ public class LandsGenerator : MonoBehaviour
 			}
 		}
 
-		// Needs at least monsterKinds candidates; fewer makes Random.Range return 0 on an empty
-		// list and indexing fails.
-		for(int i = 0; i < EndlessModeDatabase.monsterKinds; i++)
+		// Picks up to monsterKinds candidates; fewer candidates give a smaller pool.
+		for(int i = 0; i < EndlessModeDatabase.monsterKinds && MonsterPool.Count > 0; i++)
 		{
 			int r = UnityEngine.Random.Range(0,MonsterPool.Count);
 			MonsterPoolA.Add(MonsterPool[r]);
