@@ -39,6 +39,7 @@ public class LaserHit : MonoBehaviour
 		{
 			Destroy(GetComponent<tk2dSprite>());
 			anim = gameObject.AddComponent<tk2dAnimatedSprite>();
+			anim.anim = this.anim;
 			anim.Play(this.anim.name);		
 		}
 		if(anim != null)
