@@ -77,8 +77,6 @@ public class Meteors : Summon
 				foreach (Touch t in Input.touches) {
 					if (t.phase == TouchPhase.Began) {
 						isTouchStarted = true;
-					} else {
-						isTouchStarted = false;
 					}
 					if (t.phase == TouchPhase.Ended) {
 						isTouchEnd = true;
@@ -241,6 +239,7 @@ public class Meteors : Summon
 		if (isCasting) {
 			// Every remaining meteor is flung in a random upward direction; each call removes one,
 			// so the loop ends.
+			meteorsList.RemoveAll(m => !m.gameObject.activeSelf);
 			while (meteorsList.Count > 0) {
 				// Random.Range on ints excludes the upper bound, so x is always -1 or 0.
 				DoProjectile(new Vector3((float)Random.Range(-1, 1), Random.value, 0).normalized);
