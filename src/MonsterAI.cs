@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class MonsterAI : MonsterLiteAI
@@ -107,6 +108,10 @@ public class MonsterAI : MonsterLiteAI
 			this.DestroySelf();
 			return;
 		}
+		if (!base.IsInvoking("DownRayCast"))
+		{
+			InvokeRepeating("DownRayCast", MonsterAI.RAYCAST_FRENQUENCY, MonsterAI.RAYCAST_FRENQUENCY);
+		}
 		if (this.stats.monsterType == LandMonsterType.normal && this.isFalling)
 		{
 			RaycastHit raycastHit;
@@ -138,11 +143,11 @@ public class MonsterAI : MonsterLiteAI
 		{
 			if (monsterLiteAI != null && monsterLiteAI.gameObject.activeSelf && !monsterLiteAI.name.Contains("Fatty"))
 			{
-				// Returns instead of continuing, so the first monster nearer than -80 ends the
-				// sweep for the rest of the list.
+				// Monsters past the -80 distance limit are skipped; the sweep goes on with the
+				// rest of the list.
 				if (!ignoreDistanceLimit && monsterLiteAI.distance < MonsterAI.KILL_ALL_MONSTER_DISTANCE)
 				{
-					return;
+					continue;
 				}
 				// Listed names survive a non-forced sweep.
 				if (!ignoreExceptions && MonsterAI.KILL_ALL_MONSTERS_EXCEPTIONS.Contains(monsterLiteAI.stats.name))
@@ -158,7 +163,7 @@ public class MonsterAI : MonsterLiteAI
 	{
 		foreach (MonsterLiteAI monsterLiteAI in MonsterAI.monsters)
 		{
-			if (monsterLiteAI.stats.monsterType == LandMonsterType.normal)
+			if (monsterLiteAI != null && monsterLiteAI.stats != null && monsterLiteAI.stats.monsterType == LandMonsterType.normal)
 			{
 				monsterLiteAI.animation.Play("jump");
 			}
@@ -365,7 +370,7 @@ public class MonsterAI : MonsterLiteAI
 		}
 		// anticipation2 is parsed as a fear chance between 0 and 1; a non-numeric string throws
 		// here.
-		float num = float.Parse(this.stats.anticipation2);
+		float num = float.Parse(this.stats.anticipation2, CultureInfo.InvariantCulture);
 		if (UnityEngine.Random.value < num && this.stats.name != "Fatty")
 		{
 			this.fear = true;
@@ -394,9 +399,9 @@ public class MonsterAI : MonsterLiteAI
 		{
 			UnityEngine.Debug.LogError(this.myTransform.position);
 		}
-		// Only monsters with no HP left are despawned; others just reset their flags and stop the
+		// Active monsters are despawned; every monster resets its flags and stops the
 		// raycast.
-		if (this.hp <= 0)
+		if (base.gameObject.activeSelf)
 		{
 			this.myTransform.localPosition = Vector3.left * 100f;
 			ObjectsGenerator.Despawn(this.myTransform, "Monsters", true);

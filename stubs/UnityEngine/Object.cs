@@ -333,6 +333,7 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
+        public bool IsInvoking(string methodName) { return Engine.invokes.Exists(i => i.owner == this && i.method == methodName); }
         public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
         public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
     }
