@@ -130,9 +130,9 @@ public class NetworkManager : MonoBehaviour {
 
 			yield return StartCoroutine(CheckInternet());
 			if (isConnectedToInternet == false) {
-				// Polls every second until some other check reports a connection; askingRetry
-				// keeps one prompt open, and ResetNumRetry clears it so the next pass can prompt
-				// again.
+				// Waits while the prompt is open and pings again after each retry; askingRetry
+				// keeps one prompt open, and ResetNumRetry clears it so the next pass can ping and
+				// prompt again.
 				while (isConnectedToInternet == false) {
 					if (askingRetry == false) {
 						if (debugMode) Debug.Log("Show ask retry");
@@ -143,6 +143,7 @@ public class NetworkManager : MonoBehaviour {
 					}
 					
 					yield return new WaitForSeconds(1f);
+					if (askingRetry == false) yield return StartCoroutine(CheckInternet());
 				}
 				
 				Reset();
