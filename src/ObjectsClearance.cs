@@ -17,7 +17,7 @@ public class ObjectsClearance : MonoBehaviour {
 
 		// A child collider of a lands object clears its parent, so the whole land segment is moved
 		// away.
-		if (other.transform.parent.gameObject.name.Contains("_Lands")){
+		if (other.transform.parent != null && other.transform.parent.gameObject.name.Contains("_Lands")){
 			FxAnimation.PutExplosion(other.bounds.center, "ExplosionSmall", Vector3.zero);
 			ClearLands(other.transform.parent.transform);
 			return;
