@@ -123,6 +123,7 @@ public class ObjectsGenerator : MonoBehaviour
     private int block;
     private int eventCounter;
     private int eventStopCounter;
+    private bool fastForwardActive;
 
     private int currentStats = 0;
     private int[] currSeq = new int[SAMPLE_SIZE];
@@ -648,6 +649,7 @@ public class ObjectsGenerator : MonoBehaviour
                     GenerateMonster(objPos, "Chicka Pirate", true);
                 }
                 break;
+            case "Boss Panda":
             case "BossPanda Event":
                 {
                     BossDatabase.SetActiveBossData("Panda", BossType.BossEvent);
@@ -1935,11 +1937,13 @@ public class ObjectsGenerator : MonoBehaviour
 
     IEnumerator CreateFastForward()
     {
-        // Play runs 1.5 times faster for 30 seconds of scaled time; StopAllCoroutines in Reset
-        // would leave timeScale at 1.5 if it runs in between.
+        // Play runs 1.5 times faster for 30 seconds of scaled time; Reset restores timeScale
+        // if it runs in between.
+        fastForwardActive = true;
         Time.timeScale = 1.5f;
         yield return new WaitForSeconds(30f);
         Time.timeScale = 1f;
+        fastForwardActive = false;
     }
 
     public void CreateMeteor(Vector3 objPos)
@@ -2097,6 +2101,11 @@ public class ObjectsGenerator : MonoBehaviour
         portalOpened = false;
         reachEndFlat = false;
         StopAllCoroutines();
+        if (fastForwardActive)
+        {
+            Time.timeScale = 1f;
+            fastForwardActive = false;
+        }
 
         ObjectsGenerator.DespawnAll("Objects");
         ObjectsGenerator.DespawnAll("Loots");
