@@ -12,9 +12,9 @@ public class PetBridge : MonoBehaviour
 	public bool isPersistant;
 
 	public bool CheckCurrentCoordinates(Vector3 beginPos, Vector3 endPos){
-		//If the beginning or end positions are still the same, then
+		//If the beginning and end positions are both still the same, then
 		//the bridge has not changed and does not need to be rebuilt.
-		if (startPos == beginPos || endingPos == endPos){
+		if (startPos == beginPos && endingPos == endPos){
 			return true;
 		}
 		return false;		
