@@ -130,12 +130,12 @@ public class PetWalker : PetCompanion
 			StopAllCoroutines();
 			_allowRaycast = true;
 			_myRigidbody.detectCollisions = false;
+			StartCoroutine("JumpInSeconds");
 		} else {
 			_myRigidbody.detectCollisions = true;
 		}
 		verticalSpeed = jumpSpeed;
 		petState = PetState.Airborne;
-		StartCoroutine("JumpInSeconds");
 	}
 	
 	IEnumerator JumpInSeconds() {
@@ -146,6 +146,7 @@ public class PetWalker : PetCompanion
 		// ground ray.
 		_allowRaycast = false;
 		Jump();
+		StartCoroutine("JumpInSeconds");
 		yield return new WaitForSeconds(1.0f);
 		_allowRaycast = true;
 	}
