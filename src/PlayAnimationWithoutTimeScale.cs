@@ -23,7 +23,10 @@ public class PlayAnimationWithoutTimeScale : MonoBehaviour {
 		// Drives the animation by hand only when timeScale is exactly 0; otherwise normal playback
 		// runs.
 		if (targetState == null || Time.timeScale != 0f)
+		{
+			lastRealTime = Time.realtimeSinceStartup;
 			return;
+		}
 		
 		
 		targetState.weight = 1f;
