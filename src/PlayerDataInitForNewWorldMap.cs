@@ -19,10 +19,10 @@ public class PlayerDataInitForNewWorldMap : MonoBehaviour
 	
 	private IEnumerator InitStarsOnAllStages()
 	{
-		// With &&, the wait stops as soon as either one is set, so latestUnlockedStage may still
-		// be null when the loop below reads it.
+		// With ||, the wait goes on until both are set, so latestUnlockedStage is not
+		// null when the loop below reads it.
 		while(!StageManager.isReady
-			&& StageManager.latestUnlockedStage == null)
+			|| StageManager.latestUnlockedStage == null)
 		{
 			yield return null;
 		}
