@@ -82,8 +82,8 @@ public class PlayerStats {
 	}
 
 	public string playerPrefsString {
-		// Fields are joined with commas and not escaped, so a name or Facebook ID containing a
-		// comma shifts the columns that the string constructor reads back.
+		// Fields are joined with commas and not escaped, so a Facebook ID containing a comma
+		// shifts the columns that the string constructor reads back; extra columns go into the name.
 		get { return string.Empty + id + "," + (int)type + "," + fbID + "," + name + "," 
 				+ highscore + "," + (card != null ? card.serverString : string.Empty) + ","
 				+ (lastUsed != default(DateTime) ? string.Empty + lastUsed.ToBinary() : string.Empty) + ","
@@ -117,20 +117,21 @@ public class PlayerStats {
 	/// </summary>
 	public PlayerStats(string row) {
 		var rowArr = row.Split(',');
+		int extra = Math.Max(0, rowArr.Length - 8);
 
 		id = CSVHelper.GetInt(rowArr[0]);
 		type = (PlayerStatsType) CSVHelper.GetInt(rowArr[1]);
 		fbID = rowArr[2];
-		name = rowArr[3];
-		highscore = CSVHelper.GetInt(rowArr[4]);
-		card = CardGameItem.CreateFromPlayerPrefs(rowArr[5]);
+		name = string.Join(",", rowArr, 3, 1 + extra);
+		highscore = CSVHelper.GetInt(rowArr[4 + extra]);
+		card = CardGameItem.CreateFromPlayerPrefs(rowArr[5 + extra]);
 
 		// An empty last-used column is read as two days before the current server time.
-		lastUsed = DateTime.FromBinary(Convert.ToInt64(string.IsNullOrEmpty(rowArr[6])
+		lastUsed = DateTime.FromBinary(Convert.ToInt64(string.IsNullOrEmpty(rowArr[6 + extra])
 													   ? ServerManager.serverTime.AddDays(-2).ToBinary().ToString()
-													   : rowArr[6]));
+													   : rowArr[6 + extra]));
 
-		minionLoot = MinionLoot.CreateMinionLoot(rowArr[7]);
+		minionLoot = MinionLoot.CreateMinionLoot(rowArr[7 + extra]);
 	}
 	
 	public PlayerStats(Hashtable ht, PlayerStatsType type = PlayerStatsType.RandomAdded) {
