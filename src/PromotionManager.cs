@@ -118,6 +118,9 @@ public class PromotionManager : MonoBehaviour
 				WWW www = new WWW( ServerSettings.DOMAIN + "promotions/" + sp.filename );
 				if(debugMode) Debug.Log( ServerSettings.DOMAIN + "promotions/" + sp.filename );
 				yield return www;
+				// A failed download leaves a null at that index and is tried again next time.
+				if(!string.IsNullOrEmpty(www.error))
+					continue;
 				// The download is saved again as PNG, whatever format the server sent.
 				File.WriteAllBytes(fileFullPath, www.texture.EncodeToPNG ());
 			}
