@@ -53,9 +53,11 @@ public class Props : MonoBehaviour
 		
 		if (gameObject.GetComponent<homingScript>() != null || gameObject.constantForce != null)
 		{
-			gameObject.GetComponent<ConstantForce>().enabled = false;
+			if (gameObject.GetComponent<ConstantForce>() != null)
+				gameObject.GetComponent<ConstantForce>().enabled = false;
 			rigidbody.useGravity = false;
-			gameObject.GetComponent<homingScript>().enabled = false;
+			if (gameObject.GetComponent<homingScript>() != null)
+				gameObject.GetComponent<homingScript>().enabled = false;
 		}
 		
 		// Coins are reset to a still, collidable, animating state at their starting spot so a
