@@ -5,8 +5,8 @@ public class ScoreLastTwoNumber_Daily : DailyMissionHandler {
 	private int criticalGreater = -1;
 	
 	protected override void Init() {
-		// base.Init() is not called here, so isGlobal is never set from dailyMissionProgressing
-		// for this mission.
+		// base.Init() sets isGlobal from dailyMissionProgressing for this mission.
+		base.Init();
 		myKeyword = MissionExcuteKeyword.ScoreLastNumber;
 		
 		if ((criticalLess == -1) || (criticalGreater == -1))
