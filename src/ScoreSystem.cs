@@ -328,7 +328,7 @@ public class ScoreSystem : MonoBehaviour
 		// Score formula = 
 		//      - Base Score (y) + 
 		//      - Killing Spree ((2the value of spree) experienced by player.
-		var scoreAdded = AddScore( pointAdded + (10 * (2 ^ (killingSpree))));
+		var scoreAdded = AddScore( pointAdded + (10 * (int)Mathf.Pow(2, killingSpree)));
 	}
 	
 	public int AddScore(int point)
