@@ -100,7 +100,7 @@ public class ServerHelper{
 	}
 
 	public static string GetOrderChecksumRaw(Hashtable ht) {
-		return GetChecksumRaw(GetStringArray(ht));
+		return GetChecksumRaw(GetOrderedStringArray(ht));
 	}
 
 	public static string GetOrderedChecksumRawWithKeys(Hashtable ht, params string[] keys) {
