@@ -1146,9 +1146,9 @@ public class ServerManager : MonoBehaviour {
 					PlayerStats fs = new PlayerStats(ht2, PlayerStatsType.RandomAdded);
 					fs.type = PlayerStatsType.Random;
 
-					GetPlayerProfilePicCoroutine(fs.fbID, delegate(Texture2D value) {
+					StartCoroutine(GetPlayerProfilePicCoroutine(fs.fbID, delegate(Texture2D value) {
 						fs.profilePic = value;
-                    } );
+                    } ));
 
 					MyInfo.topRankList.Add(fs);
 				}
@@ -1577,12 +1577,12 @@ public class ServerManager : MonoBehaviour {
 				+ TrackedBundleVersion.Current.version
 				+ SystemInfo.deviceUniqueIdentifier;
 
-			postURL += "name=" + MyInfo.myName + "&coins=" + coins + "&gems=" + gems + "&version=" + WWW.EscapeURL(TrackedBundleVersion.Current.version) + "&udid=" + SystemInfo.deviceUniqueIdentifier + "&channel=" + ServerHelper.myChannel;
+			postURL += "name=" + WWW.EscapeURL(MyInfo.myName) + "&coins=" + coins + "&gems=" + gems + "&version=" + WWW.EscapeURL(TrackedBundleVersion.Current.version) + "&udid=" + SystemInfo.deviceUniqueIdentifier + "&channel=" + ServerHelper.myChannel;
 			checksumRaw += SignatureVerify.GetSignatureHash();
 			postURL += "&signature=" + SignatureVerify.GetSignatureHash();
 		} else {
 			checksumRaw = string.Empty + coins + gems + MyInfo.highscore;
-			postURL += MyInfo.myIDURL + "&name=" + MyInfo.myName + 
+			postURL += MyInfo.myIDURL + "&name=" + WWW.EscapeURL(MyInfo.myName) + 
 				 "&coins=" + coins + "&gems=" + gems + "&version=" + WWW.EscapeURL(TrackedBundleVersion.Current.version)
 				 + "&epic_highscore=" + MyInfo.highscore;
 		}
@@ -1879,7 +1879,6 @@ public class ServerManager : MonoBehaviour {
 	
 		if (staminaPost.error != null) {
 			Debug.LogWarning("PostSpendStamina Error: " + staminaPost.error);
-			StartCoroutine(PostSpendStamina(result));
 		} else {
 			Hashtable ht = ServerHelper.GetHashtable(staminaPost.text);
 			
@@ -2304,7 +2303,7 @@ public class ServerManager : MonoBehaviour {
 
 		foreach (string cardServerStr in cardServerStrs) {
 			checksumRaw += cardServerStr;
-			postURL += "&card[]=" + cardServerStr;
+			postURL += "&card[]=" + WWW.EscapeURL(cardServerStr);
 		}
 
 		postURL += "&is_sell=" + (isSell ? "1" : "0") 
@@ -3468,7 +3467,7 @@ public class ServerManager : MonoBehaviour {
 		int playerID2 = Mathf.Max(MyInfo.myID, playerID);
 		string time = nowStr;
 		string checksum = ServerHelper.GetChecksumWithID(string.Empty + playerID1 + playerID2 + time);
-		string deleteURL = ServerURLs.deleteFriendURL + "palyers_id" + MyInfo.myID + "players_id_1=" + playerID1 
+		string deleteURL = ServerURLs.deleteFriendURL + MyInfo.myIDURL + "&players_id_1=" + playerID1 
 			+ "&players_id_2=" + playerID2
 				+ ServerHelper.AppendParam(time, checksum);
 
