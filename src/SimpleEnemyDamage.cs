@@ -33,9 +33,9 @@ public class SimpleEnemyDamage : MonoBehaviour {
 		{
 			// Hurts the player while their height lies between the object's y + offset.x and y +
 			// offset.y, with the defaults -5 and 5.
-			if (MainCharacter.tf.localPosition.y > myTransform.position.y + damageOffset.x)
+			if (MainCharacter.tf.position.y > myTransform.position.y + damageOffset.x)
 			{
-				if (MainCharacter.tf.position.y < myTransform.localPosition.y + damageOffset.y)
+				if (MainCharacter.tf.position.y < myTransform.position.y + damageOffset.y)
 				{			
 					MainCharacter.bc.DoHit(pushBack, -damage, true, false);
 					// Turns itself off for 1.5 s after a hit so the player is not hit every frame.
@@ -56,6 +56,9 @@ public class SimpleEnemyDamage : MonoBehaviour {
 	{
 		// Forces enabled back on when the object is deactivated, so a pooled object never comes
 		// back stuck disabled.
-		enabled = true;
+		if (!gameObject.activeInHierarchy)
+		{
+			enabled = true;
+		}
 	}
 }
