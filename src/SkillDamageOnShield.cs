@@ -23,6 +23,10 @@ public class SkillDamageOnShield : SkillDamage
                 {
                     Despawn();
                 }
+                else
+                {
+                    numBulletEncounter--;
+                }
                 break;
             case CollideType.Enemy:
                 DoMagicHitParticle(other);
