@@ -59,6 +59,7 @@ public class SkillManager : MonoBehaviour {
 		if (isEnabled) Skill.ToggleAllTutorialHand(true);
 
 		CheckPPAllSkillCost();
+		StopCoroutine("DoThereIsNoSpoonCoroutine");
 		StartCoroutine("DoThereIsNoSpoonCoroutine", duration);
 	}
 	
