@@ -17,7 +17,7 @@ public class SlowMotionController : MonoBehaviour
 		// Expects "scale,second", two floats with no empty parts; fewer values make data[1] throw.
 		string[] data = str.Split(new char[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries);
 
-		TimeManager.instance.SetTimeScale(float.Parse(data[0]), float.Parse(data[1]));
+		TimeManager.instance.SetTimeScale(float.Parse(data[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(data[1], System.Globalization.CultureInfo.InvariantCulture));
 	}
 
     /// <summary>
