@@ -80,7 +80,9 @@ public class SnowBoulder : Skill {
 
 		// The head is hidden while the boulder tweens into place and shown again when the tween
 		// completes.
-		boyHeadGO.SetActive(false);
+		if (boyHeadGO != null) {
+			boyHeadGO.SetActive(false);
+		}
 		CountDownSelfDestruct de = snowBoulderGO.GetComponent<CountDownSelfDestruct>();
 		de.duration = skillDuration;
 
@@ -100,7 +102,9 @@ public class SnowBoulder : Skill {
 	}
 	
 	public void ShowCharacterHead() {
-		boyHeadGO.SetActive(true);
+		if (boyHeadGO != null) {
+			boyHeadGO.SetActive(true);
+		}
 	}
 
 	protected override void Reset()
