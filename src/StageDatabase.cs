@@ -199,9 +199,9 @@ public class Stage
         // REWARD
         //--------------------------
         string[] rStrs = CSVHelper.GetStringArrayBy(cols[i++], "|");
-		// With a single field, rStrs[1] throws; two fields leave rewardId at -1, and three fields
+		// A single field goes to the warning below; two fields leave rewardId at -1, and three fields
 		// also read the item id.
-		if (rStrs != null && rStrs.Length <= 3)
+		if (rStrs != null && rStrs.Length >= 2 && rStrs.Length <= 3)
 		{
 			rewardType = (ShopItemType)CSVHelper.GetInt(rStrs[0], 0);
 			rewardAmount = CSVHelper.GetInt(rStrs[1], 0);
@@ -276,7 +276,7 @@ public class Stage
 		A = cols[i++];
 
 		// HP multiplier
-		monsterHpMultiplier = CSVHelper.GetFloat(cols[i++], 0f);
+		monsterHpMultiplier = CSVHelper.GetFloat(cols[i++], 1f);
 		
 
 		//--------------------------
