@@ -714,7 +714,9 @@ public class StageManager : MonoBehaviour
         latestUnlockedStage = currentStage;
         WriteLatestStage();
 		// Next stage depend on latest cleared level
-		currentStage.isCurrent = true;
+		if (newStage != null) {
+			newStage.isCurrent = true;
+		}
     }
 
 	/// <summary>
@@ -782,11 +784,10 @@ public class StageManager : MonoBehaviour
 		if(SettingConstants.ENTER_NEW_STAGE_REQUEST_STARS.Length > 0)
 		{
 			int [,]requests = SettingConstants.ENTER_NEW_STAGE_REQUEST_STARS;
-			// Rank is the number of dimensions, always 2 for int[,], so this checks i = 0 and 1,
-			// not each row.
-			for(int i = 0; i < requests.Rank; i ++)
+			// Checks each row of the requirement table.
+			for(int i = 0; i < requests.GetLength(0); i ++)
 			{
-				if(requests.GetLength(i) != 2)
+				if(requests.GetLength(1) != 2)
 				{
 					Debug.LogError("StageManager::CanEnterNewStage() >> Get incorrect data from SettingConstants::NEW_STAGE_REQUEST_STARS. Rank: " + i);
 				}else{
