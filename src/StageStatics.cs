@@ -28,14 +28,22 @@ public class StageStatics: MonoBehaviour
 			return;
 		}
 		int index = 0;
+		float cycleStartDis = 0;
 
 		// Patterns repeat in order until the summed pattern lengths reach ten times the stage's
 		// end distance.
 		while (endDis < stage.endDistance * 10) {
+			if (index > 0 && index % pattens.Length == 0) {
+				if (endDis <= cycleStartDis) {
+					Debug.LogError("Patterns for level " + level + " add no distance.");
+					break;
+				}
+				cycleStartDis = endDis;
+			}
 			string p = pattens[index++ % pattens.Length];
 			string assetFolder;
 			// The pattern's first letter selects the asset folder. Unknown letters add no
-			// distance, so a list of only those never ends the loop.
+			// distance, and a full pass that adds none ends the loop.
 			switch (p[0]) {
 			case 'S':
 				assetFolder = stage.S;
@@ -73,8 +81,8 @@ public class StageStatics: MonoBehaviour
 				if (tp == null)
 				{
 					Debug.LogError("Cannot find pattern " + s);
-					// A missing file also adds no distance; if it keeps being chosen the loop will
-					// not end.
+					// A missing file also adds no distance; a full pass that adds none ends the
+					// loop.
 					continue;
 				}
 				
