@@ -437,7 +437,7 @@ public class TitleManager : MonoBehaviour {
     /// </summary>
     bool wasSkillUsedThisGame {
         get {
-            if(noRestriction) return true;
+            if(noRestriction) return skillCounters.Count > 0;
             
             foreach (var skill in skillCounters) {
                 if(skill.counter > 0) return true;
