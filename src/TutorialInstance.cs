@@ -94,6 +94,7 @@ public class TutorialInstance : MonoBehaviour
     private SpriteRenderer tutorialHandSprite;
     private tk2dTextMesh tutorialTextLabel;
     private bool isRunning = false;
+    private bool isGainingCoins = false;
     private GameObject showTargetGo;
     private Collider endTriggerCollider;
     private GameObject releaseAtGo;
@@ -213,7 +214,7 @@ public class TutorialInstance : MonoBehaviour
             }
             if (endTrigger.collider == null)//the endTrigger has one or more script instead of collider script.
             {
-                endTriggerCollider = endTrigger.AddComponent<Collider>();
+                endTriggerCollider = endTrigger.AddComponent<BoxCollider>();
             }
             else
             {
@@ -606,7 +607,11 @@ public class TutorialInstance : MonoBehaviour
 
         if (giveMoneyThisPage && giveMoneyAmount > 0)
         {
-            StartCoroutine(GainCoinsThenDestoryThisPage());
+            if (!isGainingCoins)
+            {
+                isGainingCoins = true;
+                StartCoroutine(GainCoinsThenDestoryThisPage());
+            }
         }
         else
         {
@@ -698,7 +703,7 @@ public class TutorialInstance : MonoBehaviour
         if (pressHold)
         {
             UICardLibrarySlot cardLibSlot = endTriggerCollider.gameObject.GetComponent<UICardLibrarySlot>();
-            cardLibSlot.isEnabled = false;
+            cardLibSlot.isEnabled = true;
         }
 
         Reset();
@@ -947,7 +952,8 @@ public class TutorialInstance : MonoBehaviour
                 }
                 else
                 {
-                    oriPanelDepthOnEndTrigger = panel.depth;
+                    if (oriPanelDepthOnEndTrigger == int.MinValue)
+                        oriPanelDepthOnEndTrigger = panel.depth;
                     panel.depth = maxPanelDepth + TARGET_PANEL_DEPTH_INCREASE;
                 }
             }
@@ -1261,9 +1267,9 @@ public class TutorialInstance : MonoBehaviour
         {
             return;
         }
-        if(showTargetGo != null)
+        if(endTriggerCollider != null)
         {
-            UIPanel panel = showTargetGo.GetComponent<UIPanel>();
+            UIPanel panel = endTriggerCollider.GetComponent<UIPanel>();
             panel.clipping = oriClippingType;
             if(oriClippingType != UIDrawCall.Clipping.None)
             {
