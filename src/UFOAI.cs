@@ -70,9 +70,16 @@ public class UFOAI : MonoBehaviour
 				else
 				{
 					// Within four radii the scale is multiplied by (distance - radius) / (4 *
-					// radius); for example, at 2 radii each step multiplies it by 0.25, and inside
-					// one radius the factor turns negative.
-					go.transform.localScale *= (distance - radius)/(4 * radius);
+					// radius); for example, at 2 radii each step multiplies it by 0.25. Inside one
+					// radius, or once either axis falls under 0.015, it is queued for removal instead.
+					if(distance <= radius || go.transform.localScale.x < 0.015f || go.transform.localScale.y < 0.015f)
+					{
+						overlapList.Add(go);
+					}
+					else
+					{
+						go.transform.localScale *= (distance - radius)/(4 * radius);
+					}
 				}
 			}
 			
