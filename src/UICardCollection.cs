@@ -20,8 +20,8 @@ public class UICardCollection : MonoBehaviour {
 			Reset();
 			int j = 0;
 			// Walks the sorted collected ids in step with the database ids, so each unlock check
-			// is one comparison. This needs at least one collected card.
-			int playerItemId = CardCollection.collectedItemIDsSorted[0];
+			// is one comparison. With no collected card, no slot is unlocked.
+			int playerItemId = CardCollection.numCardCollected > 0 ? CardCollection.collectedItemIDsSorted[0] : -1;
 			for(int i = 0, iMax = CardDatabase.itemsTotal - 1; i <= iMax; i++)
 			{
 				GameObject go = NGUITools.AddChild(gameObject, template);
