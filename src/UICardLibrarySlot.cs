@@ -105,6 +105,9 @@ public class UICardLibrarySlot : UICardSlot {
 			if (isLock ) {
 				ToggleLock();
 			}
+			else {
+				ToggleLock(false);
+			}
 		}
 		else {
 			ToggleLock( false);
