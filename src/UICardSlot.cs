@@ -305,6 +305,7 @@ public abstract class UICardSlot : MonoBehaviour {
 			}
 
 			if (attr1Sprite != null) {
+				attr1Sprite.gameObject.SetActive(true);
 				if (observedItem.attributes[0] != null) {
 					attr1Sprite.enabled = true;
 					attr1Sprite.spriteName = observedItem.attributes[0].typeSprite;
