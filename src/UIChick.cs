@@ -173,6 +173,7 @@ public class UIChick : MonoBehaviour
         while (medalTextures[index] == null) {
             if (index >= countOfTexture - 1)
                 return false;
+            index++;
         }
         
         medalTextures[index].enabled = true;
@@ -180,10 +181,12 @@ public class UIChick : MonoBehaviour
         medalTextures[index].MakePixelPerfect();
         medalTextures[index].transform.localScale = Vector3.one * 1.25f;
 
-        rankTextures[index].enabled = true;
-        rankTextures[index].mainTexture = rankTexture;
-        rankTextures[index].MakePixelPerfect();
-        rankTextures[index].transform.localScale = Vector3.one;
+        if (rankTextures[index] != null) {
+            rankTextures[index].enabled = true;
+            rankTextures[index].mainTexture = rankTexture;
+            rankTextures[index].MakePixelPerfect();
+            rankTextures[index].transform.localScale = Vector3.one;
+        }
 
         if (index >= countOfTexture-1)
             return false;
@@ -209,8 +212,10 @@ public class UIChick : MonoBehaviour
         // don't linger.
         if (textureIndex <= medalTextures.Length - 1) {
             for (; textureIndex <= medalTextures.Length - 1; textureIndex++) {
-                medalTextures[textureIndex].enabled = false;
-                rankTextures[textureIndex].enabled = false;
+                if (medalTextures[textureIndex] != null)
+                    medalTextures[textureIndex].enabled = false;
+                if (rankTextures[textureIndex] != null)
+                    rankTextures[textureIndex].enabled = false;
             }
         }
 
