@@ -56,7 +56,7 @@ public class UIClothingItems : UIClothing {
         base.ShowMouthwears();
     }
 
-    public void ShowClothes() {
+    public override void ShowClothes() {
         showList = ClothingDatabase.ownedClothes;
         base.ShowClothes();
     }
