@@ -95,6 +95,9 @@ public class UIClothingSlot : MonoBehaviour {
 
         defGO.SetActive(false);
         if (costCoinsGO != null) costCoinsGO.SetActive(false);
+        if (costGemsGO != null) costGemsGO.SetActive(false);
+        if (maskGO != null) maskGO.SetActive(false);
+        if (newGO != null) newGO.SetActive(false);
 
         if (sellSprite != null) sellSprite.enabled = false;
 
