@@ -131,7 +131,7 @@ public class UIConfirm : MonoBehaviour {
 	}
 	
 	public static void ShowNoGems(EventDelegate.Callback yesCallback, EventDelegate.Callback noCallback = null, int costGems = -1) {
-		Show(yesCallback, noCallback, Type.Normal, StringHelper.Localize("More Higgs Bosons"), StringHelper.Localize("Not enough Higgs Bosons, buy some from CalriRio Studio?"), costGems);
+		Show(yesCallback, noCallback, costGems >= 0 ? Type.Gem : Type.Normal, StringHelper.Localize("More Higgs Bosons"), StringHelper.Localize("Not enough Higgs Bosons, buy some from CalriRio Studio?"), 0, costGems);
 	}
 
 	public static void ShowNoStamina(EventDelegate.Callback yesCallback, EventDelegate.Callback noCallback = null) {
