@@ -10,6 +10,7 @@ public class UIConsumableItemRowInGame : UIConsumableItemRow {
 	GameObject 			cooldownGO;
 	UILabel				cooldownLabel;
 	float cooldownResetTime;
+	int cooldownRun;
 	public bool isReady 			= true;
 
 	void Start() {
@@ -89,16 +90,19 @@ public class UIConsumableItemRowInGame : UIConsumableItemRow {
 		int countDown = item.coolDown + 1;
 		// Update also resets at this time, so the row can become ready before the loop finishes.
 		cooldownResetTime = Time.time + item.coolDown;
+		int run = ++cooldownRun;
 		
 		cooldownGO.SetActive(true);
 		cooldownLabel.text = ""+countDown;
-		while (countDown > 0) {
+		while (countDown > 0 && run == cooldownRun) {
 			countDown--;
 			cooldownLabel.text = "" + countDown;
 			yield return new WaitForSeconds(1);
 		}
 		
-		ResetCooldown();
+		if (run == cooldownRun) {
+			ResetCooldown();
+		}
 	}
 	
 	void ResetCooldown() {
