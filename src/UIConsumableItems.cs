@@ -134,6 +134,7 @@ public class UIConsumableItems : MonoBehaviour
 					break;
 				}
 			}
+			if(ConsumableItem.tickedItems[0] != null) ConsumableItem.tickedItems[0].isTicked = false;
 			ConsumableItem.tickedItems[0] = consumableItem;
 			consumableItem.isTicked = true;
 		}
