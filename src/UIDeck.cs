@@ -33,7 +33,7 @@ public class UIDeck : MonoBehaviour {
       if(slotOneTF == null) {
         slotOneTF = equipmentsHolderGO.transform.Find("EquipmentSlot0");
       }
-      return slotOneTF != null && slotOneTF.GetComponent<UICardSlot>() != null;
+      return slotOneTF != null && slotOneTF.GetComponent<UICardSlot>() != null && slotOneTF.GetComponent<UICardSlot>().observedItem != null;
     }
   }
 
