@@ -40,13 +40,12 @@ public class UIDragThresholdAnim : MonoBehaviour
 			
 			if (actualDistance > triggerDistance) {
 				FxAnimation.AnimateTo(target.gameObject, posTarget, 2f, iTween.EaseType.easeOutQuad, 0, null, string.Empty);
-				posTarget = posOnPressed;
-				posOnPressed = posFinal;
+				Vector3 posPrevious = posOnPressed;
+				posOnPressed = posTarget;
+				posTarget = posPrevious;
 			}
 			else {
 				FxAnimation.AnimateTo(target.gameObject, posOnPressed, 2f, iTween.EaseType.easeOutQuad, 0, null, string.Empty);
-				posTarget = posOnPressed;
-				posOnPressed = posFinal;
 			}
 		}
 	}
