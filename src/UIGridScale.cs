@@ -30,7 +30,7 @@ public class UIGridScale : MonoBehaviour
 					// line adds 36 to cellWidth.
 					uiGrid.cellWidth += Mathf.RoundToInt(800 * (UIHelper.screenRatio - 1.6f) / uiGrid.maxPerLine);
 				} else {
-					uiGrid.cellWidth = Mathf.RoundToInt(uiGrid.cellWidth * (1 + (UIHelper.screenRatio - 1.6f) / 1.6f) / uiGrid.maxPerLine);
+					uiGrid.cellWidth = Mathf.RoundToInt(uiGrid.cellWidth * (1 + (UIHelper.screenRatio - 1.6f) / 1.6f));
 				}
 			} else {
 				// Counts how many cells fit in the widened width, with the original row plus 50 as
