@@ -94,8 +94,8 @@ public static class UIHelper
 		float curRatio = 1f * initWidth / initHeight;
 		float maxRatio = 1f * maxWidth / maxHeight;
 		// A wider-than-box shape is limited by width, a taller one by height. An equal ratio that
-		// overflows both stays unscaled.
-		if (curRatio > maxRatio && initWidth > maxWidth)
+		// overflows both is limited by width.
+		if (curRatio >= maxRatio && initWidth > maxWidth)
 		{
 			newWidth = maxWidth;
 			newHeight = Mathf.RoundToInt(maxWidth / curRatio);
