@@ -220,7 +220,7 @@ public class UIItems : MonoBehaviour {
 		foreach (KeyValuePair<string, int> pair in TicketDatabase.numTickets) {
 			index++;
 			// Only worlds without a row and with a positive count are added. Repositioning happens
-			// only if something was added.
+			// only if something was added or removed.
 			if (worlds.Contains(pair.Key)) continue;
 			if (pair.Value <= 0) continue;
 				
@@ -230,7 +230,7 @@ public class UIItems : MonoBehaviour {
 			numAdded++;
 		}
 		
-		if (numAdded > 0) {
+		if (numAdded > 0 || needRemoveTransforms.Count > 0) {
 			rootItemsGO.GetComponent<UIGrid>().Reposition();
 		}
 	}
