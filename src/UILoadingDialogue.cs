@@ -87,9 +87,9 @@ public class UILoadingDialogue : MonoBehaviour
 			DoHide();
 		}
 
-		// Fires MAX_SHOWN_TIME seconds after timeoutTime, e.g. Show at t=5 with interval 3 sets 8,
-		// so timeout fires after t=18.
-		if (timeoutTime >= 0 && Time.unscaledTime > timeoutTime + MAX_SHOWN_TIME)
+		// Fires once timeoutTime has passed, e.g. Show at t=5 with interval 3 sets 8,
+		// so timeout fires after t=8.
+		if (timeoutTime >= 0 && Time.unscaledTime > timeoutTime)
 		{
 			Debug.LogWarning(functionName + " not responding, please check!");
 			ServerManager.StartPostError(0, functionName + " not responding", string.Empty);
@@ -124,7 +124,7 @@ public class UILoadingDialogue : MonoBehaviour
 
 		// Records the timeout and name even when the overlay stays hidden because a network retry
 		// prompt is up.
-		timeoutTime = timeoutInterval < 0 ? Time.unscaledTime + MAX_SHOWN_TIME : Time.unscaledTime + timeoutInterval;
+		timeoutTime = timeoutInterval <= 0 ? Time.unscaledTime + MAX_SHOWN_TIME : Time.unscaledTime + timeoutInterval;
 		functionName = thisFunctionName;
 		
 		if (NetworkManager.askingRetry)
@@ -134,9 +134,6 @@ public class UILoadingDialogue : MonoBehaviour
 		
 		instance.gameObject.SetActive(true);
 		
-		// Overrides the earlier value; with the default interval -1 this becomes now-1, so the
-		// timeout fires about 9 seconds after showing.
-		timeoutTime = Time.unscaledTime + timeoutInterval;
         // Max keeps an earlier, later deadline when Show is called again while visible.
         canHideTime = Mathf.Max(canHideTime, Time.unscaledTime + MIN_SHOWN_TIME);
 		timeoutCallback = thisTimoutCallback;
