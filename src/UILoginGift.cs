@@ -375,7 +375,7 @@ public class UILoginGift : MonoBehaviour
 			if (flags[curServerTime.Day - 1] != '0')
 				count16DaysInRows += 1;
 			// The 15-day bonus needs the 7-day bonus taken first; the 30-day bonus needs both.
-			if (count16DaysInRows >= 15 && got7Days)
+			if (count16DaysInRows >= 15 && got7Days && flags[curServerTime.Day - 1] != '0')
 			{
 				SetInARowPanel(2, instance.days16GiftPanelTF);
 			}
@@ -395,7 +395,7 @@ public class UILoginGift : MonoBehaviour
 			int count30DaysInRows = curServerTime.Day - 2 - j + 1;
 			if (flags[curServerTime.Day - 1] != '0')
 				count30DaysInRows += 1;
-			if (count30DaysInRows >= 30 && got7Days && got16Days)
+			if (count30DaysInRows >= 30 && got7Days && got16Days && flags[curServerTime.Day - 1] != '0')
 			{
 				SetInARowPanel(2, instance.days30GiftPanelTF);
 			}
