@@ -440,10 +440,13 @@ public class UILottery : MonoBehaviour
         // The outcome is decided before the wheel moves; the animation only lands on the
         // server-drawn prize.
         tgtPrize = GetNextPrize();
-        ServerManager.StartPostLotteryDraw(tgtPrize.item.id);
 
-        if (tgtPrize == null)
+        if (tgtPrize == null) {
             Debug.LogError("Prize is empty! Check LotteryDatabase.");
+            ReceivedLotteryItem();
+            return;
+        }
+        ServerManager.StartPostLotteryDraw(tgtPrize.item.id);
 
         currentState = LotteryState.Spinning;
         _doneSpinning = false;
