@@ -41,6 +41,8 @@ public class UILotteryPrize : MonoBehaviour
         {
             case ShopItemType.None:
                 iconSprite.gameObject.SetActive(false);
+                iconTexture.gameObject.SetActive(false);
+                itemCountLabel.gameObject.SetActive(true);
                 itemCountLabel.text = StringHelper.Localize("FREE");
                 break;
 
@@ -67,8 +69,11 @@ public class UILotteryPrize : MonoBehaviour
             default:
                 // Other prize types use their sprite, sized to its native pixels, and an amount
                 // label.
+                iconSprite.gameObject.SetActive(true);
+                iconTexture.gameObject.SetActive(false);
                 iconSprite.spriteName = item.iconSpriteName;
                 iconSprite.MakePixelPerfect();
+                itemCountLabel.gameObject.SetActive(true);
                 itemCountLabel.text = "x" + item.prizeAmount;
                 break;
         }
