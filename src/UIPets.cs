@@ -161,9 +161,11 @@ public class UIPets : MonoBehaviour
     {
         if (PetDatabase.currentPetIndex >= 0) 
         {
-            // Indexes slots by currentPetIndex. This relies on slot order matching pet index,
-            // which the skips in Initialize do not guarantee.
-            SelectSlot(slots[PetDatabase.currentPetIndex], false);
+            // Finds the slot whose pet index matches currentPetIndex, since the skips in
+            // Initialize mean slot order need not match pet index.
+            UIPetSlot currentSlot = slots.Find(s => s.petGameItem.index == PetDatabase.currentPetIndex);
+            if (currentSlot != null)
+                SelectSlot(currentSlot, false);
         }
     }
 
@@ -377,6 +379,10 @@ public class UIPets : MonoBehaviour
         // The slot has to be read from the pet's current parent before the pet is re-parented
         // below. Once moved, the slot can no longer be found this way.
         _upgradingPetSlot = pc.transform.parent.GetComponent<UIPetSlot>();
+
+        foreach (PetCompanion oldPet in petHolder.GetComponentsInChildren<PetCompanion>(true))
+            if (oldPet != pc)
+                Destroy(oldPet.gameObject);
 
         pc.transform.parent = petHolder;
         pc.transform.localPosition = PET_UPGRADE_POS;
