@@ -191,10 +191,11 @@ public class UIPrepareGame : MonoBehaviour
 			yield return StartCoroutine(ServerManager.instance.PostSpendStamina(value => isAllowed = value));
 			if (!isAllowed)
 			{
+				UILoadingDialogue.Hide();
 				UIStatusBar.PlayStaminaAnim();
 				UIConfirm.ShowNoStamina(UIStatusBar.DoShowStaminaShop, null);
 				StaminaManager.instance.Start();
-				// The loading overlay is not hidden on this path.
+				// The loading overlay is hidden before the no-stamina dialogue on this path.
 				yield break;
 			}
 			if (ServerSettings.SERVER_MODE)
