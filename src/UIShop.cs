@@ -674,6 +674,7 @@ public class UIShop : MonoBehaviour
 		confirmPanelGO.SetActive( true );
 
 		curShopSlot = null;
+		curRedeemSlot = null;
 
 		ClothingChanger.instance.ParentToBoyHolderInRoot();
 
@@ -698,6 +699,7 @@ public class UIShop : MonoBehaviour
 		confirmPanelGO.transform.Find( "Subtitle").GetComponent<UILabel>().text = subtitle;
 		
 		curShopSlot = null;
+		curRedeemSlot = null;
 	}
 
 	/// <summary>
