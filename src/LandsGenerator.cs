@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class LandsGenerator : MonoBehaviour 
 {
@@ -1602,10 +1603,10 @@ public class LandsGenerator : MonoBehaviour
 			if(null != parts)
 			{
 				string name         = parts[0];
-				Vector3 position    = new Vector3(float.Parse(parts[1]), float.Parse(parts[2]), float.Parse(parts[3]));
+				Vector3 position    = new Vector3(float.Parse(parts[1], CultureInfo.InvariantCulture), float.Parse(parts[2], CultureInfo.InvariantCulture), float.Parse(parts[3], CultureInfo.InvariantCulture));
 				position.x += startPosition;
-				Vector3 angle       = new Vector3(float.Parse(parts[4]), float.Parse(parts[5]), float.Parse(parts[6]));
-				Vector3 scale       = new Vector3(float.Parse(parts[7]), float.Parse(parts[8]), float.Parse(parts[9]));
+				Vector3 angle       = new Vector3(float.Parse(parts[4], CultureInfo.InvariantCulture), float.Parse(parts[5], CultureInfo.InvariantCulture), float.Parse(parts[6], CultureInfo.InvariantCulture));
+				Vector3 scale       = new Vector3(float.Parse(parts[7], CultureInfo.InvariantCulture), float.Parse(parts[8], CultureInfo.InvariantCulture), float.Parse(parts[9], CultureInfo.InvariantCulture));
 				string poolName     = parts[11];
 				string bundleName   = parts[10];
 
@@ -1662,7 +1663,7 @@ public class LandsGenerator : MonoBehaviour
 		// last row is skipped as trailing. Rows 1..Length-3 are objects and row 0 is the header,
 		// so a file needs at least three rows.
 		string[] temp        = CSVHelper.SplitCsvRow (rows [rows.Length - 2]);
-		float length = float.Parse (temp [1]);
+		float length = float.Parse (temp [1], CultureInfo.InvariantCulture);
 
 		return length;
 	}
@@ -1765,7 +1766,7 @@ public class LandsGenerator : MonoBehaviour
 			createPatternCoroutines(CreatePatternInfo(rows), startPosition);
 
 			string[] temp        = CSVHelper.SplitCsvRow(rows[rows.Length - 2]);
-			float length = float.Parse (temp [1]);
+			float length = float.Parse (temp [1], CultureInfo.InvariantCulture);
 			if(endlessMode)
 			{
 				endlessCounter++;
@@ -2118,7 +2119,7 @@ public class LandsGenerator : MonoBehaviour
 		}
 
 		string[] temp        = CSVHelper.SplitCsvRow(rows[rows.Length - 2]);
-		float length = float.Parse(temp[1]);
+		float length = float.Parse(temp[1], CultureInfo.InvariantCulture);
 		return new PatternInfo(list, length);
 	}
 

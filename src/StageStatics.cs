@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Editor tool that simulates pattern picks for a stage and counts how often each element and loot
@@ -171,7 +172,7 @@ public class StageStatics: MonoBehaviour
 				}
 				string[] a = CSVHelper.SplitCsvRow(rows[rows.Length-2]);
 				
-				float endf = float.Parse(a[1]);
+				float endf = float.Parse(a[1], CultureInfo.InvariantCulture);
 				endDis += endf;
 
 			}
