@@ -107,6 +107,17 @@ namespace Game.Tests
             Assert.True(RunUntil(() => Engine.FindPath("UIGamePlay/Camera/AnchorCenter/Revive").activeInHierarchy, 500), "no revive prompt");
         }
 
+        /// <summary>In a run, the boy jumps and comes down on a chicka put just ahead of him, which dies of it.</summary>
+        protected static void StompAChicka()
+        {
+            var boy = MainCharacter.bc;
+            Assert.True(RunUntil(() => boy.controller.isGrounded && boy._characterState == CharacterState.Running, 200));
+            Command("touch");
+            Assert.True(RunUntil(() => boy.verticalSpeed < 0 && MainCharacter.tf.position.y < 15, 100), "never came down");
+            var chicka = ObjectsGenerator.GenerateMonster(new Vector3(MainCharacter.tf.position.x + 5, 0, 0), "Chicka").GetComponent<MonsterAI>();
+            Assert.True(RunUntil(() => chicka.hp <= 0, 100), "not stomped");
+        }
+
         /// <summary>The text of the label at that path.</summary>
         protected static string Label(string path) { return Engine.FindPath(path).GetComponent<UILabel>().text; }
 

@@ -107,6 +107,8 @@ namespace Game.Tests
             Assert.True(RunUntil(() => GameState.state == CurrentGameState.Game, 50), "the run never started");
             Assert.True(LandsGenerator.endlessMode);
             Assert.True(RunOn(() => MainCharacter.tf.position.x > 5000, 4000), "the run stopped");    // past where a school would come
+            LandsGeneratorStageMode.instance.endlessDifficulty = 7;     // a long run's next portal: past the monsters' top level
+            LandsGeneratorStageMode.instance.EndlessChangePattern();
 
             Assert.True(RunUntil(() => UIStatsShare.isActive || UIAds.isShown, 5000), "the run never ended");    // till the HP runs out
             if (UIAds.isShown) Command("send UIAds HideAds");     // an offer may come first
@@ -135,6 +137,34 @@ namespace Game.Tests
             Assert.True(MainCharacter.ss.distance >= 600);
             Assert.Contains(MonsterAI.monsters, m => m != null && m.gameObject.activeInHierarchy && m.name == "Train Head");
             Assert.Empty(Exceptions());
+        }
+
+        // The hell world's random panda event (ObjectsGenerator's own test of it) brings the panda.
+        [Fact]
+        public void TheRandomPandaEventBringsThePanda()
+        {
+            ReachMainMenu();
+            StartRun();
+            Command("frames 20");
+            ObjectsGenerator.instance.TestEvents();
+            Assert.True(RunOn(() => PandaAI.instance != null, 1000), "no panda");
+            Assert.Empty(Exceptions());
+        }
+
+        // A kill-all (as the rainbow's end makes one) takes the monsters near the boy and spares those far ahead.
+        [Fact]
+        public void AKillAllTakesTheMonstersNearTheBoyAndSparesThoseFarAhead()
+        {
+            ReachMainMenu();
+            StartRun();
+            Command("frames 20");
+            var far = ObjectsGenerator.GenerateMonster(MainCharacter.tf.position + Vector3.right * 300, "Chicka");
+            var near = ObjectsGenerator.GenerateMonster(MainCharacter.tf.position + Vector3.right * 20, "Chicka");
+            Command("frames 2");
+            MonsterAI.KillAllMonsters();
+            Command("frames 1");
+            Assert.False(near.gameObject.activeInHierarchy);
+            Assert.True(far.gameObject.activeInHierarchy);
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -110,6 +111,30 @@ namespace Game.Tests
             Assert.Equal(ClothingDatabase.GetItem("Tracksuit").id, PlayerPrefsX.GetIntArray("WearedClothings")[5]);
             Assert.Equal("0", Label(Shop + "/totalGemsLabel"));
             Assert.Empty(Exceptions());
+        }
+
+        // Taking a piece off in the shop takes off the cart only what it put on: a locked piece its gems.
+        [Fact]
+        public void TakingALockedPieceOffInTheShopTakesItsGemsOffTheCart()
+        {
+            ReachMainMenu();                            // level 1
+            OpenShop();
+            Command("send " + Shop + " ShowClothes");
+            UIClothingShop.instance.Wear(ClothingDatabase.GetItem("Sunglasses"));       // 300 coins
+            UIClothingShop.instance.Wear(ClothingDatabase.GetItem("Tracksuit"));        // above level 1: 7 gems
+            UIClothingShop.instance.ResetWear((int)ClothingItem.Type.Clothes, false);   // the clothes' empty slot
+            Assert.Equal(300, UIClothingShop.coinsTotal);
+            Assert.Equal(0, UIClothingShop.gemsTotal);
+        }
+
+        // A prize of a random hat for a new player, whose unowned hats are all above level 1, still gives one.
+        [Fact]
+        public void ARandomHatPrizeForANewPlayerGivesAHatThoughAllAreLocked()
+        {
+            ReachMainMenu();
+            var prize = Task.Run(() => CoinsGemsManager.GainShopItem(ShopItemType.Clothing, 1, -1, "Headwear"));
+            Assert.True(prize.Wait(10000), "the prize was never picked");
+            Assert.Equal(4, PlayerPrefsX.GetIntArray("OwnedClothings").Length);
         }
 
         [Fact]

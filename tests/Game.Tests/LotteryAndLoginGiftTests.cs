@@ -110,6 +110,8 @@ namespace Game.Tests
             Command("click " + DrawButton);                             // no gems: the gem shop is offered
             Command("frames 5");
             Assert.Equal(StringHelper.Localize("More Higgs Bosons"), Label("UIConfirm/titleLabel"));
+            Command("frames 600");                                      // it waits for the answer: no countdown closes it
+            Assert.True(UIConfirm.instance.isShown);
             Command("send UIConfirm ConfirmYes");
             Command("frames 5");
             Assert.False(UILottery.instance.gameObject.activeSelf);

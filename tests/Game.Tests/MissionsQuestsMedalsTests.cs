@@ -112,12 +112,7 @@ namespace Game.Tests
 
             Command("frames 300");                          // the panel hides; the run goes on
             Assert.False(Shown(Cards + "CardLeft"));
-            var boy = MainCharacter.bc;
-            Assert.True(RunUntil(() => boy.controller.isGrounded && boy._characterState == CharacterState.Running, 200));
-            Command("touch");
-            Assert.True(RunUntil(() => boy.verticalSpeed < 0 && MainCharacter.tf.position.y < 15, 100), "never came down");
-            var chicka = ObjectsGenerator.GenerateMonster(new Vector3(MainCharacter.tf.position.x + 5, 0, 0), "Chicka").GetComponent<MonsterAI>();
-            Assert.True(RunUntil(() => chicka.hp <= 0, 100), "not stomped");
+            StompAChicka();
             Assert.Equal("1", UIMissionController.instance.missions[1].progressLabel.text);
 
             Command("click UIGamePlay/Camera/AnchorTopRight/PauseButton");
@@ -173,11 +168,7 @@ namespace Game.Tests
         [Fact]
         public void TheDaysMissionsAreShownCountedInARunAndTheirClaimStopsAtTheLicenseKey()
         {
-            ReachMainMenuWith(() => PlayerPrefs.SetInt("MyID", 7));
-            foreach (var row in new[] { "1,RunDistance_Daily,Meter,300,0,50,600,0,100,1000,1,5", "2,KillTarget_Daily,Enemy,3,0,50,8,0,100,15,1,5", "3,PlayLottery_Daily,Lottery,1,0,50,2,0,100,3,1,5" })
-                DailyMissionDatabase.AddDailyMission(new DailyMission(row.Split(',')));
-            DailyMissionManager.SetDailyMissionProgressList(ServerHelper.GetHashtable("{" + string.Join(",", Enumerable.Range(0, 3).Select(i =>
-                "\"" + i + "\":{\"daily_missions_id\":" + (i + 1) + ",\"count\":0,\"completed\":0,\"rewarded\":0}")) + "}"));
+            HandInDailyMissions(1, 2, 3);
             Command("send " + Menu + "FrontpagePanel ShowDailyMission");
             Assert.Equal("Today's Mission I", Label("UIConfirm/titleLabel"));
             Assert.Equal("Run 0/300 meters in one game", Label("UIConfirm/subtitleLabel"));
@@ -206,6 +197,27 @@ namespace Game.Tests
             Assert.Equal(gems, CoinsGemsManager.GetGems());
             Command("send " + Menu + "FrontpagePanel ShowDailyMission");
             Assert.Equal("Mission I Completed", Label("UIConfirm/titleLabel"));                   // the claim stays open
+            Assert.Empty(Exceptions());
+        }
+
+        // A registered player's day (MyID 7): the database's three missions, and the slots given these missions' ids.
+        static void HandInDailyMissions(params int[] ids)
+        {
+            ReachMainMenuWith(() => PlayerPrefs.SetInt("MyID", 7));
+            foreach (var row in new[] { "1,RunDistance_Daily,Meter,300,0,50,600,0,100,1000,1,5", "2,KillTarget_Daily,Enemy,3,0,50,8,0,100,15,1,5", "3,PlayLottery_Daily,Lottery,1,0,50,2,0,100,3,1,5" })
+                DailyMissionDatabase.AddDailyMission(new DailyMission(row.Split(',')));
+            DailyMissionManager.SetDailyMissionProgressList(ServerHelper.GetHashtable("{" + string.Join(",", Enumerable.Range(0, 3).Select(i =>
+                "\"" + i + "\":{\"daily_missions_id\":" + ids[i] + ",\"count\":0,\"completed\":0,\"rewarded\":0}")) + "}"));
+        }
+
+        // The day's slay mission counts the enemies killed in a run.
+        [Fact]
+        public void TheDaysSlayMissionCountsAnEnemyKilledInARun()
+        {
+            HandInDailyMissions(2, 1, 3);
+            StartRun(1);
+            StompAChicka();
+            Assert.Equal(1, DailyMissionManager.dailyMissionHandler.completedCount);
             Assert.Empty(Exceptions());
         }
 
