@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 24: the friends (kept in PlayerPrefs "FriendStats" and "FriendRequests" from earlier
+    // The friends (kept in PlayerPrefs "FriendStats" and "FriendRequests" from earlier
     // sessions, as the server left them), their ranks and minions, the friend's card in the run; the
     // tutorials.
     public class FriendsAndTutorialTests : GameTest

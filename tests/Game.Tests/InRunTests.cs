@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // What happens inside a run (issue 16): reaching school and its first-time reward, endless mode, the stages'
+    // What happens inside a run: reaching school and its first-time reward, endless mode, the stages'
     // events, the bosses, the card skills and the card capsules.
     public class InRunTests : GameTest
     {

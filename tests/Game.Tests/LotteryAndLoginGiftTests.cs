@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The lottery and the login gifts (issues 21, 28). Both screens show only what the server gave: the prize
+    // The lottery and the login gifts. Both screens show only what the server gave: the prize
     // wheel (LotteryDatabase, the pre-drawn prizes) and the gift table with what was collected
     // (LoginGiftDatabase). Those answers are checked with checksums made with ServerHelper's `License` key,
     // which is not shipped, so from the start the tables never come: each path ends at the game's "need

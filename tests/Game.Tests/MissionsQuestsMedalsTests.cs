@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Stage missions and their stars, daily missions, quests and medals (issue 17). The server's parts need a
+    // Stage missions and their stars, daily missions, quests and medals. The server's parts need a
     // checksum and stop at ServerHelper's `License` key, which is not shipped (Exceptions() leaves those out):
     // registration (so MyInfo.myID stays 0), the daily missions and the quests the server gives.
     public class MissionsQuestsMedalsTests : GameTest

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 23: the options, the phone's back button, pause and resume, the local notifications, the
+    // The options, the phone's back button, pause and resume, the local notifications, the
     // sound (FMOD stand-in) and the analytics (Umeng stand-in), from the main menu of a first launch.
     public class OptionsAndSystemTests : GameTest
     {

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Pets and characters (issue 22): the pet shop's eggs, the pets kept (chosen, upgraded), the brought
+    // Pets and characters: the pet shop's eggs, the pets kept (chosen, upgraded), the brought
     // pet in a run; the characters' stats page, their experience, a tried character, and the unowned
     // character's refusal. The pets' bodies and the pet list's slot are the scene's (start/Scenes.cs).
     public class PetsAndCharactersTests : GameTest

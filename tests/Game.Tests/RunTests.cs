@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // A run as a player plays it (issue 15): the runner over the stage's lands, taps that jump, what is met on
+    // A run as a player plays it: the runner over the stage's lands, taps that jump, what is met on
     // the way, dying and reviving, the ending, pause.
     public class RunTests : GameTest
     {

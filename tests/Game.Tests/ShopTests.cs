@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The shop (issue 18): packs for real money through the billing stand-in, goods for coins or gems,
+    // The shop: packs for real money through the billing stand-in, goods for coins or gems,
     // the card machine, the gift packs. The slots are the scene's (start/Scenes.cs). The server's records
     // (the unpaid IAP record, the shop transactions) need a checksum: they stop at ServerHelper's `License`
     // key, which is not shipped (Exceptions() leaves those out).

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The world map, choosing a stage, preparing and starting a run, and stamina (issue 14).
+    // The world map, choosing a stage, preparing and starting a run, and stamina.
     public class StageSelectTests : GameTest
     {
         const string Bar = "UIMenu/Camera/AnchorCenter/StatusBar/";
