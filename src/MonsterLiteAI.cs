@@ -15,10 +15,6 @@ public class MonsterLiteAI : CollidableObjects
 	/// </summary>
 	public const int STOMP_DAMAGE = 50;
 	/// <summary>
-	/// A monster this far behind the player is removed.
-	/// </summary>
-	protected const float DESPAWN_BEHIND_DISTANCE = 150f;
-	/// <summary>
 	/// Length of the stomp reaction when no animation event ends it.
 	/// </summary>
 	private const float HIT_TOP_TIME = 0.5f;
@@ -106,7 +102,7 @@ public class MonsterLiteAI : CollidableObjects
 			return;
 		}
 		distance = MainCharacter.tf.position.x - myTransform.position.x;
-		if (distance > DESPAWN_BEHIND_DISTANCE)
+		if (distance > SettingConstants.ENEMY_DESPAWN_DISTANCE)
 		{
 			DestroySelf();
 		}
