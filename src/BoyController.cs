@@ -88,7 +88,7 @@ public class BoyController : MonoBehaviour
 	public bool ended = false;
 	
 	float noMovementThreshold = 2f;
-	float[] previousLocationsX = new float[5];
+	float[] previousLocationsX = new float[NO_MOVEMENT_TIME_COUNTER];
 	const int NO_MOVEMENT_TIME_COUNTER = 5;
 	const float NO_MOVEMENT_CHECK_FRENQUENCY = 0.2f;
 	
@@ -132,7 +132,7 @@ public class BoyController : MonoBehaviour
 		get
 		{
 			// A 0.05 s minimum gap between jumps.
-			return lastJumpTime + 0.05f <= Time.time;
+			return lastJumpTime + SettingConstants.JUMP_REPEAT_TIME <= Time.time;
 		}
 	}
 
@@ -229,7 +229,7 @@ public class BoyController : MonoBehaviour
 	void SetPlayerHP()
 	{
 		// Each character HP powerup point adds 5 max hp on top of the base 100 plus the buff.
-		hpMax = 100 + CharacterManager.activeCharacterPowerupHP * 5 + BuffManager.hpBuff;
+		hpMax = SettingConstants.HP_BASE + CharacterManager.activeCharacterPowerupHP * 5 + BuffManager.hpBuff;
 		hp = hpMax;
 	}
 	
@@ -600,7 +600,7 @@ public class BoyController : MonoBehaviour
 				// passed since the last jump, or when ground is found just below (IsJumpReady).
 				// The && binds tighter than ||, so the not-gliding check applies only to the first
 				// two conditions.
-				if((jumpCounter < 2 + BuffManager.jumpCountBuff || lastJumpTime + .35f < Time.time) && !isGliding || IsJumpReady() )
+				if((jumpCounter < SettingConstants.JUMP_ABILITY + BuffManager.jumpCountBuff || lastJumpTime + .35f < Time.time) && !isGliding || IsJumpReady() )
 				{
 					if( canJump)
 					{
@@ -2250,9 +2250,9 @@ public class BoyController : MonoBehaviour
 	{
 		// Etheral jumps are at least 200 high. A smaller height falls back to 200 up and 200
 		// forward.
-		if(height < 200)
+		if(height < ETHERAL_JUMP_HEIGHT)
 		{
-			DoBoostJump(200,200);
+			DoBoostJump(ETHERAL_JUMP_HEIGHT,200);
 		}
 		else
 		{
@@ -2380,7 +2380,7 @@ public class BoyController : MonoBehaviour
 		
 		gameObject.tag = "Player";
 		
-		hpMax = 100 + CharacterManager.activeCharacterPowerupHP * 5 + BuffManager.hpBuff;
+		hpMax = SettingConstants.HP_BASE + CharacterManager.activeCharacterPowerupHP * 5 + BuffManager.hpBuff;
 		candyPower = 0;
 		//Remove all current curse when neew gameplay start
 		BuffManager.instance.RemoveAllCurse();

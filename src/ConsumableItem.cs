@@ -36,7 +36,7 @@ public class ConsumableItem
 	/// The two slots a player can take into a run; Read fills them in catalogue order, so a third
 	/// stored tick is ignored.
 	/// </summary>
-	public static ConsumableItem[] tickedItems = new ConsumableItem[2];
+	public static ConsumableItem[] tickedItems = new ConsumableItem[ConsumableItemDatabase.NUM_CONSUMABLE_ITEMS_IN_GAME];
 	
 	/// <summary>
 	/// Sprite name is the item name lower-cased with spaces as underscores, e.g. "Big Milk" gives

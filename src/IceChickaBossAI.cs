@@ -532,7 +532,7 @@ public class IceChickaBossAI : BossAI
         {
             return;
         }
-        _deltaClosingDist += 10f;
+        _deltaClosingDist += BOUNCE_BACK_AMOUNT;
     }
 
     public void EndOfHitFromTopAnim()

@@ -103,7 +103,7 @@ public class MonsterAI : MonsterLiteAI
 		}
 		this.distance = MainCharacter.tf.position.x - this.myTransform.position.x;
 		// More than 150 units behind the player: removed.
-		if (this.distance > 150f)
+		if (this.distance > SettingConstants.ENEMY_DESPAWN_DISTANCE)
 		{
 			this.DestroySelf();
 			return;

@@ -41,7 +41,7 @@ public class MyInfo {
 			// Zero-pads the ID to eight digits and splits it into two groups of four, so 1234567
 			// shows as "0123 4567". IDs of more than eight digits keep all digits and still split
 			// after the fourth.
-			var str = myID.ToString("D" + 8);
+			var str = myID.ToString("D" + SettingConstants.NUM_DIGIT_STUDENT_ID);
 
 			return str.Substring(0, 4) + " " + str.Substring(4);
 		}

@@ -168,7 +168,7 @@ public class NetworkManager : MonoBehaviour {
 		// One frame is skipped before the 5-second unscaled timeout starts counting.
 		yield return null;
 		
-		float pingTimoutTime = Time.unscaledTime + 5f;
+		float pingTimoutTime = Time.unscaledTime + SettingConstants.TIMEOUT_PING;
 
 		while (www.isDone == false) {
 			if (Time.unscaledTime > pingTimoutTime) {

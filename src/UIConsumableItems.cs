@@ -39,7 +39,7 @@ public class UIConsumableItems : MonoBehaviour
 	{
 		// Fills the first free slot, does nothing if already present, or else unticks the oldest
 		// item and shifts it out so the newest lands in slot 1.
-		for (int i=0; i<2; i++) {
+		for (int i=0; i<ConsumableItemDatabase.NUM_CONSUMABLE_ITEMS_IN_GAME; i++) {
 			// if empty, set items
 			if (ConsumableItem.tickedItems[i] == null) {
 				ConsumableItem.tickedItems[i] = row.item;
