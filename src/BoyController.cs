@@ -120,7 +120,7 @@ public class BoyController : MonoBehaviour
 	Ray _rayBlock;
 	Vector3 _rayOffset = new Vector3(0f,10f,0f);
 	RaycastHit _rayHit;
-	LayerMask _blockOnly = (int)1<<12;
+	LayerMask _blockOnly = 1<<12;
 	
 	Vector3 _colCenter = new Vector3(0f, 3.68f, 0f);
 	float _colRadius = 1.19f, _colHeight = 7.13f;

@@ -258,16 +258,16 @@ public class CardLibrary : MonoBehaviour {
 		// so empty slots end last either way.
 		case CardSortBy.Rareness:
 			if (orderBy == CardOrderBy.Accending)
-				sortedItems		=	sortedItems.OrderBy(i => { return i == null ? float.PositiveInfinity : (float)(int)i.baseItem.rareness; }).ToList();
+				sortedItems		=	sortedItems.OrderBy(i => { return i == null ? float.PositiveInfinity : (float)i.baseItem.rareness; }).ToList();
 			else
-				sortedItems		=	sortedItems.OrderByDescending(i => { return i == null ? -1 : (int)i.baseItem.rareness; }).ToList();
+				sortedItems		=	sortedItems.OrderByDescending(i => { return i == null ? -1 : i.baseItem.rareness; }).ToList();
 			break;
 			
 		case CardSortBy.Particles:
 			if (orderBy == CardOrderBy.Accending)
-				sortedItems		=	sortedItems.OrderBy(i => { return i == null ? float.PositiveInfinity : (float)(int)i.baseItem.particles; }).ToList();
+				sortedItems		=	sortedItems.OrderBy(i => { return i == null ? float.PositiveInfinity : (float)i.baseItem.particles; }).ToList();
 			else
-				sortedItems		=	sortedItems.OrderByDescending(i => { return i == null ? -1 : (int)i.baseItem.particles; }).ToList();
+				sortedItems		=	sortedItems.OrderByDescending(i => { return i == null ? -1 : i.baseItem.particles; }).ToList();
 			break;
 			
 		case CardSortBy.Color:

@@ -10,7 +10,7 @@ public class Concatermer : MonoBehaviour {
 	[ContextMenu ("ConcateAllFile")]
 	public void ConcateAllFile(){
 		string[] t = Directory.GetFiles(("" + folderDir), "*.txt");
-		for (int i = 0; i < 0 + t.Length; i++){
+		for (int i = 0; i < t.Length; i++){
 			Debug.Log(t[i]);
 		}
 		// An empty target directory defaults to the source folder.

@@ -23,7 +23,7 @@ public static class DataHelper
 		var birthdayDays = (ServerManager.serverTime - birttdayDate).TotalDays;
 
 		// Counts 365-day years and ignores leap days, so the age can tick over a few days early.
-		return Mathf.FloorToInt(1.0f * (float)birthdayDays / 365);
+		return Mathf.FloorToInt((float)birthdayDays / 365);
 	}
 
 	public static GA.Gender GetGender(string gender)

@@ -128,7 +128,7 @@ public class MA_Train : MA_Frontal
 		{
 			// Six blasts stepped 20 units apart along x (0 to 100), 0.1 s apart, about 0.6 s in
 			// all.
-			FxAnimation.PutExplosion(this.myTransform.position + new Vector3((float)(20 * i), 15f, -1f), "mPropExplosionAnim", Vector3.one * 3f);
+			FxAnimation.PutExplosion(this.myTransform.position + new Vector3(20 * i, 15f, -1f), "mPropExplosionAnim", Vector3.one * 3f);
 			yield return new WaitForSeconds(0.1f);
 			i++;
 		}

@@ -84,7 +84,7 @@ public class MA_Treasure : MA_BigEnemy
 			base.animation.Play("Hit");
 			// Scale uses the count before it rises: the first hit gives 1 + 5*0.2 = 2, and it
 			// reaches 4 at count 15.
-			this.myTransform.localScale = Vector3.one * (1f + (float)this.counter * 0.2f);
+			this.myTransform.localScale = Vector3.one * (1f + this.counter * 0.2f);
 			this.counter++;
 			// The 11th hit takes the counter to 16 and bursts the chest.
 			if (this.counter > 15)

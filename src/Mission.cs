@@ -69,20 +69,19 @@ public class Mission
 			// chick sprite.
 			case "Kill":
 				handlerType = typeof(KillMissionHandler);
-				string temp = missionObject;
-				if (temp.Contains("Fat"))
+				if (missionObject.Contains("Fat"))
 				{
 					spriteName = "kill_fat_chick";
 				}
-				else if (temp.Contains("Cow"))
+				else if (missionObject.Contains("Cow"))
 				{
 					spriteName = "kill_cow";
 				}
-				else if (temp.Contains("Soldier"))
+				else if (missionObject.Contains("Soldier"))
 				{
 					spriteName = "kill_soldier";
 				}
-				else if (temp.Contains("Zombie"))
+				else if (missionObject.Contains("Zombie"))
 				{
 					spriteName = "kill_zombie";
 				}

@@ -339,7 +339,7 @@ public class MonsterAI : MonsterLiteAI
 		if (StageManager.instance != null && !LandsGenerator.endlessMode)
 		{
 			// The stage HP multiplier applies only outside endless mode; 100 HP at 1.5 gives 150.
-			this.hp = Mathf.FloorToInt((float)ms.hp * StageManager.currentStage.monsterHpMultiplier);
+			this.hp = Mathf.FloorToInt(ms.hp * StageManager.currentStage.monsterHpMultiplier);
 		}
 		else
 		{

@@ -1470,8 +1470,7 @@ public class ObjectsGenerator : MonoBehaviour
         // share the first one loaded.
         if (prefabDict.ContainsKey(objName))
         {
-            Transform temp = prefabDict[objName];
-            return temp;
+            return prefabDict[objName];
         }
         else
         {

@@ -283,8 +283,7 @@ public struct ServerRedeemCodeRewards
 		rewards = new RewardItem[rewardArray.Length];
 		for (int index = 0, totalRewards = rewardArray.Length; index < totalRewards; index++) 
 		{
-			RewardItem tmpServerRewardItem = new RewardItem(rewardArray[index]);
-			rewards[index] = tmpServerRewardItem;
+			rewards[index] = new RewardItem(rewardArray[index]);
 		}
 	}
 

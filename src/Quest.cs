@@ -157,7 +157,7 @@ public class Quest
 	public Quest(string[] data)
 	{
 		this.id = CSVHelper.GetInt("" + data[0], 0);
-		this.type = ((string)("" + data[1]) == "1" ? Type.Endless : Type.Stage);
+		this.type = (("" + data[1]) == "1" ? Type.Endless : Type.Stage);
 		this.rate = CSVHelper.GetFloat("" + data[2], 0.0f);
 		this.monsterID = CSVHelper.GetInt("" + data[3], 0);
 

@@ -260,7 +260,7 @@ public class UIMissionController : MonoBehaviour
 	{
 		GameObject missionProgressGO = NGUITools.AddChild (gameObject, missionProgressPrefab);
 		// Icons sit in a row DIST_MISSION_ICON apart, e.g. index 2 is 120 to the right.
-		missionProgressGO.transform.localPosition = Vector3.right * (float)index * DIST_MISSION_ICON;
+		missionProgressGO.transform.localPosition = Vector3.right * index * DIST_MISSION_ICON;
 		
 		UIMissionProgress uiMissionProgress = missionProgressGO.GetComponent<UIMissionProgress>();
 		missions.Add (uiMissionProgress);
