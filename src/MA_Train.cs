@@ -48,13 +48,13 @@ public class MA_Train : MA_Frontal
 		{
 			return true;
 		}
-		int num = this.stats.collisionDamage;
+		int damage = this.stats.collisionDamage;
 		// A zero or negative configured damage still hits for at least 1.
 		if (this.stats.collisionDamage <= 0)
 		{
-			num = 1;
+			damage = 1;
 		}
-		MainCharacter.bc.DoHit(this.stats.rebounce, -num, true, false);
+		MainCharacter.bc.DoHit(this.stats.rebounce, -damage, true, false);
 		this._myAI.BounceBack(150f);
 		// Touching the player cancels the slow motion set in FixedUpdate.
 		TimeManager.instance.ResetTimeScale();
@@ -73,13 +73,13 @@ public class MA_Train : MA_Frontal
 		{
 			return;
 		}
-		int num = base.DamageCalculation(dmg, attackAttri);
-		this.hp -= num;
+		int damage = base.DamageCalculation(dmg, attackAttri);
+		this.hp -= damage;
 		this._myAI.BounceBack(MA_Train.BOUNCE_BACK_FORCE);
 		MainCharacter.ss.AddHit();
 		// Hits above 100 show larger text: 1.8 scale up to 100, 2.5 beyond.
-		Vector3 vector = (num <= 100) ? (Vector3.one * 1.8f) : (Vector3.one * 2.5f);
-		FxAnimation.PutText(this.myTransform.position, "-" + num, 1, vector);
+		Vector3 textScale = (damage <= 100) ? (Vector3.one * 1.8f) : (Vector3.one * 2.5f);
+		FxAnimation.PutText(this.myTransform.position, "-" + damage, 1, textScale);
 		base.StartCoroutine(DoFlash());
 		PlayMonsterHittedSound();
 		if (this.hp <= 0)

@@ -17,9 +17,9 @@ public class MA_Treasure : MA_BigEnemy
 	{
 		this.counter = 5;
 		// Flies in 100 units plus the player's walkSpeed ahead of the player, at height 15.
-		Vector3 b = MainCharacter.tf.localPosition + new Vector3(MainCharacter.bc.walkSpeed + 100f, 0f, 0f);
-		b.y = 15f;
-		FxAnimation.AnimateTo(base.gameObject, b, 1f, iTween.EaseType.easeOutBack, 0f, null, string.Empty);
+		Vector3 target = MainCharacter.tf.localPosition + new Vector3(MainCharacter.bc.walkSpeed + 100f, 0f, 0f);
+		target.y = 15f;
+		FxAnimation.AnimateTo(base.gameObject, target, 1f, iTween.EaseType.easeOutBack, 0f, null, string.Empty);
 		this.myTransform.localScale = Vector3.one * 2f;
 	}
 
@@ -44,19 +44,19 @@ public class MA_Treasure : MA_BigEnemy
 		base.animation.Sample();
 		// Rolls: 10% one Higgs, 25% counter/2 milk bottles, 30% counter/2 candies, 35% counter
 		// loots of lootType.
-		float num = UnityEngine.Random.value;
-		if (num < 0.1f)
+		float roll = UnityEngine.Random.value;
+		if (roll < 0.1f)
 		{
 			ObjectsGenerator.GenerateHiggs(this.myTransform.localPosition);
 		}
-		else if (num < 0.35f)
+		else if (roll < 0.35f)
 		{
 			for (int i = 0; i < this.counter / 2; i++)
 			{
 				ObjectsGenerator.GenerateMilkBottle(this.myTransform.localPosition);
 			}
 		}
-		else if (num < 0.65f)
+		else if (roll < 0.65f)
 		{
 			for (int j = 0; j < this.counter / 2; j++)
 			{
@@ -102,11 +102,11 @@ public class MA_Treasure : MA_BigEnemy
 		{
 			this.DestroySelf();
 		}
-		float d = 15f;
-		float d2 = 0.75f;
+		float bobHeight = 15f;
+		float bobFrequency = 0.75f;
 		// Adds the change of a 15-unit sine at 0.75 Hz since the last frame, so the chest bobs
 		// without drift.
-		base.transform.position += d * (Mathf.Sin(6.28318548f * d2 * Time.time) - Mathf.Sin(6.28318548f * d2 * (Time.time - Time.deltaTime))) * base.transform.up;
+		base.transform.position += bobHeight * (Mathf.Sin(6.28318548f * bobFrequency * Time.time) - Mathf.Sin(6.28318548f * bobFrequency * (Time.time - Time.deltaTime))) * base.transform.up;
 		// Keeps pace with the player, 40 units per second slower.
 		base.transform.position += Vector3.right * (MainCharacter.bc.walkSpeed - 40f) * Time.deltaTime;
 	}

@@ -349,11 +349,11 @@ public class MonsterAI : MonsterLiteAI
 		// radius.
 		if (ms.colliderVector != Vector4.zero)
 		{
-			SphereCollider component = base.GetComponent<SphereCollider>();
-			if (component != null)
+			SphereCollider sphereCollider = base.GetComponent<SphereCollider>();
+			if (sphereCollider != null)
 			{
-				component.center = new Vector3(ms.colliderVector.x, ms.colliderVector.y, ms.colliderVector.z);
-				component.radius = ms.colliderVector.w;
+				sphereCollider.center = new Vector3(ms.colliderVector.x, ms.colliderVector.y, ms.colliderVector.z);
+				sphereCollider.radius = ms.colliderVector.w;
 			}
 		}
 		if (this.stats.name == "Torpedo")
@@ -370,8 +370,8 @@ public class MonsterAI : MonsterLiteAI
 		}
 		// anticipation2 is parsed as a fear chance between 0 and 1; a non-numeric string throws
 		// here.
-		float num = float.Parse(this.stats.anticipation2, CultureInfo.InvariantCulture);
-		if (UnityEngine.Random.value < num && this.stats.name != "Fatty")
+		float fearChance = float.Parse(this.stats.anticipation2, CultureInfo.InvariantCulture);
+		if (UnityEngine.Random.value < fearChance && this.stats.name != "Fatty")
 		{
 			this.fear = true;
 		}

@@ -13,7 +13,7 @@ public abstract class Summon : Skill
 
     protected abstract string prefabName { get; }
 
-    protected readonly Vector3 xz = new Vector3(50, 5, 0);
+    protected readonly Vector3 rayStartOffset = new Vector3(50, 5, 0);
     protected string poolName = "Loots";
     protected Vector3 spawnPosOffset = Vector3.zero;
     protected bool putDust = true;
@@ -87,9 +87,9 @@ public abstract class Summon : Skill
     /// </summary>
     protected virtual void RenewSpawnOffset()
     {
-        Vector3 rayFrom = MainCharacter.tf.position + xz;
+        Vector3 rayFrom = MainCharacter.tf.position + rayStartOffset;
 
-        while (Physics.Raycast(rayFrom, Vector3.right, xz.x, LayerCacher.floorLayers))
+        while (Physics.Raycast(rayFrom, Vector3.right, rayStartOffset.x, LayerCacher.floorLayers))
            rayFrom += Vector3.up * 10f;
 
         RaycastHit hit;
