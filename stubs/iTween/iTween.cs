@@ -22,7 +22,7 @@ public class iTween : MonoBehaviour
 	float time, delay, elapsed;
 	EaseType ease = EaseType.easeOutExpo;
 	LoopType loop = LoopType.none;
-	// what the tween needs: the target of a move (and of a scale inside the move), or a scale, rotation or shake amount
+	// what the tween needs: the target of a move, or a scale, rotation or shake amount
 	Vector3? toPosition, toScale, byScale, toRotation, byRotation, shakeAmount, fromScale;
 	// x, y, z given alone (null where not given)
 	float? ax, ay, az;
@@ -159,7 +159,6 @@ public class iTween : MonoBehaviour
 		{
 			case Kind.Move:
 				endPosition = toPosition ?? Override(startPosition);
-				if (toScale != null) endScale = toScale.Value;
 				distance = (endPosition - startPosition).magnitude;
 				break;
 			case Kind.Scale:
@@ -217,7 +216,6 @@ public class iTween : MonoBehaviour
 		{
 			case Kind.Move:
 				Position = startPosition + (endPosition - startPosition) * f;
-				if (toScale != null) transform.localScale = startScale + (endScale - startScale) * f;
 				break;
 			case Kind.Scale:
 				transform.localScale = startScale + (endScale - startScale) * f;

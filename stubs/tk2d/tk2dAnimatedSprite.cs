@@ -10,6 +10,7 @@ public class tk2dAnimatedSprite : tk2dSprite
 {
 	public delegate void AnimationCompleteDelegate(tk2dAnimatedSprite sprite, int clipId);
 
+	// The clip library the game hands the sprite. Its clips are scene data, which is not here: Play takes clips and placeholders.
 	public tk2dSpriteAnimation anim;
 	public List<tk2dSpriteAnimationClip> clips = new List<tk2dSpriteAnimationClip>();
 	public int DefaultClipId;
