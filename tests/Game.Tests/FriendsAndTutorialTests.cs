@@ -17,6 +17,16 @@ namespace Game.Tests
 
         static string Text(string path) { return Engine.FindPath(path).GetComponent<UILabel>().text; }
 
+        // The prepare screen's player row chosen, the run started: that player's card is among the run's skills.
+        static void StartWithTheCardOf(string row, string card)
+        {
+            Command("send " + row + " Select");
+            Command("send " + Menu + "PrepareGame StartGame");
+            Assert.True(RunUntil(() => GameState.state == CurrentGameState.Game, 100));
+            var skills = Engine.FindPath("UIGamePlay/Camera/AnchorLeft/SkillManager/ActiveSkills/ActiveSkillsHolder").GetComponentsInChildren<Skill>();
+            Assert.Contains(skills, s => s.item.baseItem.name == card);
+        }
+
         [Fact]
         public void AMinionsReadyLootIsShownAndCollectedOnce()
         {
@@ -100,11 +110,7 @@ namespace Game.Tests
             Assert.Equal("Trophy Attack", Text(rows + "00FriendsRow/cardSlot/nameLabel"));
             Assert.Equal(3, Enumerable.Range(1, 3).Count(i => Engine.FindPath(rows + "0" + i + "FriendsRow") != null));   // the robots
 
-            Command("send " + rows + "00FriendsRow Select");
-            Command("send " + Menu + "PrepareGame StartGame");
-            Assert.True(RunUntil(() => GameState.state == CurrentGameState.Game, 100));
-            var skills = Engine.FindPath("UIGamePlay/Camera/AnchorLeft/SkillManager/ActiveSkills/ActiveSkillsHolder").GetComponentsInChildren<Skill>();
-            Assert.Contains(skills, s => s.item.baseItem.name == "Trophy Attack");
+            StartWithTheCardOf(rows + "00FriendsRow", "Trophy Attack");
             Assert.Empty(Exceptions());
         }
 
@@ -141,11 +147,7 @@ namespace Game.Tests
             Assert.Equal(new[] { "Dee Trophy Attack", "Eve Fireball" }, new[] { "00", "01" }.Select(r => Text(rows + r + "FriendsRow/nameLabel") + " " + Text(rows + r + "FriendsRow/cardSlot/nameLabel")));
             Assert.Equal(3, Enumerable.Range(2, 3).Count(i => Engine.FindPath(rows + "0" + i + "FriendsRow") != null));   // the robots
 
-            Command("send " + rows + "01FriendsRow Select");
-            Command("send " + Menu + "PrepareGame StartGame");
-            Assert.True(RunUntil(() => GameState.state == CurrentGameState.Game, 100));
-            var skills = Engine.FindPath("UIGamePlay/Camera/AnchorLeft/SkillManager/ActiveSkills/ActiveSkillsHolder").GetComponentsInChildren<Skill>();
-            Assert.Contains(skills, s => s.item.baseItem.name == "Fireball");
+            StartWithTheCardOf(rows + "01FriendsRow", "Fireball");
             Command("frames 100");
             RunOutOfHp();
             Command("send UIGamePlay/Camera/AnchorCenter/Revive GiveUp");
