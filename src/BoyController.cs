@@ -618,6 +618,9 @@ public class BoyController : MonoBehaviour
 
 		}
 		
+		// reset direction first
+		moveDirection = Vector3.right - BuffManager.leftWindForce * Vector3.right;
+
 		if(BuffManager.isSuperSlow)
 		{
 			ApplySlow(.25f);
@@ -626,9 +629,6 @@ public class BoyController : MonoBehaviour
 		{
 			ApplySlow(.5f);
 		}
-
-		// reset direction first
-		moveDirection = Vector3.right - BuffManager.leftWindForce * Vector3.right;
 		
 		// Calculate actual motion
 		ApplyGravity();

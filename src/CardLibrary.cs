@@ -278,9 +278,8 @@ public class CardLibrary : MonoBehaviour {
 			break;
 			
 		case CardSortBy.Type:
-			// For Type, 6 is the key that puts empty slots at the end of an ascending sort.
 			if (orderBy == CardOrderBy.Accending)
-				sortedItems		=	sortedItems.OrderBy(i => { return i == null ? 6 : (int)i.baseItem.type; }).ToList();
+				sortedItems		=	sortedItems.OrderBy(i => { return i == null ? int.MaxValue : (int)i.baseItem.type; }).ToList();
 			else
 				sortedItems		=	sortedItems.OrderByDescending(i => { return i == null ? -1 : (int)i.baseItem.type; }).ToList();
 			break;

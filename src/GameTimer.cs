@@ -34,12 +34,12 @@ public class GameTimer : MonoBehaviour
 	
 	public void StopTimer()
 	{
-		stopped = false;
+		stopped = true;
 	}
 	
 	public void StartTimer()
 	{
-		stopped = true;
+		stopped = false;
 	}
 
 	public int GetTimeRemain()

@@ -87,6 +87,7 @@ public class ServerURLs
 	
 	public static string getQuestsURL = ServerSettings.DOMAIN + "getquests?";
 	public static string postQuestProgressURL = ServerSettings.DOMAIN + "postquestprogress?";
+	public static string postQuestRewardURL = ServerSettings.DOMAIN + "postquestreward?";
 	
 	public static string getStagePassedURL = ServerSettings.DOMAIN + "getstagepassed?";
 	public static string postConsumableItemURL = ServerSettings.DOMAIN + "postconsumableitem?";

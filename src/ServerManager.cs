@@ -2728,7 +2728,7 @@ public class ServerManager : MonoBehaviour {
 		
 		string time = nowStr;
 		string checksum = ServerHelper.GetChecksumWithID(string.Empty + quest.id + time);
-        string postURL = ServerURLs.postQuestProgressURL + MyInfo.myIDURL + 
+        string postURL = ServerURLs.postQuestRewardURL + MyInfo.myIDURL + 
 			"&quests_id=" + quest.id + ServerHelper.AppendParam(time, checksum);
 
 		if (debugMode)

@@ -57,9 +57,6 @@ public class SkillDamage : MonoBehaviour
         }
 
         myTransform = transform;
-        // Every Inspector value of dmg is overwritten here, so the warning below never fires and
-        // GenerateLoot never returns early at 50.
-        dmg = 50;
 
         if (dmg <= 0)
         {

@@ -50,6 +50,18 @@ namespace Game.Tests
             Assert.Empty(Exceptions());
         }
 
+        // Sorting by type puts the empty slots after the last type (Nuke), so the saved library has no gap.
+        [Fact]
+        public void SortingByTypeSavesTheNukeCardsBeforeTheEmptySlots()
+        {
+            OpenDeck("Comet", "Frying Pan");
+            Command("click " + L + "SortType");
+            Command("frames 2");
+
+            Assert.Equal("Comet", CardGameItem.CreateFromPlayerPrefs(PlayerPrefs.GetString("CardLibrary1")).name);
+            Assert.Empty(Exceptions());
+        }
+
         [Fact]
         public void SellingGivesCoinsForTheFlaggedCards()
         {

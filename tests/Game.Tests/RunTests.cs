@@ -43,6 +43,24 @@ namespace Game.Tests
             Assert.Empty(Exceptions());
         }
 
+        // A slow curse (a cursed monster's touch) holds the boy to half his pace while it lasts.
+        [Fact]
+        public void ASlowCurseHalvesTheBoysPace()
+        {
+            ReachMainMenu();
+            StartRun();
+            Command("frames 100");
+            float x = MainCharacter.tf.position.x;
+            Command("frames 25");
+            float normal = MainCharacter.tf.position.x - x;
+            BuffManager.instance.ApplyCurse(CurseType.Slow, 2f);
+            x = MainCharacter.tf.position.x;
+            Command("frames 25");
+
+            Assert.InRange(MainCharacter.tf.position.x - x, normal * 0.4f, normal * 0.6f);
+            Assert.Empty(Exceptions());
+        }
+
         [Fact]
         public void TheHpDrainsOverTime()
         {
